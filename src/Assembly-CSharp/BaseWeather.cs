@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BaseWeather : MonoBehaviour
+{
+	public WeatherState targetState;
+	public bool changing = false;
+
+	public virtual void SetWeather(WeatherState target)
+	{
+	}
+
+	public virtual void SetScaleParam(float param)
+	{
+	}
+}

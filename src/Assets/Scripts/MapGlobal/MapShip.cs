@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class MapShip : MonoBehaviour
+{
+    public int UniquieID;
+    public int WasFraction;
+    public int Fraction;
+    public bool OwnerOnMap;
+    public TextMesh PlayerName;
+    public Vector3 OSM_PrevMustBeHere;
+    public float OSM_PrevMustBeRotation;
+    public Vector3 OSM_MustBeHere;
+    public float OSM_MustBeRotation;
+    public float OSM_SyncTime;
+
+    void Start()
+    {
+    }
+
+    void OnDestroy()
+    {
+        Ship.RecalcMapShipList();
+    }
+
+    void Update()
+    {
+        if (WasFraction != Fraction)
+        {
+            WasFraction = Fraction;
+            if (Fraction < 100)
+            {
+                gameObject.GetComponent<SpriteRenderer>().color = new Color32(0, 86, 255, 255);
+            }
+            else
+            {
+                gameObject.GetComponent<SpriteRenderer>().color = new Color32(255, 58, 0, 255);
+            }
+        }
+
+        if (OSM_SyncTime >= 0f)
+        {
+            if (OSM_PrevMustBeRotation != OSM_MustBeRotation)
+            {
+                float a1 = Mathf.LerpAngle(OSM_PrevMustBeRotation, OSM_MustBeRotation, 1f - OSM_SyncTime * 2f);
+                transform.localRotation = Quaternion.Euler(0f, 0f, a1);
+            }
+            if (OSM_MustBeHere != OSM_PrevMustBeHere)
+            {
+                if ((OSM_PrevMustBeHere - OSM_MustBeHere).magnitude > 0.7f)
+                {
+                    OSM_PrevMustBeHere = OSM_MustBeHere;
+                }
+                Vector3 HYPE1 = OSM_PrevMustBeHere + (OSM_MustBeHere - OSM_PrevMustBeHere) * (1f - (OSM_SyncTime * 2));
+                transform.position = HYPE1;
+            }
+        }
+
+        H_math.Fade(ref OSM_SyncTime, -3f, 0.5f, false);
+        if (OSM_SyncTime <= -2.8f)
+        {
+            Object.Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class MarketCircle : MonoBehaviour {
+    [SerializeField]
+    GameObject OpenArea;
+    [SerializeField]
+    bool OpenedOnce = false;
+    [SerializeField]
+    bool OpenStore;
+    [SerializeField]
+    bool OpenTabern;
+    const float EnterDistance = (float)0.0003;
+    const float LeaveDistance = (float)0.001;
+    void Update() {
+        if (!Explore.LockForChest) {
+            if (!Explore.Singletone.Weapon && !OpenedOnce && !OpenArea.gameObject.activeSelf && !H_blackScreen.singletone.gameObject.activeSelf) {
+                OpenArea.gameObject.SetActive(true);
+            } else if ((Explore.Singletone.Weapon && OpenedOnce && OpenArea.gameObject.activeSelf) || H_blackScreen.singletone.gameObject.activeSelf) {
+                OpenArea.gameObject.SetActive(false);
+            }
+        }
+        if (!Explore.Singletone.Weapon) {
+            if (OpenedOnce && !OpenArea.gameObject.activeSelf) {
+                if ((Explore.Singletone.Personague.position - OpenArea.transform.position).sqrMagnitude > LeaveDistance) {
+                    OpenedOnce = false;
+                    ConfigPanel.Singleton.Call_BACK_All();
+                }
+            }
+            if (OpenArea.gameObject.activeSelf) {
+                if ((Explore.Singletone.Personague.position - OpenArea.transform.position).sqrMagnitude < EnterDistance && !OpenedOnce) {
+                    OpenedOnce = true;
+                    if (OpenStore) {
+                        ConfigPanel.Singleton.Call_Trum_Store_Storage();
+                    }
+                    if (OpenTabern) {
+                        ConfigPanel.Singleton.Call_TeamWindow();
+                    }
+                    if (NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf || NEW_UI_aditional.singletne.UI_conf_team.activeSelf || NEW_UI_aditional.singletne.UI_conf_skill) {
+                        H_input.Show_Cursor();
+                        Cursor.lockState = CursorLockMode.None;
+                    }
+                    OpenArea.gameObject.SetActive(false);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PC_Only : MonoBehaviour
+{
+    void Awake()
+    {
+        Destroy(this);
+    }
+}

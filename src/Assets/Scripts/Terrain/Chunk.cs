@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class Chunk : MonoBehaviour 
+{
+	[SerializeField]
+	private Vector2 position;
+
+	void Start () {
+		
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class ChunksManager : SingletonMonoBehaviour<ChunksManager>
+{
+	public float chunkSize;
+
+	void Start()
+	{
+	}
+}

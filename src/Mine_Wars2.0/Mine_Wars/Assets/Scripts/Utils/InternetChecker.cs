@@ -1,0 +1,7 @@
+using Photon;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class InternetChecker : SingletonMonoBehaviour<InternetChecker>
+{ 
+}

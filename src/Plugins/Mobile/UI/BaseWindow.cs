@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BaseWindow : MonoBehaviour
+{
+	#region Inspector Variables
+
+	[SerializeField]
+	protected GameObject backScreenShield;
+	[SerializeField]
+	protected GameObject windowBody;
+	#endregion
+
+	#region Public
+
+	public virtual void Open ()
+	{
+		backScreenShield.SetActive (true);
+		windowBody.SetActive (true);
+	}
+
+	public virtual void Close ()
+	{
+		backScreenShield.SetActive (false);
+		windowBody.SetActive (false);
+		GUIWindowsController.Instance.Pop ();
+	}
+
+	public virtual void Hide ()
+	{
+		backScreenShield.SetActive (false);
+		windowBody.SetActive (false);
+	}
+
+	public virtual bool IsOpened ()
+	{
+		return windowBody.activeSelf;
+	}
+
+	#endregion
+}

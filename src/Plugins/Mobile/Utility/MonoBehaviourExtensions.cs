@@ -1,0 +1,17 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class MonoBehaviourExtensions
+{
+	public static void ActionAfterFrame (this MonoBehaviour monoBehaviour, System.Action action)
+	{
+		monoBehaviour.StartCoroutine (ActionAfterFrameCoroutine (action));
+	}
+
+	static IEnumerator ActionAfterFrameCoroutine (System.Action action)
+	{
+		yield return new WaitForEndOfFrame ();
+		action.Invoke ();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LandingPoint : MonoBehaviour {
+
+    public Transform ShipPoint;
+}
