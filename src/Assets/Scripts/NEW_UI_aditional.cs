@@ -1,6 +1,4 @@
 using System;
-using Galaxy.Api;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 public class Settings_mobile : BaseWindow
 {

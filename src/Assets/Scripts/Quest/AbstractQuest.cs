@@ -1,7 +1,5 @@
-using EasyTouch = HedgehogTeam.EasyTouch.EasyTouch;
 using UnityEngine;
 using UnityEngine.UI;
-using HedgehogTeam.EasyTouch;
 
 
 

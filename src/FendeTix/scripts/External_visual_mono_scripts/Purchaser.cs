@@ -1,5 +1,4 @@
 using System;
-using GalaxyCSharp;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
-using SimpleJSON;
 
 public class H_Leaderboards : SingletonMonoBehaviour<H_Leaderboards>
 {

@@ -1,5 +1,4 @@
 using System;
-using Excellent_NP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using Assets.Scripts.H_SaveLoad;
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 
