@@ -1,5 +1,5 @@
-// The start: does Unity's part for the game's scripts. It sets up the engine stand-in (data folder, seed), builds the
-// main scene, runs Awake/Start and the frames, and reads the player's actions from standard input.
+// The start: does Unity's part for the game's scripts. It sets up the engine stand-in (data folder, seed, the signed-in
+// player), builds the main scene, runs Awake/Start and the frames, and reads the player's actions from standard input.
 using System;
 using System.IO;
 using UnityEngine;
@@ -13,7 +13,7 @@ namespace Host
             Options options = Options.Parse(args);
             if (options == null)
             {
-                Console.Error.WriteLine("usage: Program [--data FOLDER] [--seed N]");
+                Console.Error.WriteLine("usage: Program [--data FOLDER] [--seed N] [--user NAME]");
                 return 2;
             }
             Start(options);
@@ -31,6 +31,7 @@ namespace Host
             Application.persistentDataPath = options.DataFolder;
             Directory.CreateDirectory(options.DataFolder);
             UnityEngine.Random.InitState(options.Seed);
+            Services.SignIn.Init(options.User);
             MainScene.Build();
             Engine.Frame();
         }
@@ -40,6 +41,7 @@ namespace Host
     {
         public string DataFolder = Path.Combine(Environment.CurrentDirectory, "data");
         public int Seed = Environment.TickCount;
+        public string User;
 
         public static Options Parse(string[] args)
         {
@@ -51,6 +53,7 @@ namespace Host
                 {
                     case "--data": o.DataFolder = Path.GetFullPath(args[++i]); break;
                     case "--seed": if (!int.TryParse(args[++i], out o.Seed)) return null; break;
+                    case "--user": o.User = args[++i]; break;
                     default: return null;
                 }
             }

@@ -27,6 +27,8 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         public static void Quit() { Engine.QuitRequested = true; }
+        // No browser here: the link is written to the log.
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
         internal static void Log(string condition, string stackTrace, LogType type)
         {

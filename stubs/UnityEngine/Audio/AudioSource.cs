@@ -13,6 +13,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
+        public float minDistance { get; set; } = 1f;
+        public float maxDistance { get; set; } = 500f;
 
         public bool isPlaying
         {

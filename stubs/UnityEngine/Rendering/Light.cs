@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         public Color color { get; set; } = Color.white;
         public float range { get; set; } = 10f;
+        public float intensity { get; set; } = 1f;
         public LightShadows shadows { get; set; } = LightShadows.None;
         public float shadowBias { get; set; } = 0.05f;
     }

@@ -208,4 +208,13 @@ public class SaveDataSettings: SaveDataBase
         H_input.singletone.UpdateGamepadTitles(gamepadMap);
     }
 	
+	// indices into keys (defaults above): the first ten X are paired with X_keyb = X + 10, the rest come in pairs side by side
+	public enum Keys { SpeedInc, SpeedDec, TurnLeft, TurnRight, ShootCannon, Zoom, RotationInc, RotationDec, Journal, MapOpenAndReady,
+		SpeedInc_keyb, SpeedDec_keyb, TurnLeft_keyb, TurnRight_keyb, ShootCannon_keyb, Zoom_keyb, RotationInc_keyb, RotationDec_keyb, Journal_keyb, MapOpenAndReady_keyb,
+		AmmoChange, AmmoChange_keyb, ArtefactFirst = 30, ArtefactFirst_keyb, ArtefactSecond, ArtefactSecond_keyb, ArtefactThird, ArtefactThird_keyb,
+		ArtefactFourth, ArtefactFourth_keyb, HideUiShow, HideUiShow_keyb, SlowMoOn, SlowMoOn_keyb, FreeCamera, FreeCamera_keyb }
+
+	// indices into gamepadMap (presets above): 6..9 d-pad, 12/14 bumpers, 13 left trigger, 16..19 left stick
+	public enum GamepadKeys { Spd0 = 2, SwitchAmmo = 4, PerkN1 = 6, PerkN2 = 7, PerkN3 = 8, PerkN4 = 9, RotarL = 12, TableBack = 13, RotarR = 14, ZoomPerk = 15,
+		Up = 16, Down = 17, Left = 18, Right = 19 }
 }

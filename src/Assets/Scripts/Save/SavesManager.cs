@@ -422,4 +422,7 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
 	{
 		InGameEventManager.Unsubsribe(InGameEvents.OnProfileLoaded, onProfileLoaded);
 	}
+
+	// slots of SaveDataProfile.totemBuffs
+	public enum TotemsBuffsTypes { offence = 0, shoot_precision = 2 }
 }

@@ -7,6 +7,7 @@ public class H_Leaderboards : SingletonMonoBehaviour<H_Leaderboards>
 {
 	public static void AddScoreToArenaLeaderboard (long score)
 	{
+		Services.Leaderboards.ReportScore (score, "arena", HighScoreCheck);
 	}
 		
 	private static void HighScoreCheck (bool result)
@@ -20,6 +21,7 @@ public class H_Leaderboards : SingletonMonoBehaviour<H_Leaderboards>
 
 	public static void ShowLeaderboard ()
 	{
+		Services.Leaderboards.ShowLeaderboardUI ("arena");
 	}
 
 	public static void ShowLeaderboardAfterBlackscreen ()

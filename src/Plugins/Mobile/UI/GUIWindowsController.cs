@@ -55,6 +55,10 @@ public class GUIWindowsController : MonoBehaviour
 
 	public void CloseAndPop ()
 	{
+		// closes every open window, the top one first (each Close pops it)
+		while (windows.Count > 0) {
+			windows.Peek ().Close ();
+		}
 	}
 
 	private void Update ()

@@ -137,6 +137,12 @@ public class SaveDataProfile : SaveDataBase
 
 	public SaveDataAdvertisements advertisements = new SaveDataAdvertisements();
 
+	public int last_available_shop;
+
+	public SaveDataBlack black = new SaveDataBlack();
+
+	public System.Collections.Generic.List<int> chains = new System.Collections.Generic.List<int>();
+
 	public override void CheckValues()
 	{
 		base.CheckValues();

@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public class SaveDataAdvertisements : SaveDataBase
+{
+	public bool wasInShop;
+
+	public int messagesHealLeft;
+
+	public int messagesPercLeft;
+
+	public int messagesSpeedUpLeft;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+// PlayerPrefs for bools (kept as int 0/1)
+public static class PlayerPrefsExtra
+{
+	public static bool GetBool(string key, bool defaultValue)
+	{
+		return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) == 1;
+	}
+
+	public static void SetBool(string key, bool value)
+	{
+		PlayerPrefs.SetInt(key, value ? 1 : 0);
+	}
+}

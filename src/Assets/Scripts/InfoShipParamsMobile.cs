@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Panel of the ship's parameters (mobile UI)
+public class InfoShipParamsMobile : MonoBehaviour
+{
+}

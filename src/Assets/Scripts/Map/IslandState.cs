@@ -1,0 +1,6 @@
+public enum IslandState
+{
+	Unloaded,
+	Loaded,
+	Shown
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Popup with an info text (mobile UI)
+public class PopupInfoViewMobile : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Button offering a DLC for purchase (mobile)
+public class IAPMobileDlcOfferButton : MonoBehaviour {
+}
