@@ -337,7 +337,7 @@ public class TutorialQuest1 : AbstractQuest
 
     private IEnumerator OpenMap()
     {
-        NewGlobalMap.singletone.ShowMap();
+        NewGlobalMap.singletone.ShowMap(true);
         yield return SceneManager.UnloadSceneAsync(additionalScene);
         H_blackScreen.HideBlackScreen();
         ShowInformationWindow("t_quest_1_map_speedUP", States.ClosedInstructionForSpeedUPGlobalMap);

@@ -162,13 +162,13 @@ public class TutorialQuest7 : AbstractQuest
         int count = 0;
         for (int i = 0; i < SavesManager.Profile.itemCount.Length; i++)
         {
-            if (SavesManager.Profile.itemWhere[i] == GalmeVex.Global.Player.itemLocate.inTrum && SavesManager.Profile.itemProduct[i] >= 0)
+            if (SavesManager.Profile.itemWhere[i] == AWE_global.ItemWhere.Trum && SavesManager.Profile.itemProduct[i] >= 0)
             {
                 int c = SavesManager.Profile.itemCount[i];
                 if (c > 0)
                 {
                     Tovar t = ConfigPanel.Singleton.TowarListLoad.Tovars[SavesManager.Profile.itemProduct[i]];
-                    if (t._Type == global::DorbeNia.SlotType.Canonballs)
+                    if (t._Type == AWE_global.SlotType.Canonballs)
                     {
                         count += c;
                     }
@@ -241,7 +241,7 @@ public class TutorialQuest7 : AbstractQuest
         SaveDataProfile profile = SavesManager.Profile;
         for (int i = 0; i < profile.itemWhere.Length; i++)
         {
-            if (profile.itemWhere[i] == GalmeVex.Global.Player.itemLocate.inTrum)
+            if (profile.itemWhere[i] == AWE_global.ItemWhere.Trum)
             {
                 bool itemIsEquiped = false;
                 for (int j = 0; j < profile.allSlotsEqIndx.Length; j++)
@@ -299,7 +299,7 @@ public class TutorialQuest7 : AbstractQuest
 
     private IEnumerator OpenMap(States nextState)
     {
-        NewGlobalMap.singletone.ShowMap(initMap: true);
+        NewGlobalMap.singletone.ShowMap(true);
         yield return SceneManager.UnloadSceneAsync(additionalScene);
         state = nextState;
         H_blackScreen.HideBlackScreen();

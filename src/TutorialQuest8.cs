@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Slash = DorbeNia.SlotType;
+using Slash = AWE_global.SlotType;
 
 public class TutorialQuest8 : AbstractQuest
 {
@@ -153,7 +153,7 @@ public class TutorialQuest8 : AbstractQuest
                 H_Core.GLOBAL_LOAD();
                 SetQuestParametersState(false);
                 SetInteractableAllUI(true);
-                SetTimeToDay(out savedTime);
+                RestoreTime(savedTime);
                 RestorePlayerArtefactsOnShip();
                 task_wnd.SetSizeInTown();
                 state = States.None;
@@ -254,7 +254,7 @@ public class TutorialQuest8 : AbstractQuest
         SaveDataProfile profile = SavesManager.Profile;
         for (int i = 0; i < profile.itemWhere.Length; i++)
         {
-            if (profile.itemWhere[i] == GalmeVex.Global.Player.itemLocate.inTrum)
+            if (profile.itemWhere[i] == AWE_global.ItemWhere.Trum)
             {
                 bool itemIsEquiped = false;
                 for (int j = 0; j < profile.allSlotsEqIndx.Length; j++)
@@ -283,7 +283,7 @@ public class TutorialQuest8 : AbstractQuest
     {
         for (int i = 0; i < SavesManager.Profile.allSlotsEqIndx.Length; i++)
         {
-            if (ConfigPanel.Singleton.AllSlots_New[i].EquipType == DorbeNia.SlotType.Artefact)
+            if (ConfigPanel.Singleton.AllSlots_New[i].EquipType == AWE_global.SlotType.Artefact)
             {
                 if (save)
                 {
@@ -315,7 +315,7 @@ public class TutorialQuest8 : AbstractQuest
     public void ShowInformation(string text, System.Action onClose)
     {
         state = States.None;
-        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, null, null, string.Empty, AbstractQuest.currentEvent.NAME, () =>
+        M_Event_ResultWin.singletone.ShowTutorialTextWindowMobile(text, null, null, string.Empty, currentEvent.NAME, () =>
         {
             onClose();
         }, null, null);
@@ -329,7 +329,7 @@ public class TutorialQuest8 : AbstractQuest
 
     private IEnumerator OpenMap(States nextState)
     {
-        NewGlobalMap.singletone.ShowMap(initMap: true);
+        NewGlobalMap.singletone.ShowMap(true);
         yield return SceneManager.UnloadSceneAsync(additionalScene);
         state = nextState;
         H_blackScreen.HideBlackScreen();

@@ -137,7 +137,7 @@ public class H_Message : BaseWindow
     public static void ShowMessage(string MsgText, string Btn_1, string Btn_2, string Btn_3, Action BtnFunc1 = null, Action BtnFunc2 = null, Action BtnFunc3 = null)
     {
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.text = TextFormatting.FormatGameText(H_Localization.GetTextLang(MsgText, MsgText));
         _BtnFunc1 = BtnFunc1;
         _BtnFunc2 = BtnFunc2;
@@ -159,7 +159,7 @@ public class H_Message : BaseWindow
     public static void ShowMessage(string MsgText, string Btn_1, string Btn_2, Action BtnFunc1 = null, Action BtnFunc2 = null, Transform extraContent = null)
     {
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.text = TextFormatting.FormatGameText(H_Localization.GetTextLang(MsgText, MsgText));
         _BtnFunc1 = BtnFunc1;
         _BtnFunc2 = BtnFunc2;
@@ -185,7 +185,7 @@ public class H_Message : BaseWindow
     public static void ShowMessage(string MsgText, Transform extraContent)
     {
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.text = TextFormatting.FormatGameText(H_Localization.GetTextLang(MsgText, MsgText));
         _BtnFunc1 = null;
         _BtnFunc2 = null;
@@ -207,7 +207,7 @@ public class H_Message : BaseWindow
     public static void ShowMessage(string MsgText, string Btn_1, string Btn_2, Action<int> callback)
     {
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.text = TextFormatting.FormatGameText(H_Localization.GetTextLang(MsgText, MsgText));
         singletone._callback = callback;
         singletone.Btns[0].interactable = true;
@@ -226,7 +226,7 @@ public class H_Message : BaseWindow
     {
         Debug.Log("msg_called");
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.text = TextFormatting.FormatGameText(H_Localization.GetTextLang(MsgText, MsgText));
         _BtnFunc1 = BtnFunc1;
         singletone.Btns[0].interactable = true;
@@ -256,7 +256,7 @@ public class H_Message : BaseWindow
     public static void ShowHelpMessage(HelpContentData helpContentData)
     {
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         singletone.MessageText.gameObject.SetActive(false);
         _BtnFunc1 = null;
         _BtnFunc2 = null;
@@ -277,7 +277,7 @@ public class H_Message : BaseWindow
     {
         Debug.Log("msg_called");
         singletone.Open();
-        GUIWindowsController.Instance.Push(singletone, instant: false);
+        GUIWindowsController.Instance.Push(singletone, hidePrevious: false);
         StringBuilder stringBuilder = new StringBuilder();
         foreach (string MsgText in MsgTexts)
         {

@@ -1251,7 +1251,7 @@ public class ConfigPanel : MonoBehaviour
         }
         set
         {
-            BackBtnSelf.interactable = true;
+            BackBtnSelf.interactable = value;
         }
     }
 

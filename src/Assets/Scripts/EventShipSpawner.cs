@@ -649,7 +649,7 @@ public class EventShipSpawner : MonoBehaviour
                     int ps_cnt = 0;
                     for (int y = 0; y < SavesManager.Profile.itemCount.Length; y++)
                     {
-                        if (SavesManager.Profile.itemWhere[y] == EItemWhere.INVENTORY)
+                        if (SavesManager.Profile.itemWhere[y] == AWE_global.ItemWhere.Trum)
                         {
                             if (SavesManager.Profile.itemProduct[y] >= 0)
                             {
@@ -706,7 +706,7 @@ public class EventShipSpawner : MonoBehaviour
 
                         for (int y = 0; y < SavesManager.Profile.itemCount.Length; y++)
                         {
-                            if (SavesManager.Profile.itemWhere[y] == EItemWhere.INVENTORY)
+                            if (SavesManager.Profile.itemWhere[y] == AWE_global.ItemWhere.Trum)
                             {
                                 if (SavesManager.Profile.itemProduct[y] >= 0)
                                 {
@@ -1050,7 +1050,7 @@ public class EventShipSpawner : MonoBehaviour
                         int ps_cnt = 0;
                         for (int y = 0; y < SavesManager.Profile.itemCount.Length; y++)
                         {
-                            if (SavesManager.Profile.itemWhere[y] == EItemWhere.INVENTORY)
+                            if (SavesManager.Profile.itemWhere[y] == AWE_global.ItemWhere.Trum)
                             {
                                 if (SavesManager.Profile.itemProduct[y] >= 0)
                                 {
@@ -1105,7 +1105,7 @@ public class EventShipSpawner : MonoBehaviour
 
                             for (int y = 0; y < SavesManager.Profile.itemCount.Length; y++)
                             {
-                                if (SavesManager.Profile.itemWhere[y] == EItemWhere.INVENTORY)
+                                if (SavesManager.Profile.itemWhere[y] == AWE_global.ItemWhere.Trum)
                                 {
                                     if (SavesManager.Profile.itemProduct[y] >= 0)
                                     {
@@ -1228,13 +1228,13 @@ public class EventShipSpawner : MonoBehaviour
 
                                     foreach (var y in localEVE.SCR[x + 1].multiChoice)
                                     {
-                                        foreach (var z in y.conditions)
+                                        foreach (var c in y.conditions)
                                         {
 
-                                            if (z.type == TaskTypes.IfDestroyedInPreviousFight)
+                                            if (c.type == TaskTypes.IfDestroyedInPreviousFight)
                                             {
 
-                                                z.counterForTask++;
+                                                c.counterForTask++;
                                             };
 
                                         };
@@ -1267,13 +1267,13 @@ public class EventShipSpawner : MonoBehaviour
 
                                         foreach (var y in localEVE.SCR[x + 1].multiChoice)
                                         {
-                                            foreach (var z in y.conditions)
+                                            foreach (var c in y.conditions)
                                             {
 
-                                                if (z.type == TaskTypes.IfBoardedInPreviousFight)
+                                                if (c.type == TaskTypes.IfBoardedInPreviousFight)
                                                 {
 
-                                                    z.counterForTask++;
+                                                    c.counterForTask++;
                                                 };
 
                                             };

@@ -279,7 +279,7 @@ public class H_Settings : MonoBehaviour {
 				System.IO.File.Delete (savePath);
 		}
 
-		H_Core.STRICT_LOAD_INSTANT(loadLand:false);
+		H_Core.STRICT_LOAD_INSTANT(false, true);
 		H_Core.GLOBAL_SAVE(true, false);
 		H_Core.GLOBAL_LOAD(false, false);
 		
@@ -448,7 +448,7 @@ public class H_Settings : MonoBehaviour {
 	void Update() {
 		if (listenKey!=-1){
 			if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.Escape)) {
-				KeyTitle[listenKey].text=SingletonMonoBehaviour<SavesManager>.Instance.Settings.keys[listenKey].ToString();
+				KeyTitle[listenKey].text=((KeyCode)SingletonMonoBehaviour<SavesManager>.Instance.Settings.keys[listenKey]).ToString();
 				listenKey=-1;
 				enabled=false;
 			} else {

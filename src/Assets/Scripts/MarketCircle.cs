@@ -35,7 +35,7 @@ public class MarketCircle : MonoBehaviour {
                     if (OpenTabern) {
                         ConfigPanel.Singleton.Call_TeamWindow();
                     }
-                    if (NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf || NEW_UI_aditional.singletne.UI_conf_team.activeSelf || NEW_UI_aditional.singletne.UI_conf_skill) {
+                    if (NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf || NEW_UI_aditional.singletne.UI_conf_team.activeSelf || NEW_UI_aditional.singletne.UI_conf_skill.activeSelf) {
                         H_input.Show_Cursor();
                         Cursor.lockState = CursorLockMode.None;
                     }

@@ -113,7 +113,7 @@ public class QWEST_window : MonoBehaviour
 		}
 		else
 		{
-			H_Message.ShowMessage("No such qwest in events list:\n" + text, "ok", null, null);
+			H_Message.ShowMessage("No such qwest in events list:\n" + text, "ok");
 		}
 	}
 
@@ -162,7 +162,7 @@ public class QWEST_window : MonoBehaviour
 			num3 = towarCountUNIVERSAL + towarCountUNIVERSAL2 + towarCountUNIVERSAL3 + towarCountUNIVERSAL4 + towarCountUNIVERSAL5 + towarCountUNIVERSAL6 + towarCountUNIVERSAL7 + towarCountUNIVERSAL8 + towarCountUNIVERSAL9 + towarCountUNIVERSAL10 + towarCountUNIVERSAL11 + towarCountUNIVERSAL12;
 			if (num3 < 12)
 			{
-				H_Message.ShowMessage("no_xp_team", "ok", null, null);
+				H_Message.ShowMessage("no_xp_team", "ok");
 			}
 			else
 			{
@@ -309,9 +309,9 @@ public class QWEST_window : MonoBehaviour
 				}
 				if (UnityEngine.Random.Range(1, 100) <= 10)
 				{
-					H_Message.ShowMessage("found_something", "ok", null, null);
+					H_Message.ShowMessage("found_something", "ok");
 					Tovar tovar = null;
-					while (true)
+					for (int tries = 0; tries < ConfigPanel.Singleton.TowarListLoad.Tovars.Count; tries++)
 					{
 						int index = UnityEngine.Random.Range(0, ConfigPanel.Singleton.TowarListLoad.Tovars.Count - 1);
 						Tovar tovar2 = ConfigPanel.Singleton.TowarListLoad.Tovars[index];
@@ -329,7 +329,7 @@ public class QWEST_window : MonoBehaviour
 				}
 				else
 				{
-					H_Message.ShowMessage("nothing_found", "ok", null, null);
+					H_Message.ShowMessage("nothing_found", "ok");
 				}
 			}
 		}
@@ -386,7 +386,7 @@ public class QWEST_window : MonoBehaviour
 			}
 			if (num9 == 0)
 			{
-				H_Message.ShowMessage("no_slabak", "ok", null, null);
+				H_Message.ShowMessage("no_slabak", "ok");
 			}
 			else
 			{
@@ -622,7 +622,7 @@ public class QWEST_window : MonoBehaviour
 			}
 			else
 			{
-				H_Message.ShowMessage("no_wunded", "ok", null, null);
+				H_Message.ShowMessage("no_wunded", "ok");
 			}
 		}
 	}
@@ -634,7 +634,7 @@ public class QWEST_window : MonoBehaviour
 		Journal singletone = Journal.singletone;
 		if (H_Network.TournamentMode)
 		{
-			H_Message.ShowMessage("Exit_tournament_to_qwest", "ok", null, null);
+			H_Message.ShowMessage("Exit_tournament_to_qwest", "ok");
 		}
 		else if (Events.Town_Event != null && NEW_UI_aditional.singletne.UI_town.activeSelf)
 		{
@@ -862,7 +862,7 @@ public class QWEST_window : MonoBehaviour
 		}
 		else
 		{
-			H_Message.ShowMessage("InTownElseJourn", "ok", null, null);
+			H_Message.ShowMessage("InTownElseJourn", "ok");
 		}
 	}
 

@@ -284,7 +284,7 @@ public class H_Core : MonoBehaviour
             }
         }
 
-        public static void GLOBAL_LOAD(bool load_settings, bool load_base, bool load_map, bool load_quests)
+        public static void GLOBAL_LOAD(bool load_settings = true, bool load_base = true, bool load_map = true, bool load_quests = true)
         {
             if (!IsLogoSceneFinished)
             {
@@ -307,9 +307,9 @@ public class H_Core : MonoBehaviour
                 ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = true;
                 for (int ii = 0; ii < 64; ii++)
                 {
-                    if (ConfigPanel.Singleton.AllSlots_New[ii].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[ii].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[ii].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[ii].Auto_InedxNumber)
+                    if (ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber)
                     {
-                        if (ConfigPanel.Singleton.AllSlots_New[ii].EquipType != SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[ii].EquipType != SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[ii].EquipType != SlotType.Officer_Parus)
+                        if (ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Parus)
                         {
                             ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = false;
                         }

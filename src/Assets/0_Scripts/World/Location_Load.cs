@@ -156,11 +156,11 @@ public class Location_Load : SingletonMonoBehaviour<Location_Load> {
 				v0.y = float.Parse(Mass[Counter].Replace(H_Core.rep_it,H_Core.rep_on)); Counter++;
 				v0.z = float.Parse(Mass[Counter].Replace(H_Core.rep_it,H_Core.rep_on)); Counter++;
 				Counter++;
-				PlayerSpawn.rotation = Quaternion.Euler(0, float.Parse(Mass[Counter].Replace(H_Core.rep_it,H_Core.rep_on)), 0); //ROTATION
+				if( i==0 ) PlayerSpawn.rotation = Quaternion.Euler(0, float.Parse(Mass[Counter].Replace(H_Core.rep_it,H_Core.rep_on)), 0); //ROTATION
 				Counter++; 
 				Counter++;
-				PlayerSpawn.position = v0; //POSITION
-				PlayerSpawn.parent = NEWLOC_HOLDER.transform;
+				if( i==0 ) PlayerSpawn.position = v0; //POSITION
+				if( i==0 ) PlayerSpawn.parent = NEWLOC_HOLDER.transform;
 			}
 		}
 		} // END IF LOCA

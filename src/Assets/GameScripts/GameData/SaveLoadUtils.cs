@@ -693,7 +693,7 @@ public class SaveLoadUtils
         int_z dummyInt = (int_z)0;
 
         profile.respawnPosX = float.Parse(spl.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
-        profile.respawnPosX = float.Parse(spl.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
+        profile.respawnPosY = float.Parse(spl.ReadLine().Replace(H_Core.rep_it, H_Core.rep_on));
         profile.respawnMap = int.Parse(spl.ReadLine());
 
         profile.skills.repairValue = dummyInt.LoadOldSave(spl);

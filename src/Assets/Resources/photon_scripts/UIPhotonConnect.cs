@@ -1449,7 +1449,7 @@ public class H_Network : MonoBehaviour
 
     public void TournInfoMsg()
     {
-        H_Message.ShowMessage("Tournament_Info", "Close", null);
+        H_Message.ShowMessage("Tournament_Info", "Close");
     }
     public void ToggleTournament()
     {
@@ -1536,7 +1536,7 @@ public class H_Network : MonoBehaviour
             {
                 PhotonNetwork.Disconnect();
             }
-            H_Core.STRICT_LOAD(false);
+            H_Core.STRICT_LOAD(false, false);
         }
 
     }

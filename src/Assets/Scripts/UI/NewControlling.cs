@@ -641,7 +641,7 @@ public class NewControlling : MonoBehaviour
         if (WasUnderBoarding != null)
         {
             WasUnderBoarding.DEFEATED = false;
-            H_Network.ShpFrmClnt(WasUnderBoarding.UniqueID, WasUnderBoarding.case_HP.Get(), 0);
+            H_Network.ShpFrmClnt(WasUnderBoarding.UniqueID, WasUnderBoarding.case_HP.Get(), 0, false);
         }
 
         // Close All

@@ -134,7 +134,7 @@ public class TaskWindow : MonoBehaviour
         return t;
     }
 	
-	public void SetCurrentTask(string task, params string[] args)
+	public void SetCurrentTask(string task = null, params string[] args)
     {
         last_task_string = task;
         last_task_args = args;

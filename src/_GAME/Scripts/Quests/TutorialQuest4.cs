@@ -240,7 +240,7 @@ public class TutorialQuest4 : AbstractQuest
                 DisableSpecialButtons(false);
                 SetInteracrableAllAmmunition(true);
                 SetInteractibleButton(btnChooseAmmunition.gameObject, true);
-                H_Core.GLOBAL_LOAD(Load_Game: false, ShowGlobus: true, IsRevengeQuest_AllTargets: false, EventActive: false);
+                H_Core.GLOBAL_LOAD(false, true, false, false);
                 RestoreTime(savedTime);
                 task_wnd.SetSizeInTown();
                 state = States.None;

@@ -243,7 +243,7 @@ public class SaveDataProfile : SaveDataBase
 		}
 	}
 
-	public bool AddTovarUNIVERSAL(int Type, int Count, int where, bool AUTOEQUIP = false, bool Upd_MainPanel = true)
+	public bool AddTovarUNIVERSAL(int Type, int Count, int where = 0, bool AUTOEQUIP = false, bool Upd_MainPanel = true)
 	{
 		ConfigPanel configPanel = ConfigPanel.Singleton;
 		EquipSlot_new[] allSlots_New = configPanel.AllSlots_New;

@@ -461,8 +461,8 @@ public class Explore : MonoBehaviour
 
 
             Block = 
-                (Input.GetKey(this.settings.keys[20]) || 
-                Input.GetKey(this.settings.keys[21]) ||
+                (Input.GetKey((KeyCode)this.settings.keys[20]) || 
+                Input.GetKey((KeyCode)this.settings.keys[21]) ||
 
                 H_input.Gamepad_Downed[SavesManager.Instance.Settings.gamepadMap[5]] ||
                 H_input.Gamepad_Downed[SavesManager.Instance.Settings.gamepadMap[14]] ||
@@ -721,17 +721,17 @@ public class Explore : MonoBehaviour
 				{
 					PlayedDieANim = false;
 
-					bool ThrowForward = Input.GetKey(this.settings.keys[0]) ||
-					                    Input.GetKey(this.settings.keys[10]) ||
+					bool ThrowForward = Input.GetKey((KeyCode)this.settings.keys[0]) ||
+					                    Input.GetKey((KeyCode)this.settings.keys[10]) ||
 					                    (PimpaOffset.y > 20f);
-					bool ThrowBack =	Input.GetKey(this.settings.keys[1]) ||
-					                    Input.GetKey(this.settings.keys[11]) ||
+					bool ThrowBack =	Input.GetKey((KeyCode)this.settings.keys[1]) ||
+					                    Input.GetKey((KeyCode)this.settings.keys[11]) ||
 					                    (PimpaOffset.y < -20f);
-					bool ThrowLeft =    Input.GetKey(this.settings.keys[2]) ||
-					                    Input.GetKey(this.settings.keys[12]) ||
+					bool ThrowLeft =    Input.GetKey((KeyCode)this.settings.keys[2]) ||
+					                    Input.GetKey((KeyCode)this.settings.keys[12]) ||
 					                    (PimpaOffset.x < -20f);
-					bool ThrowRight =	Input.GetKey(this.settings.keys[3]) ||
-					                    Input.GetKey(this.settings.keys[13]) ||
+					bool ThrowRight =	Input.GetKey((KeyCode)this.settings.keys[3]) ||
+					                    Input.GetKey((KeyCode)this.settings.keys[13]) ||
 					                    (PimpaOffset.x > 20f);
 
 
@@ -1137,8 +1137,8 @@ public class Explore : MonoBehaviour
 
 			//ZalpReload mechanic
 			if (!AbordageMode && CanonsReload.fillAmount >= 1f && canUseCannons) {
-				if (Input.GetKeyDown(this.settings.keys[4]) ||
-				  Input.GetKeyDown(this.settings.keys[14]) ||
+				if (Input.GetKeyDown((KeyCode)this.settings.keys[4]) ||
+				  Input.GetKeyDown((KeyCode)this.settings.keys[14]) ||
 				  UIBTN_SignalCanons	||
 				  H_input.Gamepad_Downed[SavesManager.Instance.Settings.gamepadMap[12]]) {
                     if (Level_Type == 8 && LandFortHP > 0)
@@ -2093,7 +2093,7 @@ public class Explore : MonoBehaviour
 					H_input.SetCursorLockState();
 					H_input.Show_Cursor();
 					SavesManager.Statictics.abordagesTotal += 1;
-					T_Core.MyShip.UnderAbordage.CountItQuest(true, true);
+					T_Core.MyShip.UnderAbordage.CountItQuest(true, true, true);
 					if (NoDeaths) {
 						SavesManager.Profile.achievements.UpdateAchievement(Achievement.Boarding, 1);
 					}
@@ -2324,7 +2324,7 @@ public class Explore : MonoBehaviour
                 DisposableToy.GetComponent<Skeleton>().HP = InGameHP;
             }
         }
-        float quarterChilds = EnemyCase.CrewSpounPoints.childCount / 5;
+        float quarterChilds = EnemyCase.CrewSpounPoints.childCount / 5f;
         Caps = Mathf.CeilToInt(quarterChilds);
         Offi = Mathf.CeilToInt(quarterChilds);
         Firs = Mathf.CeilToInt(quarterChilds);
@@ -2755,16 +2755,16 @@ public class Explore : MonoBehaviour
         {
             if (!NewGlobalMap.MapShowed && !NEW_UI_aditional.singletne.UI_trum_storage_market.activeSelf && !NEW_UI_aditional.singletne.UI_conf_team.activeSelf && !NEW_UI_aditional.singletne.UI_conf_skill.activeSelf)
             {
-                if (Input.GetKeyDown(this.settings.keys[38]) || Input.GetKeyDown(this.settings.keys[39]))
+                if (Input.GetKeyDown((KeyCode)this.settings.keys[38]) || Input.GetKeyDown((KeyCode)this.settings.keys[39]))
                 {
                     NEW_UI_aditional.ToggleUiDisplay();
                     UI_Land.SetActive(NEW_UI_aditional.singletne.gameObject.activeSelf);
                 }
-                if (Input.GetKeyDown(this.settings.keys[40]) || Input.GetKeyDown(this.settings.keys[41]))
+                if (Input.GetKeyDown((KeyCode)this.settings.keys[40]) || Input.GetKeyDown((KeyCode)this.settings.keys[41]))
                 {
                     H_Core.ToggleSlowMo();
                 }
-                if (Input.GetKeyDown(this.settings.keys[42]) || Input.GetKeyDown(this.settings.keys[43]))
+                if (Input.GetKeyDown((KeyCode)this.settings.keys[42]) || Input.GetKeyDown((KeyCode)this.settings.keys[43]))
                 {
                     H_camera.ToggleFreeCamera();
                 }
@@ -2946,18 +2946,18 @@ public class Explore : MonoBehaviour
                 {
                     H_math.AngularFlow_GRAD(ref SubRot, 0f, 1); H_math.AngularFlow_GRAD(ref SubRot, 0f, 1);
                 }else
-                if (Input.GetKey(this.settings.keys[2])||
-                    Input.GetKey(this.settings.keys[12])||
+                if (Input.GetKey((KeyCode)this.settings.keys[2])||
+                    Input.GetKey((KeyCode)this.settings.keys[12])||
                     (PimpaOffset.x < -20f))
                 {
-                    if (Input.GetKey(this.settings.keys[0])||
-                        Input.GetKey(this.settings.keys[10])||
+                    if (Input.GetKey((KeyCode)this.settings.keys[0])||
+                        Input.GetKey((KeyCode)this.settings.keys[10])||
                         (PimpaOffset.y > 20f))
                     {
                         H_math.AngularFlow_GRAD(ref SubRot, -45f, 1); H_math.AngularFlow_GRAD(ref SubRot, -45f, 1);
                     }else
-                    if (Input.GetKey(this.settings.keys[1])||
-                        Input.GetKey(this.settings.keys[11])||
+                    if (Input.GetKey((KeyCode)this.settings.keys[1])||
+                        Input.GetKey((KeyCode)this.settings.keys[11])||
                         (PimpaOffset.y < -20f))
                     {
                         H_math.AngularFlow_GRAD(ref SubRot, -135f, 1); H_math.AngularFlow_GRAD(ref SubRot, -135f, 1);
@@ -2966,18 +2966,18 @@ public class Explore : MonoBehaviour
                         H_math.AngularFlow_GRAD(ref SubRot, -90f, 1); H_math.AngularFlow_GRAD(ref SubRot, -90f, 1);
                     }
                 }else
-                if (Input.GetKey(this.settings.keys[3])||
-                    Input.GetKey(this.settings.keys[13])||
+                if (Input.GetKey((KeyCode)this.settings.keys[3])||
+                    Input.GetKey((KeyCode)this.settings.keys[13])||
                     (PimpaOffset.x > 20f))
                 {
-                    if (Input.GetKey(this.settings.keys[0])||
-                        Input.GetKey(this.settings.keys[10])||
+                    if (Input.GetKey((KeyCode)this.settings.keys[0])||
+                        Input.GetKey((KeyCode)this.settings.keys[10])||
                         (PimpaOffset.y > 20f))
                     {
                         H_math.AngularFlow_GRAD(ref SubRot, 45f, 1); H_math.AngularFlow_GRAD(ref SubRot, 45f, 1);
                     }else
-                    if (Input.GetKey(this.settings.keys[1])||
-                        Input.GetKey(this.settings.keys[11])||
+                    if (Input.GetKey((KeyCode)this.settings.keys[1])||
+                        Input.GetKey((KeyCode)this.settings.keys[11])||
                         (PimpaOffset.y < -20f))
                     {
                         H_math.AngularFlow_GRAD(ref SubRot, 135f, 1); H_math.AngularFlow_GRAD(ref SubRot, 135f, 1);
@@ -2986,8 +2986,8 @@ public class Explore : MonoBehaviour
                         H_math.AngularFlow_GRAD(ref SubRot, 90f, 1); H_math.AngularFlow_GRAD(ref SubRot, 90f, 1);
                     }
                 }else
-                if (Input.GetKey(this.settings.keys[1])||
-                    Input.GetKey(this.settings.keys[11])||
+                if (Input.GetKey((KeyCode)this.settings.keys[1])||
+                    Input.GetKey((KeyCode)this.settings.keys[11])||
                     (PimpaOffset.y < -20f))
                 {
                     if (SubRot <= 0f) 
@@ -3051,7 +3051,7 @@ public class Explore : MonoBehaviour
         if (FREE_EXPLORE)
         {
 			if (ExitToShipFromFreeLanding.activeSelf) {
-				if (Input.GetKeyDown(this.settings.keys[9]) || Input.GetKeyDown(this.settings.keys[19]) || H_input.Gamepad_Down[SavesManager.Instance.Settings.gamepadMap[13]]) {
+				if (Input.GetKeyDown((KeyCode)this.settings.keys[9]) || Input.GetKeyDown((KeyCode)this.settings.keys[19]) || H_input.Gamepad_Down[SavesManager.Instance.Settings.gamepadMap[13]]) {
 					ExitLandDLC();
 				}
 			}

@@ -68,7 +68,7 @@ public class Skills : SingletonMonoBehaviour<Skills> {
             };
 			H_Message.ShowMessage("WriteConfirm", "yes", "no", action, null);
 		} else {
-			H_Message.ShowMessage("WriteNotEnought", "ok", null);
+			H_Message.ShowMessage("WriteNotEnought", "ok");
 		}
 	}
 

@@ -353,7 +353,7 @@ public class NewGlobalMap : MonoBehaviour
                     }
                     else if (prefLocation[x, y].Length > 1 && prefGO[x, y] == null)
                     {
-                        prefGO[x, y] = Location_Load.Instance.LOAD(prefLocation[x, y], new Vector3(GridToWrldX(x), 0f, GridToWrldY(y)), prefRotate[x, y]);
+                        prefGO[x, y] = Location_Load.Instance.LOAD(prefLocation[x, y], new Vector3(GridToWrldX(x), 0f, GridToWrldY(y)), prefRotate[x, y], false);
                     }
                 }
             }
@@ -698,7 +698,7 @@ public class NewGlobalMap : MonoBehaviour
                 if (HealTowar != null)
                 {
                     SavesManager.Profile.AddTovarUNIVERSAL(HealTowar._SysIndex, 1, 0, false, false);
-                    SavesManager.Profile.DecTowarUNIVERSAL(_res, 1, 0, null, false);
+                    SavesManager.Profile.DecTowarUNIVERSAL(_res, 1, 0);
                     H_Notify.AddNotify(ConfigPanel.GetIconTovar(HealTowar), 3f, false, "+1", false, false, true);
                     break;//выходим из цикла
                 }
@@ -918,7 +918,7 @@ public class NewGlobalMap : MonoBehaviour
             OpenWrldLastCrd = ShipPoint.position * SCALE_COORD;
 
             T_Core.MyShip.transform.rotation = Quaternion.Euler(0f, -ShipPoint.localRotation.eulerAngles.z - 90f, 0f);
-            T_Core.MyShip.Ship_RotationCurr360 = T_Core.MyShip.transform.rotation.y;
+            T_Core.MyShip.Ship_RotationCurr360 = T_Core.MyShip.transform.rotation.eulerAngles.y;
 
             PrepareOFFSET();
 
@@ -962,7 +962,7 @@ public class NewGlobalMap : MonoBehaviour
         // проверим свободные очки и выключим надпись, если остались очки.
         ConfigPanel.Singleton.RefreshAvailableSkillPoint();
 
-        NewControlling.singletone.SetAmunition(SavesManager.Profile.selectedAmunition_index);
+        NewControlling.singletone.SetAmunition(SavesManager.Profile.selectedAmunition_index, false);
         T_Core.MyShip.AUTO_reload_left = ConfigPanel.__ReloadSpeed * 0.85f;
         T_Core.MyShip.AUTO_reload_right = ConfigPanel.__ReloadSpeed * 0.85f;
         NewControlling.WIDE = ConfigPanel.__ShootZone_Wide * 0.1f;

@@ -1838,9 +1838,10 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
-					while (sailorsToRemove > 0)
+					int firstRank = UnityEngine.Random.Range(0, 5);
+					for (int pass = 0; sailorsToRemove > 0 && pass < 5; pass++)
 					{
-						int rank = UnityEngine.Random.Range(0, 5);
+						int rank = (firstRank + pass) % 5;
 						this.RemoveSomeSailsmans("TA_" + (rank + 1).ToString(), ref sailorsToRemove);
 						this.RemoveSomeSailsmans("TP_" + (rank + 1).ToString(), ref sailorsToRemove);
 						this.RemoveSomeSailsmans("TC_" + (rank + 1).ToString(), ref sailorsToRemove);
@@ -1855,9 +1856,10 @@ public class Events : MonoBehaviour
 				}
 				else
 				{
-					while (injuredToRemove > 0)
+					int firstRank = UnityEngine.Random.Range(0, 5);
+					for (int pass = 0; injuredToRemove > 0 && pass < 5; pass++)
 					{
-						int rank = UnityEngine.Random.Range(0, 5);
+						int rank = (firstRank + pass) % 5;
 						this.RemoveSomeSailsmans("TW_" + (rank + 1).ToString(), ref injuredToRemove);
 					}
 				}
@@ -2479,7 +2481,7 @@ public class Events : MonoBehaviour
 						steps++;
 						if (steps > 1000)
 						{
-							H_Message.ShowMessage("INFINITY BREAKED in" + newEvent.NAME, "OK", null, null);
+							H_Message.ShowMessage("INFINITY BREAKED in" + newEvent.NAME, "OK");
 							break;
 						}
 					}

@@ -415,7 +415,7 @@ public class ExploreLandingQuest : AbstractExploreLogic
       
        
         Skeleton skeletonSpounInst = spounInst.GetComponent<Skeleton>();
-        skeletonSpounInst.DmgBuff = task.intParams[1]/100;
+        skeletonSpounInst.DmgBuff = task.intParams[1]/100f;
         skeletonSpounInst.HP = task.intParams[2];
         Explore.AllEnemOrAllay = FindObjectsOfType(typeof(Skeleton)) as Skeleton[];
         LandQuestNextStep();

@@ -112,7 +112,7 @@ public class TutorialQuest9 : AbstractQuest
 
         for (int j = 0; j < save_DATA.itemWhere.Length; j++)
         {
-            if (save_DATA.itemWhere[j] == DragDrop_Item.ItemLocation.IN_BASEITEM && save_DATA.itemProduct[j] >= 0 && save_DATA.itemCount[j] > 0)
+            if (save_DATA.itemWhere[j] == AWE_global.ItemWhere.Trum && save_DATA.itemProduct[j] >= 0 && save_DATA.itemCount[j] > 0)
             {
                 Tovar _to = ConfigPanel.Singleton.TowarListLoad.Tovars[save_DATA.itemProduct[j]];
                 if (_to == questItem)
@@ -130,7 +130,7 @@ public class TutorialQuest9 : AbstractQuest
 
         for (int j = 0; j < save_DATA.itemWhere.Length; j++)
         {
-            if (save_DATA.itemWhere[j] == DragDrop_Item.ItemLocation.IN_BASEITEM && save_DATA.itemProduct[j] >= 0 && save_DATA.itemCount[j] > 0)
+            if (save_DATA.itemWhere[j] == AWE_global.ItemWhere.Trum && save_DATA.itemProduct[j] >= 0 && save_DATA.itemCount[j] > 0)
             {
                 Tovar _to = ConfigPanel.Singleton.TowarListLoad.Tovars[save_DATA.itemProduct[j]];
                 if (_to == questItem)
