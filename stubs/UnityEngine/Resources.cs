@@ -69,6 +69,13 @@ namespace UnityEngine
             if (file != null)
             {
                 string ext = Path.GetExtension(file).ToLowerInvariant();
+                // a data asset (ScriptableObject) kept as JSON: a new instance with the file's fields
+                if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    Object data = (Object)Activator.CreateInstance(type, true);
+                    Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), data);
+                    return data;
+                }
                 if (textExtensions.Contains(ext)) return new TextAsset(File.ReadAllBytes(file));
                 if (ext == ".png" || ext == ".jpg") return new Texture2D(2, 2);
             }
