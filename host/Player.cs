@@ -68,7 +68,7 @@ namespace Host
 
         void Screen()
         {
-            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled))
+            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
                 output.WriteLine(Path(text.transform) + ": " + text.text);
         }
 

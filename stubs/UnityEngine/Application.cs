@@ -33,6 +33,7 @@ namespace UnityEngine
         internal static void Log(string condition, string stackTrace, LogType type)
         {
             Console.WriteLine((type == LogType.Log ? "" : type + ": ") + condition);
+            if (type == LogType.Exception) Console.WriteLine("  " + (Environment.GetEnvironmentVariable("FULLSTACK") != null ? stackTrace : stackTrace.Split('\n')[0].Trim()));
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
     }

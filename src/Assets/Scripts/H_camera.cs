@@ -65,6 +65,8 @@ public class H_camera : MonoBehaviour
 		PaningZ = PaningZ_targ = pivot.z;
 		Normalize();
 		Remember();
+		// the camera the scene starts with is the current one
+		if (CurCamera == null) CurCamera = this;
 	}
 
 	void LateUpdate()
