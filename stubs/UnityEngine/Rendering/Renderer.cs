@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material[] shared = new Material[0];
+        Material[] shared = { new Material((Shader)null) };
         [NonSerialized] Material[] owned;
         [NonSerialized] MaterialPropertyBlock block;
 

@@ -492,7 +492,7 @@ public abstract class AbstractQuest : MonoBehaviour
 	/// </summary>
 	public Button btnNetwork
 	{
-		get { return H_Network.singletone.MAIN_button.transform.GetComponentInChildren<Button>() ; }
+		get { return H_Network.singletone.MAIN_button.transform.GetComponentInChildren<Button>(true) ; }
 	}
 	/// <summary>
 	/// Button for switching multyplayer region - canvas_network/Main/MAIN_button_region/Button
