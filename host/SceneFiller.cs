@@ -17,6 +17,9 @@ namespace Host
         // Blank objects made for a reference get their own references filled too, to this depth.
         const int Depth = 3;
 
+        // Game objects the game makes as it runs (ships, fighters): a scene never holds a reference to one.
+        static readonly Type[] runtimeOnly = { typeof(Ship), typeof(Skeleton) };
+
         readonly List<GameObject> scene;
         readonly Dictionary<string, int> arrayLengths;
 
@@ -83,7 +86,7 @@ namespace Host
                     Component[] carried = scene.SelectMany(g => g.GetComponents(type)).ToArray();
                     if (carried.Length == 1) return carried[0];
                 }
-                if (type.IsAbstract || depth >= Depth) return null;
+                if (type.IsAbstract || depth >= Depth || runtimeOnly.Contains(type)) return null;
                 if (shared && type.Assembly != typeof(Object).Assembly) return Prefab(owner.GetType().Name + "." + name, type, depth);
                 GameObject child = Shaped(Child(owner, name), owner.GetType().Name + "." + name);
                 return child.GetComponent(type) ?? child.AddComponent(type);

@@ -1,0 +1,61 @@
+using System.IO;
+using System.Linq;
+using Host;
+using Xunit;
+
+public class SaveDataTests
+{
+    static string StartIn(string folder)
+    {
+        Program.Start(new Options { DataFolder = folder });
+        return folder;
+    }
+
+    [Fact]
+    public void SavedProfileComesBackOnTheNextStartAndATamperedOneIsIgnored()
+    {
+        string folder = StartIn(Directory.CreateTempSubdirectory().FullName);
+        SaveDataProfile profile = SavesManager.Profile;
+        Tovar rum = ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Rum");
+        int rumBefore = profile.GetTowarCountUNIVERSAL(rum._SysIndex);
+        profile.ChangePiastres(1234);
+        profile.AddTovarUNIVERSAL(rum._SysIndex, 7);
+        profile.skills.shootDistance = 3;
+        int piastres = profile.piastresAmount;
+        SavesManager.Instance.SaveProfile();
+
+        StartIn(folder);
+        Assert.NotSame(profile, SavesManager.Profile);
+        Assert.Equal(piastres, (int)SavesManager.Profile.piastresAmount);
+        Assert.Equal(rumBefore + 7, SavesManager.Profile.GetTowarCountUNIVERSAL(rum._SysIndex));
+        Assert.Equal(3, SavesManager.Skills.GetSkillLevel(SkillTypes.Gunner));
+
+        // the hash no longer matches the JSON: the file is dropped and a new profile starts
+        string file = Directory.GetFiles(SaveLoadUtils.GetPersistentFilePath(""), "profile.tsf", SearchOption.AllDirectories)
+            .OrderBy(File.GetLastWriteTimeUtc).Last();
+        File.WriteAllText(file, File.ReadAllText(file).Replace("\"piastresAmount\":" + piastres, "\"piastresAmount\":99999"));
+        StartIn(folder);
+        SaveDataProfile fresh = SavesManager.Instance.CreateProfile();
+        Assert.Equal((int)fresh.piastresAmount, (int)SavesManager.Profile.piastresAmount);
+        Assert.Equal(0, SavesManager.Skills.GetSkillLevel(SkillTypes.Gunner));
+    }
+
+    [Fact]
+    public void ProgressResetKeepsNameAndAchievementsAndStartsANewProfile()
+    {
+        StartIn(Directory.CreateTempSubdirectory().FullName);
+        SaveDataProfile profile = SavesManager.Profile;
+        profile.playerName = "Morgan";
+        profile.achievements.achievementValues[(int)Achievement.Boarding] = 4;
+        profile.achievements.achievementValues[(int)Achievement.Manuevers] = 9;
+        profile.ChangePiastres(5000);
+
+        H_Core.STRICT_LOAD_INSTANT(false, true);
+
+        Assert.NotSame(profile, SavesManager.Profile);
+        Assert.Equal("Morgan", SavesManager.Profile.playerName);
+        Assert.Equal(4, (int)SavesManager.Profile.achievements.achievementValues[(int)Achievement.Boarding]);
+        Assert.Equal(9, (int)SavesManager.Profile.achievements.achievementValues[(int)Achievement.Manuevers]);
+        Assert.Equal((int)SavesManager.Instance.CreateProfile().piastresAmount, (int)SavesManager.Profile.piastresAmount);
+    }
+}
