@@ -10,6 +10,9 @@ public class StartTests
     {
         Program.Start(new Options { DataFolder = data });
         Player player = new Player(TextWriter.Null);
+        player.Act("set H_Menu/Profile/PlayerName Jack");
+        player.Act("click H_Menu/Profile/Ok_btn");
+        player.Act("wait 100");
         player.Act("click H_Menu/Menu/Play_btn");
         player.Act("wait 300");
         return data;

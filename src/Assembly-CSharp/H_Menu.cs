@@ -69,6 +69,7 @@ public class H_Menu : MonoBehaviour
             MapLoader.singletone.LOAD_MAP(SavesManager.Profile.map.currentMapNumber);
             T_Core.MyShip.transform.position = Vector3.zero;
             Play_btn.SetActive(false);
+            Resume_btn.SetActive(true);
             H_Core.Main_Gameplay = true;
             H_InterfacePresetup.singletone.StarterUserUI.SetActive(true);
             T_Core.MyShip.transform.rotation = Quaternion.Euler(0f, 122f, 0f);

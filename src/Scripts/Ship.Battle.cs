@@ -15,6 +15,7 @@ public partial class Ship : MonoBehaviour
 	static float windTarget = 135f;
 
 	const float AI_AIM_TIME = 2.3f;		// ИИ прицеливается столько же, сколько игрок без умений
+	const float AI_VISION = 1800f;		// ИИ видит врага так же далеко, как игрок (NewControlling.EnemyInVISION): выставленные в 20-32 от игрока корабли идут к нему
 	const float SINK_TIME = 7f;			// секунд тонет до удаления (игрок - до карты)
 
 	ViewType currentView = ViewType.Default;
@@ -265,7 +266,8 @@ public partial class Ship : MonoBehaviour
 		Ship_RotationCurr = Ship_RotationCurr360 * Mathf.Deg2Rad;
 		transform.rotation = Quaternion.Euler(0f, Ship_RotationCurr360, 0f);
 
-		Vector3 forward = transform.forward;
+		// нос корабля смотрит по -z (левый борт - по +x, как в LockOnTarget)
+		Vector3 forward = -transform.forward;
 		forward.y = 0f;
 		if (shipRigid != null)
 		{
@@ -377,7 +379,7 @@ public partial class Ship : MonoBehaviour
 		if (AutoScanTimer <= 0f)
 		{
 			AutoScanTimer = 0.5f;
-			FindNearesShip(true, searchRadius, true, true);
+			FindNearesShip(true, AI_VISION, true, true);
 		}
 
 		// сдаётся, когда разбиты и корпус, и команда
@@ -401,8 +403,8 @@ public partial class Ship : MonoBehaviour
 		AISide(true, canFire ? target : null, reloadTime, dt);
 		AISide(false, canFire ? target : null, reloadTime, dt);
 
-		// артефакты ИИ
-		if (canFire)
+		// артефакты ИИ - по врагу в зоне боя
+		if (canFire && NearestEnemyShip_dst <= searchRadius)
 		{
 			ArtefUseTimer += dt;
 			if (ArtefUseTimer > Artef_Wait)
@@ -414,7 +416,7 @@ public partial class Ship : MonoBehaviour
 				{
 					FindNearesShip(true, 2.5f, true, true);
 					Ship near = NearestEnemyShip;
-					FindNearesShip(true, searchRadius, true, true);
+					FindNearesShip(true, AI_VISION, true, true);
 					RunArtefact(slot, 1f, target, target, near, true, false);
 				}
 			}
@@ -530,14 +532,15 @@ public partial class Ship : MonoBehaviour
 		{
 			if (ConfigPanel.ArtefactACTIVATION[i] > 0f)
 			{
-				ConfigPanel.ArtefactACTIVATION[i] -= dt;
+				// перезарядка артефакта в десятых долях секунды (_ArtefCulldown)
+				ConfigPanel.ArtefactACTIVATION[i] -= dt * 10f;
 				if (ConfigPanel.ArtefactACTIVATION[i] <= 0f)
 				{
 					ConfigPanel.ArtefactACTIVATION[i] = 0f;
 					NewControlling.singletone.CheckArtefactEnabing();
 				}
 				if (i < NewControlling.singletone.Artefact_reload_culldown.Length)
-					NewControlling.singletone.Artefact_reload_culldown[i].text = ConfigPanel.ArtefactACTIVATION[i] > 0f ? Mathf.CeilToInt(ConfigPanel.ArtefactACTIVATION[i]).ToString() : string.Empty;
+					NewControlling.singletone.Artefact_reload_culldown[i].text = ConfigPanel.ArtefactACTIVATION[i] > 0f ? Mathf.CeilToInt(ConfigPanel.ArtefactACTIVATION[i] * 0.1f).ToString() : string.Empty;
 			}
 		}
 
@@ -788,7 +791,7 @@ public partial class Ship : MonoBehaviour
 	Vector3 SideDirection(bool left)
 	{
 		Telegraph tel = left ? Telegraph_LEFT : Telegraph_RIGHT;
-		Vector3 d = tel != null ? tel.transform.forward : (left ? -transform.right : transform.right);
+		Vector3 d = tel != null ? tel.transform.forward : (left ? transform.right : -transform.right);
 		d.y = 0f;
 		return d.normalized;
 	}

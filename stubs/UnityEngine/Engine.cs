@@ -40,6 +40,7 @@ namespace UnityEngine
             Each("Update");
             RunInvokes();
             Resume(c => !(c.wait is WaitForEndOfFrame) && !(c.wait is WaitForFixedUpdate));
+            RunDestroys(); // Unity's delayed calls after Update: what Update destroyed is gone by LateUpdate
             Each("LateUpdate");
             Each("OnGUI");
             Resume(c => c.wait is WaitForEndOfFrame);
@@ -61,6 +62,7 @@ namespace UnityEngine
             Time.ResetClock();
             Input.ResetAll();
             SceneManager.ResetScenes();
+            Resources.ResetLoaded();
         }
 
         // ---- registry ----

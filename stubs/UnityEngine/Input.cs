@@ -1,4 +1,5 @@
 // Stand-in for Unity's legacy Input: keys, mouse, axes and touches, fed by the start's actions (Press, Release, SetMouse...).
+// The "Mouse X"/"Mouse Y" axes give the pointer's move in the frame, scaled by the input manager's 0.1 sensitivity.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,6 +21,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly List<string> joysticks = new List<string>();
+        static Vector3 mouseDelta;
 
         public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get; private set; } = new Touch[0];
@@ -31,7 +33,13 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxis(string axisName)
+        {
+            if (axes.TryGetValue(axisName, out float v)) return v;
+            if (axisName == "Mouse X") return mouseDelta.x * 0.1f;
+            if (axisName == "Mouse Y") return mouseDelta.y * 0.1f;
+            return 0f;
+        }
         public static string[] GetJoystickNames() { return joysticks.ToArray(); }
 
         // ---- the start's feed (not Unity API) ----
@@ -43,7 +51,11 @@ namespace UnityEngine
         {
             if (held.Remove(key)) up.Add(key);
         }
-        public static void SetMouse(Vector3 position) { mousePosition = position; }
+        public static void SetMouse(Vector3 position)
+        {
+            mouseDelta += position - mousePosition;
+            mousePosition = position;
+        }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetTouches(params Touch[] value) { touches = value; }
         public static void ConnectJoystick(string name) { joysticks.Add(name); }
@@ -52,13 +64,14 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
+            mouseDelta = Vector3.zero;
         }
 
         internal static void ResetAll()
         {
             held.Clear(); down.Clear(); up.Clear(); axes.Clear(); joysticks.Clear();
             touches = new Touch[0];
-            mousePosition = Vector3.zero;
+            mousePosition = mouseDelta = Vector3.zero;
         }
     }
 }

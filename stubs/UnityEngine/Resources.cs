@@ -33,6 +33,9 @@ namespace UnityEngine
         public static string Root { get { return root; } set { root = value; loaded.Clear(); } }
         static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+        // A new play loads its assets afresh: what the last play changed in a data asset is not carried over. Not Unity API.
+        internal static void ResetLoaded() { loaded.Clear(); }
+
         // The start registers the prefabs and assets that the game loads by name. Not Unity API.
         public static void Register(string path, Func<Object> factory)
         {

@@ -46,6 +46,7 @@ public static class H_Localization
 	{
 		LoadLanguages(false);
 		currentLang = lang;
+		SavesManager.Instance.Settings.language = lang;
 		if (LanguageChanged != null) LanguageChanged();
 	}
 

@@ -95,7 +95,7 @@ public class Journal : MonoBehaviour
 				if (date > 0 && cmd.param_str.Count > 0)
 				{
 					text.Append(date % 100).Append('.').Append(date / 100 % 100).Append('.').Append(date / 10000).Append(": ");
-					text.Append(H_Localization.GetTextLang(cmd.param_str[0], string.Empty).Replace('#', '\n')).Append('\n');
+					text.Append(H_Localization.GetTextLang(cmd.param_str[0], string.Empty).Replace('#', '\n').Replace("{", "<color=#FF4400FF>").Replace("}", "</color>")).Append('\n');
 				}
 			}
 			if (note != string.Empty)

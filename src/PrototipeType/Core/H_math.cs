@@ -63,10 +63,11 @@ public static class H_math
 		return 0f;
 	}
 
-	// direction from point 1 to point 2, in radians, as a yaw: 0 along +y (world z), PI05 along +x
+	// direction from point 2 to point 1, in radians, as a yaw: 0 along +y (world z), PI05 along +x
+	// (a skeleton turns to GetAngle2D(itself, target) + 180 to face its target, a telegraph finds a ship in its cone at GetAngle2D(ship, itself))
 	public static float GetAngle2D(float x1, float y1, float x2, float y2)
 	{
-		return (float)System.Math.Atan2(x2 - x1, y2 - y1);
+		return (float)System.Math.Atan2(x1 - x2, y1 - y2);
 	}
 
 	// turns the vector (x, z) into the local space of an object turned by angle (radians)

@@ -135,8 +135,8 @@ public class T_Core : MonoBehaviour
 		return s;
 	}
 
-	// Корабль из списка ShipsListEnemy (ИИ, квестовый, чужой по сети). ChangeTeam - сторона по фракции игрока:
-	// своя фракция - союзник, чужая - враг
+	// Корабль из списка ShipsListEnemy (ИИ, квестовый, чужой по сети). ChangeTeam - на сторону против игрока
+	// (фракция + 100, на второй стороне + 200), даже своей фракции: так обучение ставит пиратов против пирата
 	public Ship InitShipAsPlayer(ShipParams Params, int UniqueID, int Frac, float X, float Z, float Rot, bool IsMe, bool IsAI, float StartSpeed, bool AsQuest, bool ChangeTeam = true, int InitialFrac = -1, Loot loot = null)
 	{
 		Ship s = SpounShip(Params.CaseIndex, X, Z, Rot);
@@ -150,14 +150,8 @@ public class T_Core : MonoBehaviour
 
 		s.FracIndex = Frac;
 		s.InitialFracIndex = InitialFrac != -1 ? InitialFrac : Frac;
-		if (ChangeTeam && !IsMe && Frac < 300 && MyShip != null)
-		{
-			int baseFrac = Frac % 100;
-			if (baseFrac == MyShip.FracIndex)
-				s.FracIndex = baseFrac;
-			else if (Frac < 100)
-				s.FracIndex = Frac + (s.InitialFracIndex >= 200 && s.InitialFracIndex < 300 ? 200 : 100);
-		}
+		if (ChangeTeam && !IsMe && Frac < 100)
+			s.FracIndex = Frac + (s.InitialFracIndex >= 200 && s.InitialFracIndex < 300 ? 200 : 100);
 
 		s.FlagIndex = Params.Fraction >= 0 ? Params.Fraction : s.FlagIndex;
 		s.SetFlag(s.FlagIndex);

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Rigidbody: holds what the game sets; forces change the velocity, and Physics.Simulate moves non-kinematic bodies by it (no gravity, no collisions).
+// Stand-in for Unity's Rigidbody: holds what the game sets; forces change the velocity, and Physics.Simulate moves non-kinematic bodies by it (no gravity, no collisions),
+// slowing them by their drag first as Unity does.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -9,6 +10,7 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
+        public float drag { get; set; }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
@@ -36,6 +38,7 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (isKinematic) return;
+            if (drag > 0f) velocity *= Mathf.Clamp01(1f - drag * dt);
             transform.position += velocity * dt;
             float degrees = angularVelocity.magnitude * Mathf.Rad2Deg * dt;
             if (degrees > 0f) transform.rotation = Quaternion.AngleAxis(degrees, angularVelocity) * transform.rotation;

@@ -567,7 +567,7 @@ public class H_Network : MonoBehaviour
             }
         }
         if (isConnectionRequired) ConnectPhoton(); else
-        if (isConnectedPhoton)
+        if (isConnectedPhoton && !InRoom)
         {
             idleDisconnectTimer += fixedUpdateTime;
             if (idleDisconnectTimer > idleDisconnectTimeoutSec)

@@ -1,0 +1,209 @@
+using System.IO;
+using System.Linq;
+using AWE_global;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// Events, quests, tutorials and the journal (issue 15), as the player runs them from the start: the faction quest of
+// Black Cove (faction 0) taken on its board, its story window, its journal note, its reward; the first tutorial; the
+// achievements; the HUD's windows.
+public class EventJobsTests
+{
+    readonly string data = Directory.CreateTempSubdirectory().FullName;
+    readonly StringWriter screen = new StringWriter();
+    Player player;
+
+    void Act(params string[] lines)
+    {
+        foreach (string line in lines) player.Act(line);
+    }
+
+    string Screen()
+    {
+        screen.GetStringBuilder().Clear();
+        Act("screen");
+        return screen.ToString();
+    }
+
+    static NewEvent Event(string id)
+    {
+        return Events.Singletone.NewEventsList.Single(e => e.ID == id);
+    }
+
+    void Start()
+    {
+        Program.Start(new Options { DataFolder = data, Seed = 1 });
+        player = new Player(screen);
+    }
+
+    void SailTo(float x, float z, int frames)
+    {
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(x, 0f, z));
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait " + frames);
+    }
+
+    // A new captain, the tutorial already asked, sails the map into Black Cove.
+    void InBlackCove()
+    {
+        Start();
+        SavesManager.Profile.tutorialAsked = true;
+        Act("set H_Menu/Profile/PlayerName Tester", "click H_Menu/Profile/Ok_btn", "click H_Menu/Menu/Play_btn", "wait 100");
+        CMD town = Event("Black_Cove").SCR[0];
+        SailTo(town.param_flo[0], town.param_flo[1], 2500);
+        Assert.True(Events.InTown);
+    }
+
+    const string Board = "NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/";
+
+    // The board's first slot: the smugglers' tide; its window is read, then accepted.
+    void TakeTheSmugglersTide()
+    {
+        Act("click NEW_UI_aditional/UI_conf/Quests", "click " + Board + "Quest0/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+    }
+
+    [Fact]
+    public void AQuestTakenRunsItsStepsAndASecondStartRestoresThemFromTheSave()
+    {
+        InBlackCove();
+        TakeTheSmugglersTide();
+        NewEvent quest = Event("Frac_0_1");
+        Assert.Equal(CommandTypes.WaitHours, quest.SCR[quest.EXE.Get()].type); // the window read, the note made
+        Assert.True(quest.NewQwestInJournal);
+        int read = quest.SCR[0].param_journ_save.Get();
+        Assert.Equal(17531026, read); // the day the window was accepted
+
+        Start();
+        quest = Event("Frac_0_1");
+        Assert.Equal(1, quest.ENABLE.Get());
+        Assert.Equal(2, quest.EXE.Get());
+        Assert.Equal(read, quest.SCR[0].param_journ_save.Get());
+    }
+
+    [Fact]
+    public void TheBoardOffersItsQuestsByReputationAndTheTakenQuestPaysOnTheReturnADayLater()
+    {
+        InBlackCove();
+        Act("click NEW_UI_aditional/UI_conf/Quests");
+        string board = Screen();
+        Assert.Contains("Quest0/Title: The smugglers' tide", board);
+        Assert.Contains("Quest0/Take/Text: Available", board);
+        Assert.Contains("Quest2/Take/Text: Needs neutral reputation", board); // -17 with faction 0
+        Assert.Contains("ReputatoionPoints: -17", board);
+        Act("click " + Board + "Quest0/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Assert.Equal("Taken", QWEST_window.singletone.qwests_available[0].text);
+
+        // a day's sail out and back into the town: its letter waits at the mail
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        SailTo(2.0f, 0.9f, 1500);
+        CMD town = Event("Black_Cove").SCR[0];
+        SailTo(town.param_flo[0], town.param_flo[1], 2500);
+        Act("click ConfigPanel/Twn_Btn_MAIL");
+        Assert.Contains("Reward0/button/countText: +800", Screen());
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+
+        Assert.Equal(piastres + 800, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal(3, SavesManager.Fractions.fractionToPlayer[0].Get());
+        Assert.Contains("Notify1/Text: +20", Screen()); // the reputation's toast, by the piastres'
+        Assert.Equal(0, Event("Frac_0_1").ENABLE.Get());
+        Act("click NEW_UI_aditional/UI_conf/Quests");
+        Assert.Equal("Available again\nin 3 days", QWEST_window.singletone.qwests_available[0].text);
+    }
+
+    [Fact]
+    public void TheFirstPlayStartsTheTutorialBattleAndItsSkipButtonLeavesItForTheMap()
+    {
+        Start();
+        Act("set H_Menu/Profile/PlayerName Tester", "key Return", "wait 60", "click H_Menu/Menu/Play_btn", "wait 300");
+        TutorialQuest0 tutorial = Object.FindObjectOfType<TutorialQuest0>();
+        Assert.NotNull(tutorial);
+        Ship pirate = Ship.ShipsArray.Single(s => s.name == "Пират_3");
+        Assert.True(pirate.FracIndex >= 100); // a pirate against the pirate player
+
+        Act("click NEW_UI_aditional/skipTutBtn");
+        Assert.Contains("MessageText: Leave the tutorial?", Screen());
+        Act("click H_Message/windowBody/Btns0", "wait 100");
+        Assert.True(tutorial == null);
+        Assert.True(SavesManager.Profile.tutorialAsked);
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.False(NEW_UI_aditional.singletne.skipTutBtn.activeSelf);
+    }
+
+    [Fact]
+    public void TheQuestWindowTellsTheStoryWithItsNoteAndDeclineGivesTheQuestBack()
+    {
+        InBlackCove();
+        Act("click NEW_UI_aditional/UI_conf/Quests", "click " + Board + "Quest0/Take");
+        string window = Screen();
+        Assert.Contains("UI_evnt_revard/EventTitle: The smugglers' tide", window);
+        Assert.Contains("mainText: Smugglers are loading a cargo at night.", window);
+        Assert.Contains("Wait one day at sea, then return to Black Cove.", window); // the journal note that follows
+        Assert.Contains("declineText: Cancel", window);
+
+        Act("click NEW_UI_aditional/UI_evnt_revard/Decline");
+        Assert.False(NEW_UI_aditional.singletne.UI_evnt_revard.activeSelf);
+        Assert.Equal(0, Event("Frac_0_1").ENABLE.Get());
+        Assert.Contains("Quest0/Take/Text: Available", Screen()); // the board again
+    }
+
+    [Fact]
+    public void TheJournalListsTheQuestWithItsNoteAndTheReputationWithEachFaction()
+    {
+        InBlackCove();
+        TakeTheSmugglersTide();
+        Act("click NEW_UI_aditional/UI_journBtn");
+        string quests = Screen();
+        Assert.Contains("Task/Text: The smugglers' tide\n26.10.1753: Smugglers are loading", quests);
+        Assert.Contains("Wait one day at sea, then return to Black Cove.", quests);
+
+        Act("click Journal/UI_Journal/Reputation");
+        string reputation = Screen();
+        Assert.DoesNotContain("Task/Text", reputation);
+        Assert.Contains("Status/Flag0/Reputation: -17", reputation);
+        Assert.Contains("Status/Flag2/Reputation: +10", reputation);
+        Assert.Same(NewGlobalMap.singletone.FractionFlags[0], Journal.singletone.Status_Flags[0].sprite);
+        Act("click Journal/UI_Journal/Close");
+        Assert.False(NEW_UI_aditional.singletne.UI_Journal.activeSelf);
+    }
+
+    [Fact]
+    public void TheTopReputationUnlocksItsAchievementWithAToastAndTheProfileKeepsIt()
+    {
+        InBlackCove();
+        Assert.False(H_Achieves.singletone.IsAchUnlocked(Achievement.FractionRating));
+        SavesManager.Fractions.ChangeFrac2Player(0, 1100); // as a quest's ChangeFactionReputation step
+        Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.FractionRating));
+        Assert.Contains("Notify0/Text: FractionRating", Screen());
+        Act("wait 60");
+        H_Core.GLOBAL_SAVE();
+
+        Start();
+        Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.FractionRating));
+    }
+
+    [Fact]
+    public void TheConfigBarOpensTheBoardOverTheInfoBarTheBackButtonShutsItAndTheMapButtonOpensTheMap()
+    {
+        InBlackCove();
+        NEW_UI_aditional ui = NEW_UI_aditional.singletne;
+        Assert.True(ui.UI_SwitchToMap.activeSelf);
+        Assert.Contains("InfoBar/MoneyOut/PiastrOutputPC: 700", Screen());
+        Act("click NEW_UI_aditional/UI_conf/Quests", "wait 1");
+        Assert.True(ui.UI_conf_qwest.activeSelf);
+        Assert.True(ConfigPanel.Singleton.BackBtn.activeSelf);
+        Assert.False(ui.UI_SwitchToMap.activeSelf);
+        Assert.False(ui.UI_InfoBar.activeSelf);
+
+        Act("click ConfigPanel/BackBtn/BackBtn0", "wait 1");
+        Assert.False(ui.UI_conf_qwest.activeSelf);
+        Assert.False(ConfigPanel.Singleton.BackBtn.activeSelf);
+        Assert.True(ui.UI_SwitchToMap.activeSelf);
+        Assert.True(ui.UI_InfoBar.activeSelf);
+
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.True(ui.UI_map.activeSelf);
+        Assert.False(Events.InTown);
+    }
+}

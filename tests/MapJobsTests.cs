@@ -1,0 +1,371 @@
+using System.IO;
+using System.Linq;
+using Host;
+using SimpleFogOfWar;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The world map, time, weather and towns (issue 11), as the player runs them from the start.
+public class MapJobsTests
+{
+    readonly string data = Directory.CreateTempSubdirectory().FullName;
+    readonly StringWriter screen = new StringWriter();
+    Player player;
+
+    void Act(string line)
+    {
+        player.Act(line);
+    }
+
+    // A new captain presses Play (the tutorial already asked) and is on the world map.
+    void OnTheMap()
+    {
+        Program.Start(new Options { DataFolder = data, User = "Tester", Seed = 1 });
+        player = new Player(screen);
+        SavesManager.Profile.tutorialAsked = true;
+        Act("set H_Menu/Profile/PlayerName Tester");
+        Act("click H_Menu/Profile/Ok_btn");
+        Act("click H_Menu/Menu/Play_btn");
+        Act("wait 100");
+    }
+
+    // A tap on the map where a point (map units) shows under the map camera.
+    void TapOnTheMap(float x, float z)
+    {
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(x, 0f, z));
+        Act("mouse " + (int)at.x + " " + (int)at.y);
+        Act("press 0");
+    }
+
+    string Screen()
+    {
+        screen.GetStringBuilder().Clear();
+        Act("screen");
+        return screen.ToString();
+    }
+
+    NewEvent Event(string id)
+    {
+        return Events.Singletone.NewEventsList.Single(e => e.ID == id);
+    }
+
+    [Fact]
+    public void TheMapOpensWithItsDateAndMusicAndClosingItBuildsTheSeaAroundTheShip()
+    {
+        OnTheMap();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 60");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.Equal("H_Camera_Main", H_camera.CurCamera.name);
+        // the island next to the start (cells 68-71 x 31-35) stands in the sea around the ship
+        Assert.True(NewGlobalMap.prefGO[69, 32] != null);
+
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map");
+        Assert.True(H_blackScreen.singletone.gameObject.activeSelf);
+        Act("wait 60");
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.Equal("H_Camera_Map", H_camera.CurCamera.name);
+        Assert.Contains(H_Sound_Music.singletone.PlayIt, new[] { 2, 11 });
+        Assert.Contains("NewGlobalMap/DateOutput: 26 October 1753", Screen());
+        Assert.True(NewGlobalMap.prefGO[69, 32] == null);
+    }
+
+    [Fact]
+    public void ATapOnATownPlotsACourseTheShipSailsWhileTimeRunsAndArrivingEntersTheTown()
+    {
+        OnTheMap();
+        NewGlobalMap map = NewGlobalMap.singletone;
+        Vector3 start = map.ShipPoint.position;
+        float time = SavesManager.Profile.map.time;
+        CMD town = Event("Black_Cove").SCR[0], fight = Event("Fight_1").SCR[0];
+
+        // a tap on the map shows the names of the quests waiting there
+        TapOnTheMap(fight.param_flo[0], fight.param_flo[1]);
+        Assert.Equal(H_Localization.GetTextLang("Fight_1"), map.QwestListText.text);
+        Assert.True(map.QwestList.gameObject.activeSelf);
+
+        TapOnTheMap(town.param_flo[0], town.param_flo[1]);
+        Act("wait 200");
+        Assert.True(map.WayPoints[0].gameObject.activeSelf);
+        Assert.True((map.ShipPoint.position - start).magnitude > 0.05f);
+        Assert.True(SavesManager.Profile.map.time > time + 1f);
+
+        Act("wait 2500");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.True(Events.InTown);
+        Assert.Equal("Black_Cove", Events.Town_Event.ID);
+        Assert.Contains("UI_top_title: Black Cove", Screen());
+    }
+
+    [Fact]
+    public void ABarredTownLetsTheShipInForAFeeTheCrewAsksItsWagesAndSailingOffLeavesTheTown()
+    {
+        OnTheMap();
+        SavesManager.Fractions.ChangeFrac2Player(0, -200); // England's garrison at Black Cove bars the way
+        SavesManager.Profile.teamPay = 200; // wages owed after a long voyage
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        float morale = NewControlling.singletone.CurrentMorale;
+        CMD town = Event("Black_Cove").SCR[0];
+        TapOnTheMap(town.param_flo[0], town.param_flo[1]);
+        Act("wait 2500");
+        Assert.Contains("MessageText: " + H_Localization.GetTextLang("cant_enter_town"), Screen());
+        Assert.False(Events.InTown);
+
+        Act("click H_Message/windowBody/Btns0"); // OK
+        Assert.Contains("MessageText: Pay 500 piastres", Screen());
+        Act("click H_Message/windowBody/Btns0"); // Pay
+        Assert.True(Events.InTown);
+        Assert.Equal(piastres - AdvCnfg.PortEnterPrice, SavesManager.Profile.piastresAmount.Get());
+        Assert.True(Events.InTown_serv_repair && Events.InTown_serv_storage && Events.InTown_serv_market && Events.InTown_serv_tabern);
+        Assert.False(Events.InTown_serv_reconfig);
+        string inTown = Screen();
+        Assert.Contains("UI_top_title: Black Cove", inTown);
+        Assert.Contains("UI_fraction: England", inTown);
+        Assert.Contains("OffersOutput: -10%", inTown);
+        Assert.Contains("MessageText: The crew demands its wages: 200 piastres", inTown);
+
+        Team_managment_new.singletone.Refresh();
+        int crew = Team_managment_new.cnt_summ;
+        Act("click H_Message/windowBody/Btns1"); // Ignore
+        Team_managment_new.singletone.Refresh();
+        Assert.True(Team_managment_new.cnt_summ < crew);
+        Assert.True(NewControlling.singletone.CurrentMorale < morale);
+        Assert.Equal(100, SavesManager.Profile.teamPay);
+
+        Act("click NewControlling/SpeedToggle");
+        Act("wait 900");
+        Assert.False(Events.InTown);
+        Assert.DoesNotContain("UI_top_title", Screen());
+    }
+
+    [Fact]
+    public void SailingTheMapRunsTheClockAndTheCalendarWithTheDailyWagesDepositWaitingQuestsAndSave()
+    {
+        OnTheMap();
+        SavesManager.Profile.map.day = 30; // the last day of October, with money in the bank
+        SavesManager.Profile.depositAmount = 1000;
+        Events.Singletone.EnableQuest("Frac_0_1_culldown"); // a faction quest's cooldown: it waits 72 hours
+        CMD waiting = Event("Frac_0_1_culldown").SCR[0];
+        Team_managment_new.singletone.Refresh();
+        int wages = Team_managment_new.cnt_summ / 2;
+
+        TapOnTheMap(2.0f, 0.9f); // a day's sail to the north-east corner of the sea
+        Act("wait 1500");
+        string screen = Screen();
+        Assert.Contains("NewGlobalMap/DateOutput: 1 November 1753", screen);
+        Assert.Contains("NewGlobalMap/Timer: " + (int)SavesManager.Profile.map.time + ":00", screen);
+        Assert.Contains("NewControlling/TeamPayment: " + wages, screen);
+        Assert.Equal(1000 + 2 * 10, SavesManager.Profile.depositAmount.Get());
+        Assert.Equal(24, waiting.param_int_save.Get());
+        string profile = Directory.GetFiles(Application.persistentDataPath, "profile.tsf", SearchOption.AllDirectories).Single();
+        Assert.Contains("\"month\":11,\"day\":1,", File.ReadAllText(profile).Replace(" ", ""));
+    }
+
+    [Fact]
+    public void EachHourAtSeaRerollsRainAndWindWithFogAtDawnTheSunByDayTheMoonByNightAndLightningInTheRain()
+    {
+        OnTheMap();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 60");
+        WeatherController weather = WeatherController.Singleton;
+        bool[] rain = new bool[24], wind = new bool[24], sun = new bool[24], moon = new bool[24];
+        float[] fog = new float[24];
+        Color[] light = new Color[24];
+        for (int i = 0; i < 24; i++)
+        {
+            NewGlobalMap.DayProcAdd(1f, true); // an hour at sea, as NewControlling adds it minute by minute
+            Act("wait 1");
+            int hour = Mathf.FloorToInt(SavesManager.Profile.map.time);
+            rain[hour] = WeatherController.RAIN;
+            wind[hour] = WeatherController.WIND;
+            fog[hour] = WeatherController.FogPowerTarg;
+            sun[hour] = weather.transform.Find("Sun").gameObject.activeSelf;
+            moon[hour] = weather.transform.Find("Moon").gameObject.activeSelf || weather.transform.Find("MoonHalf").gameObject.activeSelf;
+            light[hour] = weather.mainLight.color;
+        }
+        Assert.Contains(true, rain);
+        Assert.Contains(false, rain);
+        Assert.Contains(true, wind);
+        Assert.Contains(false, wind);
+        Assert.True(fog[6] > fog.Where((f, hour) => hour < 5 || hour > 7).Max());
+        Assert.True(sun[12] && !moon[12] && moon[0] && !sun[0]);
+        Assert.True(light[12].r + light[12].g > light[0].r + light[0].g);
+
+        for (int i = 0; i < 24 && !WeatherController.RAIN; i++) NewGlobalMap.DayProcAdd(1f, true);
+        float dimmest = float.MaxValue, brightest = 0f;
+        for (int frame = 0; frame < 300; frame++)
+        {
+            Act("wait 1");
+            dimmest = Mathf.Min(dimmest, weather.mainLight.color.b);
+            brightest = Mathf.Max(brightest, weather.mainLight.color.b);
+        }
+        Assert.True(brightest - dimmest > 0.05f); // a lightning flash
+    }
+
+    [Fact]
+    public void AtSeaTheSpotsTheirLootTheFortAndTheIslandTilesAppearAroundTheShipAndGoAsItSailsOn()
+    {
+        OnTheMap();
+        TapOnTheMap(NewGlobalMap.GridToWrldX(54.25f), NewGlobalMap.GridToWrldY(24.25f)); // west-south-west, towards Fort_1's island
+        Act("wait 800");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 60");
+        GameObject spot = NewGlobalMap.prefGO[57, 21];
+        Assert.Equal("loc_QBG_3", NewGlobalMap.prefLocation[57, 21]);
+        Assert.True(spot != null);
+        Assert.NotNull(spot.GetComponentInChildren<PickUp>()); // a floating chest
+        Assert.True(Event("Fort_1").loadedLocation == null);
+        Assert.True(NewGlobalMap.prefGO[49, 19] == null);
+
+        Act("click NewControlling/SpeedToggle");
+        Act("click NewControlling/SpeedToggle"); // full sail
+        for (int i = 0; i < 600 && Event("Fort_1").loadedLocation == null; i++) Act("wait 10");
+        Assert.True(spot == null);
+        Assert.NotNull(Event("Fort_1").loadedLocation.GetComponent<FortDetector>());
+        Assert.True(NewGlobalMap.prefGO[49, 19] != null); // the island's tiles
+    }
+
+    [Fact]
+    public void LoadingASeaMapLaysItsGridMeshAndSpotsAndPutsTheShipAtThatMapsStart()
+    {
+        OnTheMap();
+        LctNavMesh mesh = NewGlobalMap.mesh;
+        MapLoader.singletone.LOAD_MAP(2); // as a quest's LoadMap step does
+        Assert.Equal(2, SavesManager.Profile.map.currentMapNumber);
+        Assert.Equal(1, NewGlobalMap.grid[62, 12]); // Map_2_ColisStrt: an island on cells 60-66 x 10-15
+        Assert.Equal(0, NewGlobalMap.grid[62, 30]);
+        Assert.NotSame(mesh, NewGlobalMap.mesh);
+        string[] spots = NewGlobalMap.prefLocation.Cast<string>().Where(l => l.Length > 0).ToArray();
+        Assert.Contains("loc_Fight_301", spots);
+        Assert.Contains("loc_QBG_snow1", spots);
+        Assert.DoesNotContain("loc_QBG_1", spots);
+        Vector2 start = H_Core.GetDefaultShipPosition(2);
+        Assert.Equal(new Vector3(start.x, 0f, start.y), NewGlobalMap.singletone.ShipPointVirtual);
+        Assert.Equal(new[] { false, false, true, false }, NewGlobalMap.singletone.MapSignatures.Select(s => s.activeSelf));
+        Assert.True(MapLoader.singletone.MapBG.sprite != null);
+    }
+
+    [Fact]
+    public void OurTownShowsWhatAnUpgradeAsksAndOnceItIsMetAndPaidRisesALevelWithNewServicesAndGoods()
+    {
+        OnTheMap();
+        SavesManager.Profile.dlcTown = true; // the captain owns the town DLC
+        H_Core.GLOBAL_SAVE();
+        Program.Start(new Options { DataFolder = data, User = "Tester", Seed = 1 });
+        Act("click H_Menu/Menu/Play_btn");
+        Act("wait 100");
+        CMD town = Event("OurTown").SCR[0];
+        TapOnTheMap(town.param_flo[0], town.param_flo[1]);
+        for (int i = 0; i < 300 && !Events.InTown; i++) Act("wait 10");
+        Assert.Equal("OurTown", Events.Town_Event.ID);
+
+        Act("click ConfigPanel/townUpgradeBtn");
+        string window = Screen();
+        Assert.Contains("moneyText: 5000", window);
+        Assert.Contains("SecondItemTextOnly: <color=#ff0000ff>Timber for the docks</color>", window);
+        Assert.DoesNotContain("Btns1", window);
+        Act("click H_Message/windowBody/Btns0"); // OK
+
+        OurTownScript.Singleton.CheckQuest("DLC_Town_Quest_1"); // as Events does when a town quest ends
+        OurTownScript.Singleton.CheckQuest("DLC_Town_Quest_2");
+        SavesManager.Profile.ChangePiastres(5000, false);
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Act("click ConfigPanel/townUpgradeBtn");
+        Assert.Contains("SecondItemTextOnly: <color=#00ff00ff>Timber for the docks</color>", Screen());
+        Act("click H_Message/windowBody/Btns0"); // Upgrade
+        Act("wait 60");
+        Assert.Equal(1, SavesManager.Profile.town.TownLevel);
+        Assert.Equal(piastres - 5000, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal("loc_OurTown_1", town.param_strLOC);
+        Assert.Equal(9, town.param_int[2]);
+        Assert.True(Events.InTown && Events.InTown_serv_market && Events.InTown_serv_tabern);
+        Assert.Contains(Events.InTown_sale_list, t => t._ID == "Sugar");
+    }
+
+    [Fact]
+    public void TheCompassAtSeaTurnsItsLettersWithTheViewAndMarksNearbyShipsAndTheNearestMapEvents()
+    {
+        OnTheMap();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 60");
+        Transform compass = Compass.Instance.transform;
+        Assert.Contains("NEW_UI_aditional/Compass/N: N", Screen());
+        Transform[] events = Enumerable.Range(0, 4).Select(i => compass.Find("TownsPoints" + i)).ToArray();
+        Assert.All(events, mark => Assert.True(mark.gameObject.activeSelf));
+        Sprite town = Event("Mothers_CAP").SCR[0].visualComponent.GetComponent<SpriteRenderer>().sprite;
+        Assert.Contains(events, mark => mark.GetComponent<Image>().sprite == town);
+        Assert.False(compass.Find("Enemy0").gameObject.activeSelf);
+
+        // an enemy brig as EventShipSpawner puts one, off the bow
+        ShipParams brig = ShipListLoader.SingletoneEnemy.ShipParams.Find(p => p.ID == "Бриг_2");
+        Vector3 at = T_Core.MyShip.transform.position + new Vector3(60f, 0f, 0f);
+        T_Core.MySelf.InitShipAsPlayer(brig, 0, 2, at.x, at.z, 0f, false, true, 0f, false);
+        Act("wait 2");
+        Assert.True(compass.Find("Enemy0").gameObject.activeSelf);
+
+        float north = compass.Find("N").localPosition.x;
+        Act("click NewControlling/SpeedToggle");
+        Act("hold D 200"); // hard over: the view turns with the ship
+        Assert.NotEqual(north, compass.Find("N").localPosition.x);
+    }
+
+    // The journal's statistics tab, as the player reads it.
+    string Statistics()
+    {
+        Act("click NEW_UI_aditional/UI_journBtn");
+        Act("click Journal/UI_Journal/Statistics");
+        string statistics = Screen();
+        Act("click Journal/UI_Journal/Close");
+        return statistics;
+    }
+
+    [Fact]
+    public void SailingAtSeaOpensTheFogOfTheMapAndTheJournalsStatisticsShowTheWatersExplored()
+    {
+        OnTheMap();
+        Assert.Contains("Waters explored: 0\n", Statistics());
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("click NewControlling/SpeedToggle");
+        Act("click NewControlling/SpeedToggle");
+        Act("wait 60");
+        float opened = FogOfWarSystem.Instance.CalculateOpennedPercentage();
+        Assert.True(opened > 0f);
+        Act("wait 1000");
+        Assert.True(FogOfWarSystem.Instance.CalculateOpennedPercentage() > opened);
+        Assert.Contains("Waters explored: " + Mathf.RoundToInt(FogOfWarSystem.Instance.CalculateOpennedPercentage()) + "\n", Statistics());
+    }
+
+    [Fact]
+    public void OnTheDlcSeaTheIslandsStreamInTheLandingPointShowsLandingLoadsTheIslandAndLeavingKeepsItsProgress()
+    {
+        OnTheMap();
+        MapLoader.singletone.LOAD_MAP(3); // as a quest's LoadMap step does
+        Act("wait 5");
+        MapController islands = MapController.Instance;
+        Assert.Equal(3, islands.GetIslandsCount());
+        Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(IslandState.Unloaded, islands.GetIsland(i).state));
+
+        TapOnTheMap(NewGlobalMap.GridToWrldX(102.25f), NewGlobalMap.GridToWrldY(43.25f)); // beside the middle island
+        Act("wait 1500");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Island island = islands.GetIsland(1);
+        for (int i = 0; i < 100 && (island.terrainIniter == null || island.terrainIniter.NearestLanding == null); i++) Act("wait 1");
+        Assert.Equal(IslandState.Shown, island.state);
+        Assert.Equal(IslandState.Unloaded, islands.GetIsland(0).state);
+        Assert.True((island.terrainIniter.NearestLanding.transform.position - T_Core.MyShip.transform.position).magnitude < 1f);
+
+        for (int i = 0; i < 300 && !(Explore.ExploreMode && island.terrainIniter.InitedDetail != null); i++) Act("wait 1");
+        TerrianIniterDet details = island.terrainIniter.InitedDetail.GetComponent<TerrianIniterDet>();
+        Act("wait 10"); // the camps around the captain come in
+        Assert.True(Explore.Singletone.FREE_EXPLORE);
+        Assert.True(details.AllIslLocationComplex[0].IsLoaded());
+
+        Explore.Singletone.ExitLandDLC(); // the "To the ship" button at the boat
+        Act("wait 60");
+        Assert.False(Explore.ExploreMode);
+        string[] progress = File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save"));
+        Assert.Equal(details.AllIslLocationComplex.Length * 5, progress.Length);
+        Assert.Equal(new[] { "False", "False", "0", "0", "0" }, progress.Take(5));
+    }
+}

@@ -1,0 +1,104 @@
+using System.IO;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Multiplayer as the network panel's buttons drive it (H_Network's methods) over the Photon stand-in.
+public class NetworkTests
+{
+    static H_Network OpenGame()
+    {
+        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
+        return H_Network.singletone;
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) Engine.Frame();
+    }
+
+    // Photon's rooms and connection outlive Engine.Reset(); H_Network reconnects while a connection is asked for.
+    static void Disconnect(H_Network network)
+    {
+        network.LeaveRoom();
+        PhotonNetwork.Disconnect();
+        Frames(3);
+    }
+
+    [Fact]
+    public void NamedRoomIsCreatedClosedToThePublicAndLeft()
+    {
+        H_Network network = OpenGame();
+        try
+        {
+            network.ShowJoinMenu();
+            network.JoinOrCreate();
+            Frames(10);
+            Assert.False(PhotonNetwork.connected || PhotonNetwork.connecting);
+            Assert.False(network.LOADING.activeSelf);
+
+            UserActions.Set(network.RoomName.gameObject, "Harbour");
+            network.JoinOrCreate();
+            Frames(10);
+
+            Assert.True(H_Network.InRoom);
+            Assert.Equal("Harbour", PhotonNetwork.room.Name);
+            Assert.False(PhotonNetwork.room.IsVisible);
+            Assert.True(network.ANYGAME.activeSelf && network.StatusText.activeSelf && network.OpenPublicBtn.activeSelf);
+            Assert.EndsWith(" Harbour", network.JoinedTo.text);
+
+            network.Toggle_openToPublic();
+            Assert.True(PhotonNetwork.room.IsVisible);
+
+            network.LeaveRoom();
+            Frames(5);
+            Assert.False(H_Network.InRoom);
+            Assert.Null(PhotonNetwork.room);
+            Assert.False(network.StatusText.activeSelf);
+            Assert.True(network.FIRST_PANEL.activeSelf);
+        }
+        finally { Disconnect(network); }
+    }
+
+    [Fact]
+    public void RandomJoinWithNoOpenRoomCreatesAPublicOne()
+    {
+        H_Network network = OpenGame();
+        try
+        {
+            network.BTN_JoinRandomGme();
+            Frames(10);
+
+            Assert.True(H_Network.InRoom);
+            Assert.True(PhotonNetwork.room.IsVisible);
+            Assert.True(PhotonNetwork.isMasterClient);
+            Assert.False(network.OpenPublicBtn.activeSelf);
+            Assert.EndsWith(H_Localization.GetTextLang("Radnom"), network.JoinedTo.text);
+        }
+        finally { Disconnect(network); }
+    }
+
+    // After leaving, the client is back on the master server and idle; joining again must not be cut by the idle
+    // timeout (idleDisconnectTimeoutSec, 30 s) that started when the first room was left.
+    [Fact]
+    public void RoomJoinedAfterLeavingOneIsKeptPastTheIdleTimeout()
+    {
+        H_Network network = OpenGame();
+        try
+        {
+            network.BTN_JoinRandomGme();
+            Frames(10);
+            network.LeaveRoom();
+            Frames(5);
+            network.BTN_JoinRandomGme();
+            Frames(10);
+            Assert.True(H_Network.InRoom);
+
+            Frames(1600);
+            Assert.True(H_Network.InRoom);
+            Assert.True(PhotonNetwork.connected);
+        }
+        finally { Disconnect(network); }
+    }
+}

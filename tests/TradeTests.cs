@@ -1,0 +1,290 @@
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// Trade: the catalogues, the hold, market and storage, equipment, repair, the crew, the skills and the premium shop.
+public class TradeTests
+{
+    const string Hold = "NEW_UI_aditional/UI_Hold/";
+    const string Team = "NEW_UI_aditional/Team_managment_new/";
+    const string Skill = "NEW_UI_aditional/UI_conf/UI_conf_skill/Skills/";
+    const string MessageYes = "H_Message/windowBody/Btns0";
+
+    readonly Player player = new Player(TextWriter.Null);
+
+    static SaveDataProfile Profile { get { return SavesManager.Profile; } }
+
+    void Act(string action) { player.Act(action); }
+
+    // A new game on the first map, the ship out at sea (the menu's Play after the tutorial was offered, then the
+    // map's button to the open world), every window shut.
+    void AtSea()
+    {
+        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
+        Profile.tutorialAsked = true;
+        H_Menu.singletone.MM_Play();
+        Act("wait 100");
+        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop_nodelegat();
+        Act("wait 100");
+        ConfigPanel.Singleton.Call_BACK_All();
+    }
+
+    // The ship sails into Mother's Cape: its town detector takes it in (market, storage, tavern, shipyard) at the
+    // town's price offer (100% in the catalogue).
+    void InTown(int offer = 100)
+    {
+        AtSea();
+        Events.Singletone.NewEventsList.Find(e => e.ID == "Mothers_CAP").SCR[0].param_int_save = offer;
+        T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
+        Act("wait 60");
+        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+    }
+
+    // In the trade window, a category of the hold, the market or the storage opens that side in the hold window.
+    void OpenHold(string side)
+    {
+        Act("click NEW_UI_aditional/Trum_managment_new/" + side);
+        Act("wait 2");
+    }
+
+    void Select(string id)
+    {
+        Transform item = UI_Hold.singletne.ItemList.transform.Cast<Transform>()
+            .First(t => t.gameObject.activeSelf && t.GetComponent<Hold_Item>().t_curr != null && t.GetComponent<Hold_Item>().t_curr._ID == id);
+        Act("click " + Hold + "ItemList/" + item.name);
+    }
+
+    static string[] Listed()
+    {
+        return UI_Hold.singletne.ItemList.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .Select(t => t.GetComponent<Hold_Item>().t_curr._ID).ToArray();
+    }
+
+    static int Count(Tovar item, int where = 0) { return Profile.GetTowarCountUNIVERSAL(item._SysIndex, where); }
+
+    static Tovar Item(string id) { return ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == id); }
+
+    // The message box's text, and whether it is the text of that key.
+    static bool Says(string key)
+    {
+        return H_Message.singletone.MsgWin.activeSelf && H_Message.singletone.MessageText.text == H_Localization.GetTextLang(key);
+    }
+
+    [Fact]
+    public void CataloguesOfGoodsLootAndEnemyShipsLoadAtStart()
+    {
+        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
+
+        Assert.Equal(357, ConfigPanel.Singleton.TowarListLoad.Tovars.Count);
+        Assert.Equal("Medicine", TowarListLoad.TEAM_rank_Wund1._Price_TOW[0]._ID);
+        Loot pirates = T_Core.MySelf.TowarLootLoad.LootList.Single(l => l.ID == "loot_pirate_small");
+        Assert.Contains(ShipListLoader.SingletoneEnemy.ShipParams, s => s.ShipLoot == pirates);
+        Assert.Contains(ShipListLoader.SingletoneEnemy.ShipParams, s => s.ID == "Titanic");
+    }
+
+    [Fact]
+    public void HoldWindowListsACategoryAndShowsTheChosenItemBy1And50()
+    {
+        InTown();
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("Hold0");
+        Act("click " + Hold + "Goods");
+        Assert.Equal(new[] { "Map_fragment", "Rum", "Medicine" }, Listed());
+
+        Act("click " + Hold + "All");
+        Select("AmmoB01");
+        Assert.Equal("Round shot", UI_Hold.singletne.ItemName.text);
+        Assert.Equal("500", UI_Hold.singletne.ItemAmountParam.text);
+        Assert.EndsWith(" 1", UI_Hold.singletne.SellOneTitle.text);
+        Act("click " + Hold + "SellWindow/AmountCenterBTN");
+        Assert.EndsWith(" 10", UI_Hold.singletne.SellOneTitle.text);
+        Act("click " + Hold + "SellWindow/AmountRightBTN");
+        Assert.EndsWith(" 50", UI_Hold.singletne.SellOneTitle.text);
+        Assert.Equal("+" + 50 * Item("AmmoB01")._Price_SELL.Get(), UI_Hold.singletne.SellOneTXT.text);
+    }
+
+    [Fact]
+    public void MarketSellsByTheTownsOfferWarnsOfOverloadAndOfMissingPiastres()
+    {
+        InTown(120);
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("Market/Market0");
+        Select("Sugar");
+        Act("click " + Hold + "SellWindow/AmountCenterBTN");
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+
+        Assert.Equal(700 - 300, Profile.piastresAmount.Get());
+        Assert.Equal(10, Count(Item("Sugar")));
+        Assert.Equal(3050 + 1000, ConfigPanel.__Mass);
+
+        Act("click " + Hold + "SellWindow/AmountRightBTN");
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Assert.True(Says("warn_buy_overload"));
+        Act("click " + MessageYes);
+        Assert.True(Says("no_gold"));
+        Assert.Equal(10, Count(Item("Sugar")));
+    }
+
+    [Fact]
+    public void HoldSellsInTownAndThrowsOverboardAtSea()
+    {
+        InTown();
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("Hold0");
+        Select("Rum");
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Assert.Equal(710, Profile.piastresAmount.Get());
+        Assert.Equal(4, Count(TowarListLoad.Rum));
+
+        Act("click " + Hold + "Close");
+        T_Core.MyShip.transform.position += new Vector3(20f, 0f, 0f);
+        Act("wait 60");
+        Assert.False(Events.InTown);
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("Hold0");
+        Select("Rum");
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Assert.Equal(710, Profile.piastresAmount.Get());
+        Assert.Equal(3, Count(TowarListLoad.Rum));
+    }
+
+    [Fact]
+    public void GoodsMoveFromTheHoldToTheTownsStorageAndBack()
+    {
+        InTown();
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("Hold0");
+        Select("Medicine");
+        Act("click " + Hold + "SellWindow/AmountCenterBTN");
+        Act("click " + Hold + "SellWindow/SellTenPanel/SellTenBTN");
+        Assert.Equal(0, Count(Item("Medicine")));
+        Assert.Equal(10, Count(Item("Medicine"), Events.InTown_SAVEINDEX));
+
+        Act("click " + Hold + "Close");
+        OpenHold("Storage/Storage0");
+        Select("Medicine");
+        Act("click " + Hold + "SellWindow/SellTenPanel/SellTenBTN");
+        Assert.Equal(1, Count(Item("Medicine")));
+        Assert.Equal(9, Count(Item("Medicine"), Events.InTown_SAVEINDEX));
+    }
+
+    [Fact]
+    public void SailsComeOffAndGoBackOnAPerkSlotIsBoughtAndDecorIsLocked()
+    {
+        InTown();
+        Act("click NEW_UI_aditional/UI_conf/Equipment");
+        int speed = ConfigPanel.__Speed;
+        Act("click NEW_UI_aditional/UI_conf_equip/Parus_0");
+        Act("click NEW_UI_aditional/FF_PANEL/FF_Unequip");
+        Assert.Equal(-1, Profile.allSlotsEqIndx[0].Get());
+        Assert.True(ConfigPanel.__Speed < speed);
+        Act("click NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)");
+        Act("click NEW_UI_aditional/FF_PANEL/FF_Equip");
+        Assert.Equal(Item("Sails01")._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[0]].Get());
+        Assert.Equal(speed, ConfigPanel.__Speed);
+
+        EquipSlot_new perk = ConfigPanel.Singleton.AllSlots_New[1];
+        perk.BuyedPerkSlot = false;
+        Profile.ChangePiastres(AdvCnfg.OpenSlotPrc1);
+        Act("click NEW_UI_aditional/UI_conf_equip/Parus_1");
+        Act("click " + MessageYes);
+        Assert.True(perk.BuyedPerkSlot);
+        Assert.Equal(700, Profile.piastresAmount.Get());
+
+        T_Core.MyShip.LockSetDecor = true;
+        Act("click ConfigPanel/BackBtn/BackBtn0");
+        Act("click NEW_UI_aditional/UI_conf/Decor");
+        Act("click NEW_UI_aditional/UI_conf_decor/Herb_42");
+        Assert.True(Says("grim_reaper_lock_decor"));
+    }
+
+    [Fact]
+    public void ShipyardRepairsTheShareOnTheSliderForItsPrice()
+    {
+        InTown();
+        T_Core.MyShip.case_HP.Set(300);
+        T_Core.MyShip.parus_HP.Set(230);
+        Act("click NEW_UI_aditional/UI_conf/Crew");
+        Act("set NEW_UI_aditional/UI_RepairServ/Services_Repair/RepairVal 50");
+        // (300 missing hull + 200 missing sails) x 0.5 piastres x difficulty 1 x 50%
+        Assert.Equal("125", Services_Repair.singletone.Pricing_Piastr.text);
+
+        Act("click NEW_UI_aditional/UI_RepairServ/Services_Repair/Repair");
+
+        Assert.Equal(575, Profile.piastresAmount.Get());
+        Assert.Equal(450, T_Core.MyShip.case_HP.Get());
+        Assert.Equal(330, T_Core.MyShip.parus_HP.Get());
+    }
+
+    [Fact]
+    public void CrewMovesBetweenDecksIsHealedHiredAndTakenBackUntilTheShipIsFull()
+    {
+        InTown();
+        Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_Wund1._SysIndex, 1, 0, false, false);
+        Profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, 1, Events.InTown_SAVEINDEX, false, true);
+        Act("click NEW_UI_aditional/UI_conf/Crew");
+
+        Act("click " + Team + "Boarding1_next");
+        Assert.Equal(0, Count(TowarListLoad.TEAM_rank_A1));
+        Assert.Equal(2, Count(TowarListLoad.TEAM_rank_P1));
+        Act("click " + Team + "HealButton");
+        Assert.Equal(0, Count(TowarListLoad.TEAM_rank_Wund1));
+        Assert.Equal(9, Count(Item("Medicine")));
+        Act("click " + Team + "TabernBG/hire_salag");
+        Act("click " + Team + "team_rest1/Back");
+        Assert.Equal(2, Count(TowarListLoad.TEAM_rank_A2));
+        Assert.Equal(0, Count(TowarListLoad.TEAM_rank_P2, Events.InTown_SAVEINDEX));
+
+        Act("click " + Team + "TabernBG/hire_salag");
+        Assert.Equal(ConfigPanel.__TeamMAX, Team_managment_new.cnt_summ);
+        Act("click " + Team + "TabernBG/hire_salag");
+        Assert.True(Says("full_team"));
+        Assert.Equal(700 - 2 * TowarListLoad.TEAM_rank_C1._Price.Get(), Profile.piastresAmount.Get());
+    }
+
+    [Fact]
+    public void BooksWrittenFromExperienceLearnSkillsThatLockTheirPairAndAResetGivesThemBack()
+    {
+        AtSea();
+        Profile.ChangeXpPoints(150);
+        Act("click NEW_UI_aditional/UI_conf/Captain");
+        for (int i = 0; i < 3; i++)
+        {
+            Act("click " + Skill + "BookPanel/WriteBook");
+            Act("click " + MessageYes);
+        }
+        Assert.Equal(3, Count(TowarListLoad.Skill_pointTowar));
+        int speed = ConfigPanel.__Speed;
+
+        Act("click " + Skill + "ButtonsPos9");
+        for (int i = 0; i < 3; i++) Act("click " + Skill + "LearnBtn");
+        Assert.Equal(3, (int)Profile.skills.sailsSpeed);
+        Assert.Equal(speed + 3, ConfigPanel.__Speed);
+        Assert.True(Skills.Instance.ButtonsLOCK[8].activeSelf);
+
+        Act("click " + Skill + "ResetBtn");
+        Act("click " + MessageYes);
+        Assert.Equal(0, (int)Profile.skills.sailsSpeed);
+        Assert.Equal(1, Count(TowarListLoad.Skill_pointTowar));
+        Assert.Equal(speed, ConfigPanel.__Speed);
+        Assert.False(Skills.Instance.ButtonsLOCK[8].activeSelf);
+    }
+
+    [Fact]
+    public void PremiumShopShowsItsBundlesAndGrantsNothingTheStoreLeavesUnpaid()
+    {
+        AtSea();
+        Act("click ConfigPanel/MoneyPlusIcon");
+        BundleWindow[] bundles = Object.FindObjectsOfType<BundleWindow>();
+        Assert.Equal(new[] { "piastres_chest", Purchaser.MobileDLC1SaveId }, bundles.Select(b => b.Info.Id).ToArray());
+
+        Services.Billing.Requests.Clear();
+        Act("click NEW_UI_aditional/ShopDialogNew/container/" + bundles[0].name + "/buy_button");
+
+        Assert.Equal(new[] { "piastres_chest" }, Services.Billing.Requests);
+        Assert.Equal(700, Profile.piastresAmount.Get());
+        Assert.False(Profile.purchases.wasGoldPurchased);
+    }
+}
