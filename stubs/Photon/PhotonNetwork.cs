@@ -19,6 +19,9 @@ public static class PhotonNetwork
 
     public static ServerSettings PhotonServerSettings = new ServerSettings();
 
+    // Not Photon: while set, every connect fails as with no network (OnFailedToConnectToPhoton).
+    public static bool ServerUnreachable;
+
     static ClientState state = ClientState.Disconnected;
     static string appVersion;
     static CloudRegionCode region = CloudRegionCode.none;
@@ -51,6 +54,12 @@ public static class PhotonNetwork
         state = ClientState.Connecting;
         Answer(() =>
         {
+            if (ServerUnreachable)
+            {
+                state = ClientState.Disconnected;
+                SendMonoMessage("OnFailedToConnectToPhoton", DisconnectCause.ExceptionOnConnect);
+                return;
+            }
             SendMonoMessage("OnConnectedToPhoton");
             Answer(() =>
             {

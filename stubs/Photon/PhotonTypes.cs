@@ -28,3 +28,6 @@ namespace ExitGames.Client.Photon
 {
     public enum ConnectionProtocol { Udp, Tcp }
 }
+
+// Why a connection failed or ended (PUN's DisconnectCause, the values the stand-in gives).
+public enum DisconnectCause { ExceptionOnConnect = 1023 }

@@ -63,6 +63,7 @@ namespace UnityEngine
             Input.ResetAll();
             SceneManager.ResetScenes();
             Resources.ResetLoaded();
+            RemoteSettings.Reset();
         }
 
         // ---- registry ----
