@@ -18,7 +18,7 @@ namespace Host
         {
             Explore explore = scene["Explore"].GetComponent<Explore>();
             T_Core core = scene["T_Core"].GetComponent<T_Core>();
-            foreach (GameObject ship in core.AllShipTypeList) LandShipDeck(ship.GetComponent<Ship>());
+            for (int i = 0; i < core.AllShipTypeList.Length; i++) LandShipDeck(core.AllShipTypeList[i].GetComponent<Ship>(), i + 1);
             LandSounds(explore);
             LandSounds(core);
             core.BoardingShoot = LandClips(3);
@@ -43,14 +43,19 @@ namespace Host
                 part.transform.SetParent(explore.PersWoman.transform, false);
             explore.MySwordDamageGroup.AddComponent<SwordDamage>();
             explore.WOM_MySwordDamageGroup.AddComponent<SwordDamage>();
+            // the land camera (H_camera.ChangeCamera("CameraEXPLORE")): a rig just behind the captain, turning with him;
+            // its stereo eyes are cameras of its own
             GameObject camera = Kid(explore.gameObject, "CameraEXPLORE");
             camera.SetActive(false);
             explore.ExplorCamera = camera.AddComponent<Camera>().gameObject.AddComponent<H_camera>();
+            explore.ExplorCamera.FirstEyeCamera = Kid(camera, "FirstEye").AddComponent<Camera>();
+            explore.ExplorCamera.SecondEyeCamera = Kid(camera, "SecondEye").AddComponent<Camera>();
             SceneFiller.Fill(new[] { camera }, arrayLengths);
             explore.ExplorCamera.Pan_As_Align_To_Object = explore.Personague;
             explore.ExplorCamera.Rot_As_Fallow_object = explore.Personague;
             explore.ExplorCamera.Rot_As_Fallow_Active = true;
             explore.ExplorCamera.Zoom_min = 0f;
+            explore.ExplorCamera.Zoom = 0.2f;
             explore.UI_HP.maxValue = 100f;
             explore.UI_HP.value = 100f;
 
@@ -84,6 +89,8 @@ namespace Host
             explore.ExitToShipFromFreeLanding.SetActive(false);
             explore.UI_PistolSelectPrefab = LandPistolTile();
             explore.PistolsData = new[] { LandPistol("Pistol01", 15, 5, 1), LandPistol("Pistol02", 22, 5, 2), LandPistol("Pistol03", 30, 4, 2), LandPistol("Pistol04", 40, 4, 3) };
+            switchPers.SetActive(false);
+            explore.UI_PistolsPanel.gameObject.SetActive(false);
             land.SetActive(false);
 
             // the crews: [1] captain, [2-3] officers, [4-5] first mates, [6-7] boatswains, [8-9] sailors, [10] the enemy captain
@@ -142,8 +149,11 @@ namespace Host
         // A ship's deck for the boarding: the outline the walls are built from (in a frame turned to face the other
         // ship, which lies to the left of the boarding strip), the boarding strip, the crew's places, the gun ports
         // its volleys on land leave from, the captain's place and the wheel.
-        static void LandShipDeck(Ship ship)
+        static void LandShipDeck(Ship ship, int caseIndex)
         {
+            // a hull floats this high while boarded (Explore.GetShipHeight); the deck is 0.2293 up
+            float[] boardingHeight = { 0f, 0.1905f, 0.19f, 0.1855f, 0.1491f, 0.1514f, 0.0908f, 0.088f, 0.0196f, 0.19f, 0.1168f, 0.1939f, 0.1918f, 0.1867f };
+            float deckY = 0.2293f - (caseIndex < boardingHeight.Length ? boardingHeight[caseIndex] : 0.19f);
             GameObject deckFrame = Kid(ship.gameObject, "Deck");
             deckFrame.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
             PolygonCollider deck = deckFrame.AddComponent<PolygonCollider>();
@@ -154,12 +164,12 @@ namespace Host
             ship.BoardingSizer.localPosition = new Vector3(-0.15f, 0f, 0f);
             while (ship.CrewSpounPoints.childCount < 6) Kid(ship.CrewSpounPoints.gameObject, "Crew" + ship.CrewSpounPoints.childCount);
             for (int i = 0; i < 6; i++)
-                ship.CrewSpounPoints.GetChild(i).localPosition = new Vector3(i % 2 == 0 ? -0.06f : 0.06f, 0.23f, -0.3f + 0.2f * (i / 2));
+                ship.CrewSpounPoints.GetChild(i).localPosition = new Vector3(i % 2 == 0 ? -0.06f : 0.06f, deckY, -0.3f + 0.2f * (i / 2));
             for (int i = 0; i < 4; i++)
                 Kid(ship.MyShootPoints.gameObject, "Port" + i).transform.localPosition = new Vector3(i % 2 == 0 ? -0.1f : 0.1f, 0.2f, i < 2 ? -0.2f : 0.2f);
             ship.MyShootPointCount = ship.MyShootPoints.childCount;
-            ship.FirstPersonCampos.localPosition = new Vector3(0f, 0.23f, 0.1f);
-            ship.Wheel.localPosition = new Vector3(0f, 0.25f, -0.4f);
+            ship.FirstPersonCampos.localPosition = new Vector3(0f, deckY, 0.1f);
+            ship.Wheel.localPosition = new Vector3(0f, deckY, -0.4f);
         }
 
         // A crewman or skeleton of the fights on land and on deck.

@@ -366,6 +366,6 @@ public class MapJobsTests
         Assert.False(Explore.ExploreMode);
         string[] progress = File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save"));
         Assert.Equal(details.AllIslLocationComplex.Length * 5, progress.Length);
-        Assert.Equal(new[] { "False", "False", "0", "0", "0" }, progress.Take(5));
+        Assert.Equal(new[] { "True", "False", "0", "0", "0" }, progress.Take(5)); // the camp beside the landing was seen
     }
 }
