@@ -8,11 +8,6 @@ using Xunit;
 // The fog over the world map: sailing opens it, the map save (SaveLoadUtils, nw_save1<map>.save) keeps it per map.
 public class FogOfWarTests
 {
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) Engine.Frame();
-    }
-
     // One stretch of sailing as NewControlling.ProcessSeaMovement records it: the ship's point on the map, then the fog.
     static void SailTo(Vector3 position)
     {
@@ -26,12 +21,7 @@ public class FogOfWarTests
     [Fact]
     public void SailingOpensTheFogAndTheMapSaveKeepsItForItsMap()
     {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        SavesManager.Profile.tutorialAsked = true;
-        UserActions.Set(H_profile.singletone.PlayerName.gameObject, "Tester"); // a new captain names himself
-        UserActions.Click(H_Menu.singletone.Profile.transform.Find("Ok_btn").gameObject);
-        UserActions.Click(H_Menu.singletone.Play_btn);
-        Frames(100);
+        SeaBattleTests.Play();
         FogOfWarSystem fog = FogOfWarSystem.Instance;
         Assert.Equal(0f, fog.CalculateOpennedPercentage());
 

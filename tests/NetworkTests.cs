@@ -13,17 +13,13 @@ public class NetworkTests
         return H_Network.singletone;
     }
 
-    static void Frames(int n)
-    {
-        for (int i = 0; i < n; i++) Engine.Frame();
-    }
 
     // Photon's rooms and connection outlive Engine.Reset(); H_Network reconnects while a connection is asked for.
     static void Disconnect(H_Network network)
     {
         network.LeaveRoom();
         PhotonNetwork.Disconnect();
-        Frames(3);
+        SeaBattleTests.Frames(3);
     }
 
     [Fact]
@@ -34,13 +30,13 @@ public class NetworkTests
         {
             network.ShowJoinMenu();
             network.JoinOrCreate();
-            Frames(10);
+            SeaBattleTests.Frames(10);
             Assert.False(PhotonNetwork.connected || PhotonNetwork.connecting);
             Assert.False(network.LOADING.activeSelf);
 
             UserActions.Set(network.RoomName.gameObject, "Harbour");
             network.JoinOrCreate();
-            Frames(10);
+            SeaBattleTests.Frames(10);
 
             Assert.True(H_Network.InRoom);
             Assert.Equal("Harbour", PhotonNetwork.room.Name);
@@ -52,7 +48,7 @@ public class NetworkTests
             Assert.True(PhotonNetwork.room.IsVisible);
 
             network.LeaveRoom();
-            Frames(5);
+            SeaBattleTests.Frames(5);
             Assert.False(H_Network.InRoom);
             Assert.Null(PhotonNetwork.room);
             Assert.False(network.StatusText.activeSelf);
@@ -68,7 +64,7 @@ public class NetworkTests
         try
         {
             network.BTN_JoinRandomGme();
-            Frames(10);
+            SeaBattleTests.Frames(10);
 
             Assert.True(H_Network.InRoom);
             Assert.True(PhotonNetwork.room.IsVisible);
@@ -88,14 +84,14 @@ public class NetworkTests
         try
         {
             network.BTN_JoinRandomGme();
-            Frames(10);
+            SeaBattleTests.Frames(10);
             network.LeaveRoom();
-            Frames(5);
+            SeaBattleTests.Frames(5);
             network.BTN_JoinRandomGme();
-            Frames(10);
+            SeaBattleTests.Frames(10);
             Assert.True(H_Network.InRoom);
 
-            Frames(1600);
+            SeaBattleTests.Frames(1600);
             Assert.True(H_Network.InRoom);
             Assert.True(PhotonNetwork.connected);
         }

@@ -8,12 +8,13 @@ using Xunit;
 // The sea rules: ships spawned by T_Core as the event spawner puts them, the player's broadside, armour, reload, sinking.
 public class SeaBattleTests
 {
-    static void Frames(int n)
+    internal static void Frames(int n)
     {
         for (int i = 0; i < n; i++) Engine.Frame();
     }
 
-    static void Play()
+    // A signed-in captain with a name, past the tutorial question, on the world map after Play.
+    internal static void Play()
     {
         Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
         SavesManager.Profile.tutorialAsked = true;
