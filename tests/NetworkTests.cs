@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,6 +95,49 @@ public class NetworkTests
             SeaBattleTests.Frames(1600);
             Assert.True(H_Network.InRoom);
             Assert.True(PhotonNetwork.connected);
+        }
+        finally { Disconnect(network); }
+    }
+
+    // The tournament, from the multiplayer list at sea: behind the black screen the game is saved, the quests' markers
+    // hide, the totems' blessings go and the client reconnects into a tournament room; the spectator's ship leaves the
+    // sea; leaving the tournament loads the saved game back.
+    [Fact]
+    public void TournamentSavesHidesTheQuestsReconnectsAndLeavingLoadsTheSavedGame()
+    {
+        H_Network network = OpenGame();
+        Player player = new Player(TextWriter.Null);
+        SavesManager.Profile.tutorialAsked = true;
+        H_Menu.singletone.MM_Play();
+        foreach (string action in new[] { "wait 100", "click NEW_UI_aditional/UI_SwitchToWorld", "wait 100",
+            "click H_Network/MAIN_button", "click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn", "wait 10" })
+            player.Act(action);
+        try
+        {
+            Room room = PhotonNetwork.room;
+            GameObject fight = Events.Singletone.NewEventsList.Where(e => e.ENABLE.Get() == 1).SelectMany(e => e.SCR.Skip(e.EXE.Get()))
+                .First(c => c.type == AWE_global.CommandTypes.Fight && c.visualComponent != null && c.visualComponent.activeSelf).visualComponent;
+            SavesManager.Profile.totemBuffs[2] = 3;
+            int money = SavesManager.Profile.piastresAmount.Get();
+
+            player.Act("click H_Network/MAIN_List/Tournament_btn");
+            player.Act("wait 200");
+            Assert.True(H_Network.TournamentMode && network.Tournament_V.activeSelf);
+            Assert.False(fight.activeSelf);
+            Assert.Equal(0, SavesManager.Profile.totemBuffs[2].Get());
+            Assert.True(H_Network.InRoom);
+            Assert.NotSame(room, PhotonNetwork.room);
+
+            SavesManager.Profile.ChangePiastres(500);
+            player.Act("click H_Network/MAIN_List/ON_SpactatorBTN");
+            Assert.False(T_Core.MyShip.gameObject.activeSelf);
+
+            player.Act("click H_Network/MAIN_List/Tournament_btn");
+            player.Act("wait 200");
+            Assert.False(H_Network.TournamentMode || network.Tournament_V.activeSelf);
+            Assert.True(T_Core.MyShip.gameObject.activeSelf);
+            Assert.Equal(money, SavesManager.Profile.piastresAmount.Get());
+            Assert.Equal(3, SavesManager.Profile.totemBuffs[2].Get());
         }
         finally { Disconnect(network); }
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
@@ -25,6 +26,38 @@ public class ServicesTests
         ConfigPanel.Singleton.Call_BACK_All();
     }
 
+    // At sea and in a random room.
+    H_Network InARoomAtSea()
+    {
+        AtSea();
+        H_Network.singletone.BTN_JoinRandomGme();
+        Act("wait 10");
+        Assert.True(H_Network.InRoom);
+        return H_Network.singletone;
+    }
+
+    // Another player, Bob: what his game sends reaches this one through the server.
+    const int Bob = 777;
+
+    static void BobSends(string rpc, params object[] args)
+    {
+        PhotonNetwork.DeliverFromServer(H_Network.singletone.GetComponent<PhotonView>(), rpc, args);
+    }
+
+    static Vector3 OffUs(float metres)
+    {
+        return T_Core.MyShip.transform.position + NewGlobalMap.OFFSET + new Vector3(metres, 0f, 0f);
+    }
+
+    // his ship as his game sends it each second (H_Network.Shp), then its HP, place and artefacts (ShpHPcrd)
+    static Ship BobsShip(int hull, int artefact)
+    {
+        int map = SavesManager.Profile.map.currentMapNumber;
+        BobSends("Shp", 0, Bob, OffUs(20f), 90f, false, map, 0f, false, 0f, false, 1, 2, 0, 0, 500, 300, 40, 5, 5, 5, 0, 0, 0, 0, 0, "Bob", false);
+        BobSends("ShpHPcrd", Bob, false, 0, OffUs(25f), 45f, false, map, hull, 100, 20, 2f, artefact, 0, 0, 0, true);
+        return Ship.ShipsArray.First(s => s.UniqueID == Bob);
+    }
+
     static T Field<T>(object owner, string name)
     {
         return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
@@ -43,6 +76,20 @@ public class ServicesTests
         RemoteSettings.SetRemoteValue("halloweenIsActive", true);
         TownDetector.SysEnterTown(Events.Town_Event, Events.Town_EXE);
         Assert.Contains(Events.InTown_sale_list, t => t._ID == "HalloweenHerb1");
+    }
+
+    // An exception the game logs ends it (the handler is armed as H_Core wakes), unless the crash is switched off.
+    [Fact]
+    public void LoggedExceptionEndsTheGameUnlessTheCrashIsSwitchedOff()
+    {
+        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
+        ExceptionsHandler.DisableCrashOnException();
+        Debug.LogException(new System.InvalidOperationException("test"));
+        Assert.False(Engine.QuitRequested);
+
+        ExceptionsHandler.RestoreCrashOnException();
+        Debug.LogException(new System.InvalidOperationException("test"));
+        Assert.True(Engine.QuitRequested);
     }
 
     // The ad-timer prefab NEW_UI_aditional carries (nothing in the game places it yet): its countdown text shows its
@@ -164,6 +211,77 @@ public class ServicesTests
             PhotonNetwork.SentRpcs.Clear();
             H_Network.SendRain();
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "Rain" && (bool)r.parameters[0]);
+        }
+        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
+    }
+
+    // Bob's ship comes in with his name over it, in the players' list and on the world map, and follows the HP and
+    // place he sends; his chat line and his meeting the developer arrive too; and this game's own ship goes out.
+    [Fact]
+    public void AnotherPlayersShipArrivesNamedFollowsWhatHeSendsAndOursGoesOut()
+    {
+        H_Network network = InARoomAtSea();
+        try
+        {
+            Ship bob = BobsShip(123, 0);
+            Assert.Equal("Bob", bob.MyMarkerLabel.text);
+            Assert.False(bob.is_AI);
+            Assert.Contains("Bob", network.players_name.text);
+            Assert.EndsWith("Bob", Ship.MapShipsArray.Select(m => m.GetComponent<MapShip>()).Single(m => m.UniquieID == Bob).PlayerName.text);
+            Assert.Equal(123, bob.case_HP.Get());
+            Assert.Equal(OffUs(25f).x - NewGlobalMap.OFFSET.x, bob.MustBeHere.x, 3);
+            BobSends("ShpHPfromClient", Bob, 50, 10, false);
+            Assert.Equal(10, bob.team_HP.Get());
+
+            BobSends("NewChat", "<color=#00BFFFFF>[Bob]</color> <localization>network_player_left_game</localization>");
+            Assert.EndsWith("[Bob]</color> left the game", network.NewChatText.text);
+            BobSends("DevMeterMeet", "Bob");
+            Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.MeetDev));
+
+            PhotonNetwork.SentRpcs.Clear();
+            Act("wait 5");
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "Shp" && (int)r.parameters[1] == T_Core.MyShip.UniqueID
+                && (string)r.parameters[25] == H_profile.SENDPlayerName);
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "ShpHPcrd" && (int)r.parameters[0] == T_Core.MyShip.UniqueID);
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "DevMeterMeet");
+        }
+        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
+    }
+
+    // Bob's broadside and his poison artefact reach this ship; the colossus he meets strikes here too and starts the
+    // fight; a kill he makes while we fight gives half its XP, and ours is sent to him.
+    [Fact]
+    public void AnotherPlayersVolleyArtefactColossusAndKillReachThisGame()
+    {
+        H_Network network = InARoomAtSea();
+        try
+        {
+            Ship bob = BobsShip(500, 12);
+            Ship me = T_Core.MyShip;
+            int hull = me.case_HP.Get();
+            int ball = ConfigPanel.Singleton.TowarListLoad.Tovars.First(t => t._Type == AWE_global.SlotType.Canonballs)._SysIndex;
+            BobSends("ShootL", Bob, me.UniqueID, ball, 0, 100f, 3);
+            Act("wait 200");
+            Assert.True(me.case_HP.Get() < hull);
+
+            BobSends("Artef_USE", Bob, 0, 1f, 50777, me.UniqueID, 50777);
+            Assert.True(me.PoisonTimer > 0f);
+
+            BobSends("Collosus", OffUs(10f), 3);
+            Assert.Equal(2, ColossusAttack.AttackCount);
+            Act("wait 5");
+            Assert.True(NEW_UI_aditional.singletne.UI_fight.activeSelf);
+
+            int xp = SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.XP_pointTowar._SysIndex, 0);
+            BobSends("giveXP", 40, Bob);
+            Assert.Equal(xp + 20, SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.XP_pointTowar._SysIndex, 0));
+
+            // and a kill of ours goes out to the others
+            ShipParams brig = ShipListLoader.SingletoneEnemy.ShipParams.Find(p => p.ID == "Бриг_2");
+            Ship enemy = T_Core.MySelf.InitShipAsPlayer(brig, 0, 2, me.transform.position.x + 60f, me.transform.position.z, 0f, false, true, 0f, false);
+            PhotonNetwork.SentRpcs.Clear();
+            enemy.DamageShip(enemy.case_HP.Get() + brig.Base_DefCase, 0, 0, 0f, false, true);
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "giveXP" && (int)r.parameters[1] == me.UniqueID);
         }
         finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
     }

@@ -1192,7 +1192,8 @@ public partial class Ship : MonoBehaviour
 		int kind = t._UnvrsalSysIndex;
 		bool attack = kind == 4 || kind == 5 || kind == 6 || kind == 8 || kind == 10 || kind == 11 || kind == 12 || kind == 13;
 		Ship target = (kind == 4 || kind == 13) ? OctTarget : (kind == 8 ? FlameTarget : LotTarget);
-		if (attack && (!EnemyInView || target == null || target.DEFEATED))
+		// врага в поле зрения проверяет тот, кто применяет: у артефакта другого игрока (H_Network.Artef_USE) он уже проверен
+		if (attack && ((Manual && !EnemyInView) || target == null || target.DEFEATED))
 			return;
 
 		if (Manual)

@@ -36,6 +36,9 @@ namespace UnityEngine
             if (type == LogType.Exception) Console.WriteLine("  " + (Environment.GetEnvironmentVariable("FULLSTACK") != null ? stackTrace : stackTrace.Split('\n')[0].Trim()));
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
+
+        // A new play starts with no listener on the log.
+        internal static void ResetLog() { logMessageReceived = null; }
     }
 
     public static class Debug

@@ -64,6 +64,7 @@ namespace UnityEngine
             SceneManager.ResetScenes();
             Resources.ResetLoaded();
             RemoteSettings.Reset();
+            Application.ResetLog();
         }
 
         // ---- registry ----

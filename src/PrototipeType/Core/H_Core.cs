@@ -299,6 +299,7 @@ public class H_Core : MonoBehaviour
         void Awake()
 	    {
             UnityRemoteSettings.CheckInited();
+            ExceptionsHandler.Init();
 
             Singletoon = this;
 
