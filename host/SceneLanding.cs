@@ -137,6 +137,27 @@ namespace Host
                 LandFighter(new[] { explore.CrewPrefab[1] }, 9, 4, 200f, 60, 2, true),
             };
 
+            // the DLC islands (map 3): a flat ground that Explore.SetZcoordTerra (terrain height - 15.70 - 0.19929) puts at
+            // the height 0 the islands' places stand at, above the water line it keeps the captain out of; their camps
+            // (three islands, two camps each) hold a prisoner's cage, a totem and a camp fire
+            float shore = (15.70f + 0.19929f) / 40f;
+            foreach (Island island in scene["MapLoader"].GetComponent<MapLoader>().DLCMapController.GetComponentsInChildren<Island>(true))
+            {
+                TerrainData ground = new TerrainData { heightmapResolution = 2, size = new Vector3(1000f, 40f, 1000f) };
+                ground.SetHeights(0, 0, new[,] { { shore, shore }, { shore, shore } });
+                ((GameObject)Resources.Load("DLCIslands/" + island.GetResourceID(), typeof(GameObject))).GetComponent<TerrianIniter>().terrain.terrainData = ground;
+            }
+            for (int k = 0; k < 3; k++)
+                for (int c = 0; c < 2; c++)
+                    SceneManager.Register("DLC_Camp_" + k + "_" + c, LandCamp);
+            // the HUD's icons of the totems' powers (up to six), each with its time left
+            ConfigPanel config = scene["ConfigPanel"].GetComponent<ConfigPanel>();
+            config.TotBufsBtns = Enumerable.Range(0, 6).Select(i => LandOff(config.gameObject, "TotBuf" + i).AddComponent<Image>()).ToArray();
+            config.TotBufsTimers = config.TotBufsBtns.Select(icon => Kid(icon.gameObject, "Timer").AddComponent<Image>()).ToArray();
+            // the DLC minimap's marks of the places seen (the quest mark is child 3) and visited (child 2)
+            explore.MMap_loca = Enumerable.Range(0, 12).Select(i => LandMark(explore.MiniMapDLC, "Place" + i, 4)).ToArray();
+            explore.MMap_vis = Enumerable.Range(0, 12).Select(i => LandMark(explore.MiniMapDLC, "Visited" + i, 3)).ToArray();
+
             // the boarding result: repair, crew or the trophy ship
             NewControlling controlling = scene["NewControlling"].GetComponent<NewControlling>();
             GameObject result = controlling.BoardingResult;
@@ -250,12 +271,12 @@ namespace Host
             for (int trail = 0; trail < 5; trail++)
             {
                 float x = -0.8f + 0.4f * trail;
-                GameObject barrel = LandAt(data.LevelTYPE[2], "BOCHKA", x, 1.25f);
+                GameObject barrel = LandAt(data.LevelTYPE[2], "BOCHKA", x, 2.45f);
                 barrel.AddComponent<Rigidbody>();
                 barrel.AddComponent<BoxCollider>().size = Vector3.one * 0.03f;
                 for (int piece = 0; piece < 4; piece++)
                 {
-                    GameObject powder = LandAt(data.LevelTYPE[2], "Powder" + trail, x, 1.3f + 0.05f * piece);
+                    GameObject powder = LandAt(data.LevelTYPE[2], "Powder" + trail, x, 2.5f + 0.05f * piece);
                     Kid(powder, "Fire").AddComponent<ParticleSystem>().gameObject.SetActive(false);
                     FireTrail fire = powder.AddComponent<FireTrail>();
                     fire.Trail = piece > 0;
@@ -290,6 +311,55 @@ namespace Host
             store.playerSpawnPoint = LandAt(root, "PlayerSpawn", 0f, 0.9f).transform;
             store.enemySpawnPoints = new List<Transform> { LandAt(root, "Gate0", -0.4f, 1.8f).transform, LandAt(root, "Gate1", 0.4f, 1.8f).transform };
             root.SetActive(true);
+        }
+
+        // A camp of the DLC islands (IslLocation loads it as the captain comes near and places it): the camp fire where
+        // the captain heals and may go back to the ship, a cage with a prisoner to free, a totem that calls up the dead
+        // while the captain stands at it (its bar over it), its pieces and lights; no guards.
+        static void LandCamp()
+        {
+            GameObject root = new GameObject("Camp");
+            CampData camp = root.AddComponent<CampData>();
+            camp.AllChests = new ChestOpening[0];
+            camp.AllEnemies = Kid(root, "Enemies").AddComponent<PointsList>();
+            LandSet(camp.AllEnemies, "points", new Vector3[0]);
+            camp.bigPart = Kid(root, "Big").transform;
+            camp.smallPart = Kid(root, "Small").transform;
+            Kid(camp.smallPart.gameObject, "FireCamp").AddComponent<HealHero>();
+
+            GameObject cage = Kid(camp.bigPart.gameObject, "Cage");
+            cage.transform.localPosition = new Vector3(0.3f, 0f, 0f);
+            CageOpening opening = cage.AddComponent<CageOpening>();
+            opening.OpenArea = Kid(cage, "OpenArea").transform;
+            opening.OpenArea.localPosition = new Vector3(0f, 0f, -0.04f);
+            H_AnimRotation door = Kid(cage, "Door").AddComponent<H_AnimRotation>();
+            door.enabled = false;
+            LandSet(opening, "OpenAnim", door);
+            opening.HumInCage = Kid(cage, "Prisoner").AddComponent<Animator>();
+            camp.AllCages = new[] { opening };
+
+            GameObject place = Kid(camp.bigPart.gameObject, "Totem");
+            place.transform.localPosition = new Vector3(-0.3f, 0f, 0f);
+            DLC_totem totem = place.AddComponent<DLC_totem>();
+            totem.MyTotem = camp.totem = Kid(place, "TotemStone").AddComponent<Totem>();
+            totem.Kuski = Enumerable.Range(0, 20).Select(i => Kid(totem.MyTotem.gameObject, "Piece" + i)).ToArray();
+            foreach (GameObject piece in totem.Kuski) piece.AddComponent<Rigidbody>().isKinematic = true;
+            totem.Light1 = LandOff(place, "Light1");
+            totem.Light2 = LandOff(place, "Light2");
+            totem.Light3 = LandOff(place, "Light3");
+            totem.Light4 = LandOff(place, "Light4");
+            GameObject bar = LandOff(place, "Bar");
+            Slider slider = bar.AddComponent<Slider>();
+            slider.maxValue = 22f;
+            LandSet(totem, "totem", bar);
+            LandSet(totem, "totemSlider", slider);
+        }
+
+        static Transform LandMark(GameObject map, string name, int parts)
+        {
+            GameObject mark = LandOff(map, name);
+            for (int i = 0; i < parts; i++) Kid(mark, "Part" + i);
+            return mark.transform;
         }
 
         static EnemySettings LandFighter(GameObject[] models, int cost, int minWave, float hp, int blockChance, int shots, bool fastReload)

@@ -115,8 +115,8 @@ namespace Host
 
         // The China DLC's sea (map 3): the controller MapLoader puts on that map, with the three islands it streams in
         // around the ship; each island's prefab (its landing and exit points) for the islands factory, the landing and
-        // exit points for the DLC resources factory; the additive scenes of each island's details (its camps) and of
-        // the camps. Positions are in world units from the map's corner (map units x SCALE_COORD).
+        // exit points for the DLC resources factory; the additive scenes of each island's details (its camps; the camps' own
+        // scenes are the landing's). Positions are in world units from the map's corner (map units x SCALE_COORD).
         static void DlcIslands(Dictionary<string, GameObject> scene)
         {
             Vector2[] centres = { new Vector2(43f, 23f), new Vector2(98f, 43f), new Vector2(122.5f, 52.5f) };
@@ -226,18 +226,6 @@ namespace Host
                         details.AllIslLocationComplex[c] = camp;
                     }
                 });
-                for (int c = 0; c < 2; c++)
-                    UnityEngine.SceneManagement.SceneManager.Register("DLC_Camp_" + k + "_" + c, () =>
-                    {
-                        GameObject root = new GameObject("Camp");
-                        CampData camp = root.AddComponent<CampData>();
-                        camp.AllCages = new CageOpening[0];
-                        camp.AllChests = new ChestOpening[0];
-                        camp.AllEnemies = Kid(root, "Enemies").AddComponent<PointsList>();
-                        SetMapField(camp.AllEnemies, "points", new Vector3[0]);
-                        camp.bigPart = Kid(root, "Big").transform;
-                        camp.smallPart = Kid(root, "Small").transform;
-                    });
             }
         }
 

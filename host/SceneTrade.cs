@@ -56,6 +56,7 @@ namespace Host
             TradeHold(scene, ui, config);
             TradeRepair(scene, ui);
             TradeCrew(scene, config);
+            TradeTownOnFoot();
             TradeSkills(scene);
             TradeShop(scene, ui, config);
         }
@@ -288,6 +289,63 @@ namespace Host
             }
             for (int i = 0; i < config.Hire_Price_output.Length; i++)
                 config.Hire_Price_output[i].transform.SetParent(team.team_hire[i].transform, false);
+        }
+
+        // On foot in a town of the China DLC's islands: the town is a location of the island's details (an IslLocation
+        // with Town) that enters its town event when it shows, and its scene holds the market's and the tavern's circles
+        // (MarketCircle). The data holds no town of that sea: the first island's town is Sandy Bay. The town stands where
+        // the captain steps ashore (child 1 of the exit point); he faces north-west there, the market's circle a few steps
+        // ahead of him, the tavern's beyond it.
+        static void TradeTownOnFoot()
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += TownOnTheIsland;
+            UnityEngine.SceneManagement.SceneManager.Register("DLC_Town_0", () =>
+            {
+                GameObject root = new GameObject("Town");
+                CampData camp = root.AddComponent<CampData>();
+                camp.AllCages = new CageOpening[0];
+                camp.AllChests = new ChestOpening[0];
+                camp.AllEnemies = Kid(root, "Enemies").AddComponent<PointsList>();
+                TradeField(camp.AllEnemies, "points", new Vector3[0]);
+                camp.bigPart = Kid(root, "Big").transform;
+                camp.smallPart = Kid(root, "Small").transform;
+                TownCircle(root, "Market", new Vector3(-0.07f, 0f, 0.07f), "OpenStore");
+                TownCircle(root, "Tavern", new Vector3(-0.21f, 0f, 0.21f), "OpenTabern");
+            });
+        }
+
+        // The island's details scene is the map's (DLC_IslandDetails_0): the town joins its locations as it comes in.
+        static void TownOnTheIsland(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (scene.name != "DLC_IslandDetails_0") return;
+            TerrianIniterDet details = scene.GetRootGameObjects()[0].GetComponent<TerrianIniterDet>();
+            TerrianIniter island = ((GameObject)Resources.Load("DLCIslands/DLC_Island_0", typeof(GameObject))).GetComponent<TerrianIniter>();
+            GameObject exit = (GameObject)Resources.Load("DLCResources/DLC_ExitPoint", typeof(GameObject));
+            IslLocation town = Kid(details.AllIslLocationComplex[0].transform.parent.gameObject, "Town").AddComponent<IslLocation>();
+            town.transform.localPosition = island.ExitLandingComplex.GetPointPosition(0) + exit.transform.GetChild(1).localPosition;
+            town.Town = true;
+            TradeField(town, "TownEventLink", "Sandy_Bay");
+            town.locationID = "DLC_Town_0";
+            town.loadDistance = 200;
+            town.showDistance = 150;
+            details.AllIslLocationComplex = details.AllIslLocationComplex.Concat(new[] { town }).ToArray();
+        }
+
+        // A circle on the ground (its open area) that opens the trade window or the crew window with the tavern.
+        static void TownCircle(GameObject town, string name, Vector3 at, string opens)
+        {
+            GameObject circle = Kid(town, name);
+            circle.transform.localPosition = at;
+            MarketCircle market = circle.AddComponent<MarketCircle>();
+            GameObject area = Kid(circle, "OpenArea");
+            area.SetActive(false);
+            TradeField(market, "OpenArea", area);
+            TradeField(market, opens, true);
+        }
+
+        static void TradeField(object owner, string field, object value)
+        {
+            owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(owner, value);
         }
 
         // The captain's skills: twelve skills in pairs (learning one locks its pair), a book written from experience is a

@@ -52,9 +52,10 @@ public class LandingJobsTests
 
     // the treasure event's landing (Treasure_1, its location reached as MicroEvent reports it), on the mission the
     // seed picks when the landing logic starts
-    static NewEvent LandForTreasure(int seed)
+    static NewEvent LandForTreasure(int seed, bool pistol = false)
     {
         AtSea();
+        if (pistol) SavesManager.Profile.AddTovarUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Pistol01")._SysIndex, 1);
         NewEvent treasure = Events.Singletone.NewEventsList.First(e => e.ID == "Treasure_1");
         treasure.Answer_FORVARD = true;
         Events.Singletone.NEW_DisablingEnablingEventsPoint(treasure, true);
@@ -70,19 +71,33 @@ public class LandingJobsTests
     static bool WalkTo(float x, float z)
     {
         Transform me = Explore.Singletone.Personague;
-        for (int i = 0; i < 300 && Explore.ExploreMode; i++)
+        for (int i = 0; i < 1500 && Explore.ExploreMode; i++)
         {
             float dx = x - me.position.x, dz = z - me.position.z;
             if (dx * dx + dz * dz < 0.0004f) return true;
-            float turn = Mathf.DeltaAngle(me.eulerAngles.y, (float)System.Math.Atan2(dx, dz) * Mathf.Rad2Deg);
-            if (Mathf.Abs(turn) > 4f)
-            {
-                mouseX += turn / 0.1625f;
-                Act("mouse " + (int)mouseX + " 0", "wait 15");
-            }
+            Turn(x, z, 4f);
             Act("hold W 4");
         }
         return false;
+    }
+
+    static void Turn(float x, float z, float within)
+    {
+        Transform me = Explore.Singletone.Personague;
+        float turn = Mathf.DeltaAngle(me.eulerAngles.y, (float)System.Math.Atan2(x - me.position.x, z - me.position.z) * Mathf.Rad2Deg);
+        if (Mathf.Abs(turn) > within)
+        {
+            mouseX += turn / 0.1625f;
+            Act("mouse " + (int)mouseX + " 0", "wait 15");
+        }
+    }
+
+    // the captain walks up to the gates of the treasure: a mission won opens them
+    static bool GatesOpen()
+    {
+        WalkTo(-0.12f, 4.05f);
+        Act("wait 30");
+        return GameObject.Find("MainGateFnd").GetComponent<Gates>().Opened;
     }
 
     static Skeleton[] Crew(bool allies)
@@ -152,14 +167,108 @@ public class LandingJobsTests
         Assert.Equal("Open gates", Explore.Singletone.LandQwestTitle.text);
         Assert.False(H_Core.Pause);
 
-        Assert.True(WalkTo(-0.12f, 4.05f));
-        Act("wait 30");
-        Assert.True(GameObject.Find("MainGateFnd").GetComponent<Gates>().Opened);
+        Assert.True(GatesOpen());
         WalkTo(-0.12f, 4.283f);
         Act("wait 60");
         Assert.False(Explore.ExploreMode);
         Assert.Equal(2, treasure.EXE.Get());
         Assert.Equal("You passed the traps and found the treasure.", M_Event_ResultWin.singletone.mainText.text);
+    }
+
+    // the missions won by fighting: every skeleton of the island (level 0), the giant crabs (5), five waves on the village (7)
+    [Theory]
+    [InlineData(8, 0)]
+    [InlineData(1, 5)]
+    [InlineData(3, 7)]
+    public void AMissionWonByFightingOpensTheGates(int seed, int level)
+    {
+        LandForTreasure(seed);
+        Assert.Equal(level, Explore.Level_Type);
+        for (int i = 0; i < 10 && !Explore.Singletone.Winner; i++)
+        {
+            foreach (Skeleton foe in Crew(false)) foe.DamageIt(5000f, true, false, Explore.Singletone.Personague);
+            Act("wait 40");
+        }
+        Assert.True(GatesOpen());
+    }
+
+    [Fact]
+    public void OnTheKeysMissionEachChestHoldsAKeyAndTheThirdOpensTheGates()
+    {
+        LandForTreasure(2);
+        Assert.Equal(1, Explore.Level_Type);
+        foreach (ChestOpening chest in Object.FindObjectsOfType<ChestOpening>())
+        {
+            WalkTo(chest.OpenArea.position.x, chest.OpenArea.position.z);
+            Act("wait 200");
+        }
+        Assert.Equal(3, Explore.LandQwestKeys);
+        Assert.True(GatesOpen());
+    }
+
+    [Fact]
+    public void OnThePowderMissionShotBarrelsLightTheTrailsAndTheFiveBurnedOpenTheGates()
+    {
+        LandForTreasure(6, true);
+        Assert.Equal(2, Explore.Level_Type);
+        Act("click Explore/UI_Land/UI_PistolsPanel/" + Explore.Singletone.UI_PistolsPanel.GetChild(0).name);
+        foreach (Skeleton foe in Crew(false)) foe.DamageIt(500f, true, false, Explore.Singletone.Personague);
+        // each trail starts by a barrel: the captain aims at it from a few steps and fires
+        foreach (FireTrail start in Object.FindObjectsOfType<FireTrail>().Where(f => !f.Trail))
+        {
+            Vector3 barrel = start.transform.position - new Vector3(0f, 0f, 0.05f);
+            WalkTo(barrel.x, barrel.z - 0.3f);
+            WalkTo(barrel.x, barrel.z - 0.15f);
+            for (int i = 0; i < 5; i++) Turn(barrel.x, barrel.z, 1f);
+            Act("hold Mouse1 30", "wait 100");
+        }
+        Assert.Equal(5, Object.FindObjectsOfType<FireTrail>().Count(f => f.Final && f.Burned));
+        Assert.True(GatesOpen());
+    }
+
+    [Fact]
+    public void OnTheFortMissionTheShipsVolleysBringTheFortDownWhileTheCaptainRunsFromItsGuns()
+    {
+        LandForTreasure(7);
+        Assert.Equal(8, Explore.Level_Type);
+        // the fort fires where the captain stands: he runs round, calling a volley on the fort whenever the guns are loaded
+        WalkTo(-0.3f, 1.1f);
+        for (int i = 0; i < 3000 && Explore.LandFortHP > 0; i++)
+        {
+            mouseX += 29f;
+            Act("mouse " + (int)mouseX + " 0", "hold W 4", "key Space");
+        }
+        Assert.True(Explore.ExploreMode);
+        Assert.True(GatesOpen());
+    }
+
+    [Fact]
+    public void TotemsBrokenTogetherGiveTheirPowerForTheVoyage()
+    {
+        LandForTreasure(4);
+        // each totem calls up three skeletons at a third of its bar; one broken far ahead of the other loses the power
+        foreach ((string totem, float bar) in new[] { ("Totem1", 8f), ("Totem2", 15f), ("Totem1", 22f), ("Totem2", 22f) })
+        {
+            Vector3 at = GameObject.Find(totem).transform.position;
+            WalkTo(at.x, at.z);
+            UnityEngine.UI.Slider charge = totem == "Totem1" ? Explore.Singletone.TotemL : Explore.Singletone.TotemR;
+            for (int i = 0; i < 1000 && charge.value < bar; i++)
+            {
+                Act("wait 1");
+                foreach (Skeleton foe in Crew(false)) foe.DamageIt(500f, true, false, Explore.Singletone.Personague);
+            }
+        }
+        Assert.Equal(140, SavesManager.Profile.totemBuffs[Explore.Singletone.AwaitTotEnergy].Get());
+        Assert.True(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheCaptainWhoWalksBackToTheBoatsUnarmedLeavesTheTreasureForLater()
+    {
+        NewEvent treasure = LandForTreasure(4);
+        Act("hold S 40", "wait 10");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal(1, treasure.EXE.Get());
     }
 
     [Fact]
@@ -271,5 +380,57 @@ public class LandingJobsTests
         Assert.False(Explore.AbordageMode);
         Assert.Equal(0, T_Core.MyShip.team_HP.Get());
         Assert.Equal(1, (int)SavesManager.Statictics.abordagesFailed);
+    }
+
+    [Fact]
+    public void OnADlcIslandTheCaptainFreesAPrisonerBreaksTheTotemHealsAtTheCampFireAndSailsOn()
+    {
+        // on the DLC's sea (map 3), the ship sails up to the middle island's landing
+        data = Directory.CreateTempSubdirectory().FullName;
+        Program.Start(new Options { DataFolder = data });
+        SavesManager.Profile.tutorialAsked = true;
+        Act("set H_Menu/Profile/PlayerName Morgan", "key Return", "click H_Menu/Menu/Play_btn", "wait 100");
+        MapLoader.singletone.LOAD_MAP(3); // as a quest's LoadMap step does
+        Act("wait 5");
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(NewGlobalMap.GridToWrldX(102.25f), 0f, NewGlobalMap.GridToWrldY(43.25f)));
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait 1500", "click NEW_UI_aditional/UI_SwitchToWorld");
+        for (int i = 0; i < 400 && !Explore.ExploreMode; i++) Act("wait 1");
+        Act("wait 60");
+        Assert.True(Explore.Singletone.FREE_EXPLORE);
+        mouseX = 0f;
+
+        // the camp by the landing: its cage
+        TerrianIniterDet island = MapController.Instance.GetIsland(1).terrainIniter.InitedDetail.GetComponent<TerrianIniterDet>();
+        CampData camp = island.AllIslLocationComplex[0].loadedLocation;
+        int reputation = SavesManager.Fractions.fractionToPlayer.Sum(f => f.Get());
+        Vector3 cage = camp.AllCages[0].OpenArea.position;
+        Assert.True(WalkTo(cage.x, cage.z));
+        Assert.Equal(reputation + 15, SavesManager.Fractions.fractionToPlayer.Sum(f => f.Get()));
+
+        // the totem: three waves of the dead while its bar fills, then its power
+        DLC_totem totem = camp.GetComponentInChildren<DLC_totem>();
+        Assert.True(WalkTo(totem.transform.position.x, totem.transform.position.z));
+        int waves = 0;
+        for (int i = 0; i < 1200 && totem.gameObject.activeSelf; i++)
+        {
+            Act("wait 1");
+            Skeleton[] dead = Crew(false);
+            if (dead.Length > 0) waves++;
+            foreach (Skeleton skeleton in dead) skeleton.DamageIt(500f, true, false, Explore.Singletone.Personague);
+        }
+        Assert.Equal(3, waves);
+        Assert.Equal(140, SavesManager.Profile.totemBuffs[(int)MainStatsEnum.Exp].Get());
+
+        // the camp fire heals, and there the boat may be called
+        Explore.Singletone.DamagePlayer(30f, true);
+        float hp = Explore.Singletone.UI_HP.value;
+        Vector3 fire = camp.smallPart.position;
+        Assert.True(WalkTo(fire.x, fire.z));
+        Act("wait 50");
+        Assert.True(Explore.Singletone.UI_HP.value > hp);
+        Act("click Explore/UI_Land/ExitToShipFromFreeLanding", "wait 60");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal("H_Camera_Main", H_camera.CurCamera.name);
+        Assert.Equal(new[] { "True", "True", "0", "1", "0" }, File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save")).Take(5));
     }
 }

@@ -90,6 +90,7 @@ namespace UnityEngine.SceneManagement
             loadedScenes.Clear();
             loadedScenes.Add(MainSceneName);
             activeSceneName = MainSceneName;
+            sceneLoaded = null;
         }
     }
 }
