@@ -130,6 +130,34 @@ public class EventJobsTests
         Assert.False(NEW_UI_aditional.singletne.skipTutBtn.activeSelf);
     }
 
+    // The tutorial's window, once it is up, read and accepted.
+    void ReadTheWindow()
+    {
+        for (int i = 0; i < 1500 && !NEW_UI_aditional.singletne.UI_evnt_revard.activeSelf; i++) Act("wait 1");
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+    }
+
+    [Fact]
+    public void TheFirstTutorialBattleIsFoughtUntilTheKrakenSinksTheShipAndTheCaptainsOwnProfileSailsTheMap()
+    {
+        Start();
+        Act("set H_Menu/Profile/PlayerName Tester", "key Return", "wait 60", "click H_Menu/Menu/Play_btn");
+        ReadTheWindow(); // the pirate is in the broadside
+        Ship pirate = Ship.ShipsArray.Single(s => s.name == "Пират_3");
+        Act("click NewControlling/Shoot");
+        Assert.True(pirate.parus_HP.Get() <= 0); // the first broadside brings his sails down
+        ReadTheWindow(); // the guns reload
+        Act("wait 30", "click NewControlling/Shoot");
+        ReadTheWindow(); // the aim fills, then the guns fire by themselves
+        ReadTheWindow(); // the kraken
+        Assert.True(pirate.DEFEATED);
+
+        for (int i = 0; i < 3000 && !NewGlobalMap.MapShowed; i++) Act("wait 1");
+        Assert.Null(Object.FindObjectOfType<TutorialQuest0>());
+        Assert.True(SavesManager.Profile.tutorialAsked);
+        Assert.Equal(700, SavesManager.Profile.piastresAmount.Get()); // not the tutorial's profile, paid for the pirate
+    }
+
     [Fact]
     public void TheQuestWindowTellsTheStoryWithItsNoteAndDeclineGivesTheQuestBack()
     {

@@ -368,7 +368,8 @@ public class SeaJobsTests
     public void BoardingStartsWhenTheTimerFillsAlongsideAnEnemyWithItsSailsDown()
     {
         AtSea();
-        Ship enemy = PirateAt(T_Core.MyShip.transform.TransformPoint(1.2f, 0f, 0f));
+        // close alongside: the enemy turns away from a ship this near, and its boarding side still reaches ours
+        Ship enemy = PirateAt(T_Core.MyShip.transform.TransformPoint(0.9f, 0f, 0f));
         enemy.parus_HP.Set(enemy.Max_HP_parus.Get() / 10);
         Act("wait 40");
         Assert.NotNull(GameObject.Find("NewControlling/PCBoardingWaiter"));

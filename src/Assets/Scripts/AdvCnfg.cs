@@ -23,7 +23,7 @@ public static class AdvCnfg
 	public static int PercentKill = 50;
 
 	// единица дальности стрельбы в мире
-	public static float DistanceEtalon = 0.3f;
+	public static float DistanceEtalon = 1f;
 
 	// скорость плавания и хода часов на карте (часов в секунду = Time_Speed * MapSpeed_K * 0.8)
 	public static float MapSpeed_K = 1f;
