@@ -43,6 +43,10 @@ namespace Host
             Kid(network.MAIN_button, "Text").AddComponent<Text>().text = "Multiplayer";
             foreach (GameObject panel in new[] { network.FIRST_PANEL, network.LOADING, network.ANYGAME, network.PRIVATE })
                 panel.transform.SetParent(network.MAIN_List.transform, false);
+            // the room joined shows in the in-game panel, the region and its list in the first panel
+            network.JoinedTo.transform.SetParent(network.ANYGAME.transform, false);
+            network.RegionText.transform.SetParent(network.FIRST_PANEL.transform, false);
+            network.RegionList.transform.SetParent(network.FIRST_PANEL.transform, false);
             MenuButton(network.FIRST_PANEL, Kid(network.FIRST_PANEL, "AnyGame_btn"), "Any game", network.BTN_JoinRandomGme);
             MenuButton(network.ANYGAME, Kid(network.ANYGAME, "Leave_btn"), "Leave", network.LeaveRoom);
             GameObject tournament = Kid(network.MAIN_List, "Tournament_btn");
