@@ -22,11 +22,7 @@ public class LandingJobsTests
     static void AtSea()
     {
         data = Directory.CreateTempSubdirectory().FullName;
-        Program.Start(new Options { DataFolder = data });
-        if (H_Menu.singletone.Profile.activeSelf) Act("set H_Menu/Profile/PlayerName Morgan", "key Return", "wait 100");
-        Act("click H_Menu/Menu/Play_btn", "wait 300");
-        Program.Start(new Options { DataFolder = data });
-        Act("click H_Menu/Menu/Play_btn", "wait 200", "click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
+        SeaJobsTests.AtSea(data);
         mouseX = 0f;
     }
 
@@ -387,9 +383,7 @@ public class LandingJobsTests
     {
         // on the DLC's sea (map 3), the ship sails up to the middle island's landing
         data = Directory.CreateTempSubdirectory().FullName;
-        Program.Start(new Options { DataFolder = data });
-        SavesManager.Profile.tutorialAsked = true;
-        Act("set H_Menu/Profile/PlayerName Morgan", "key Return", "click H_Menu/Menu/Play_btn", "wait 100");
+        SeaJobsTests.OnTheMap(data);
         MapLoader.singletone.LOAD_MAP(3); // as a quest's LoadMap step does
         Act("wait 5");
         Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(NewGlobalMap.GridToWrldX(102.25f), 0f, NewGlobalMap.GridToWrldY(43.25f)));

@@ -21,13 +21,8 @@ public class MapJobsTests
     // A new captain presses Play (the tutorial already asked) and is on the world map.
     void OnTheMap()
     {
-        Program.Start(new Options { DataFolder = data, User = "Tester", Seed = 1 });
+        SeaBattleTests.Play(data);
         player = new Player(screen);
-        SavesManager.Profile.tutorialAsked = true;
-        Act("set H_Menu/Profile/PlayerName Tester");
-        Act("click H_Menu/Profile/Ok_btn");
-        Act("click H_Menu/Menu/Play_btn");
-        Act("wait 100");
     }
 
     // A tap on the map where a point (map units) shows under the map camera.

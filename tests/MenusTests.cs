@@ -31,14 +31,6 @@ public class MenusTests
         return data;
     }
 
-    // a captain past the tutorial, at sea
-    static void AtSea()
-    {
-        NewCaptain();
-        SavesManager.Profile.tutorialAsked = true;
-        Act("click H_Menu/Menu/Play_btn", "wait 100", "click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
-    }
-
     [Fact]
     public void MenuPlaysTheTutorialThenTheMapPausesResumesAndQuits()
     {
@@ -62,7 +54,7 @@ public class MenusTests
     [Fact]
     public void SpeedButtonDoublesTimeAndBackAndTheSlowMoKeyStopsIt()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Text label = Label("ButtonSpeedUpDown/textButton");
         Act("click ButtonSpeedUpDown", "wait 60");
         Assert.Equal(2f, Time.timeScale);
@@ -117,7 +109,7 @@ public class MenusTests
     [Fact]
     public void TheNextKeyPressedBecomesTheBindingAndWorksAtSea()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Controls/Key40");
         Text slowMo = Label("H_Settings/SettingsWindow/Controls/Key40/Text");
         Assert.Equal("?", slowMo.text);
@@ -173,7 +165,7 @@ public class MenusTests
     [Fact]
     public void ResetAfterTheConfirmKeepsNamePurchasesAndDlcAndStartsTheTutorial()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         SavesManager.Profile.purchases.mapsPurchased = 1;
         SavesManager.Profile.dlcChine = true;
         SavesManager.Profile.ChangePiastres(5000);
@@ -278,7 +270,7 @@ public class MenusTests
     [Fact]
     public void EscapeAndEnterPressTheirButtonsAndTheGamepadCursorWorksTheMenu()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Act("key Escape");
         Assert.True(H_Menu.singletone.Menu.activeSelf);
         Assert.True(H_Core.Pause);

@@ -13,10 +13,11 @@ public class SeaBattleTests
         for (int i = 0; i < n; i++) Engine.Frame();
     }
 
-    // A signed-in captain with a name, past the tutorial question, on the world map after Play.
-    internal static void Play()
+    // A signed-in captain with a name, past the tutorial question, on the world map after Play; his game in a new data
+    // folder unless one is given.
+    internal static void Play(string data = null)
     {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
+        Program.Start(new Options { DataFolder = data ?? Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
         SavesManager.Profile.tutorialAsked = true;
         UserActions.Set(H_profile.singletone.PlayerName.gameObject, "Tester"); // a new captain names himself
         UserActions.Click(H_Menu.singletone.Profile.transform.Find("Ok_btn").gameObject);

@@ -19,19 +19,20 @@ public class SeaJobsTests
         foreach (string line in lines) player.Act(line);
     }
 
-    // A returning captain (the tutorial already asked) on the map of the first sea.
-    static void OnTheMap()
+    // A returning captain (the tutorial already asked) on the map of the first sea; his game in a new data folder
+    // unless one is given.
+    internal static void OnTheMap(string data = null)
     {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
+        Program.Start(new Options { DataFolder = data ?? Directory.CreateTempSubdirectory().FullName, Seed = 1 });
         player = new Player(TextWriter.Null);
         if (H_Menu.singletone.Profile.activeSelf) Act("set H_Menu/Profile/PlayerName Morgan", "key Return");
         SavesManager.Profile.tutorialAsked = true;
         Act("click H_Menu/Menu/Play_btn", "wait 100");
     }
 
-    static void AtSea()
+    internal static void AtSea(string data = null)
     {
-        OnTheMap();
+        OnTheMap(data);
         Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
     }
 

@@ -14,22 +14,10 @@ public class ServicesTests
 
     void Act(string action) { player.Act(action); }
 
-    // A new game's ship out at sea, every window shut (as TradeTests does).
-    void AtSea()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        SavesManager.Profile.tutorialAsked = true;
-        H_Menu.singletone.MM_Play();
-        Act("wait 100");
-        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop_nodelegat();
-        Act("wait 100");
-        ConfigPanel.Singleton.Call_BACK_All();
-    }
-
     // At sea and in a random room.
     H_Network InARoomAtSea()
     {
-        AtSea();
+        TradeTests.AtSea();
         H_Network.singletone.BTN_JoinRandomGme();
         Act("wait 10");
         Assert.True(H_Network.InRoom);
@@ -66,7 +54,7 @@ public class ServicesTests
     [Fact]
     public void RemoteHalloweenFlagPutsTheHerbsInTheTownShop()
     {
-        AtSea();
+        TradeTests.AtSea();
         RemoteSettings.SetRemoteValue("halloweenSellHerbs", false);
         T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
         Act("wait 60");
@@ -197,7 +185,7 @@ public class ServicesTests
     [Fact]
     public void RainArrivesFromAnotherPlayerAndOursIsSent()
     {
-        AtSea();
+        TradeTests.AtSea();
         H_Network network = H_Network.singletone;
         network.BTN_JoinRandomGme();
         Act("wait 10");

@@ -20,14 +20,14 @@ public class TradeTests
 
     // A new game on the first map, the ship out at sea (the menu's Play after the tutorial was offered, then the
     // map's button to the open world), every window shut.
-    void AtSea()
+    internal static void AtSea()
     {
         Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
         Profile.tutorialAsked = true;
         H_Menu.singletone.MM_Play();
-        Act("wait 100");
+        SeaBattleTests.Frames(100);
         NEW_UI_aditional.singletne.Ship_Map_TimeGoStop_nodelegat();
-        Act("wait 100");
+        SeaBattleTests.Frames(100);
         ConfigPanel.Singleton.Call_BACK_All();
     }
 
