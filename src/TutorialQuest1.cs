@@ -44,6 +44,7 @@ public class TutorialQuest1 : AbstractQuest
             Events.Singletone.DisableAllFightBars();
         }
 
+        ConfigPanel.Singleton.Call_BACK();
         SetQuestParametrsState(true);
 
         H_blackScreen.ShowBlackScreen(СloseMap);

@@ -32,6 +32,7 @@ public class TutorialQuest7 : AbstractQuest
         {
             Events.Singletone.DisableAllFightBars();
         }
+        ConfigPanel.Singleton.Call_BACK();
         SetQuestParametersState(true);
         H_blackScreen.ShowBlackScreen(СloseMap);
     }

@@ -42,6 +42,7 @@ public class TutorialQuest8 : AbstractQuest
         {
             Events.Singletone.DisableAllFightBars();
         }
+        ConfigPanel.Singleton.Call_BACK();
         SetQuestParametersState(true);
         H_blackScreen.ShowBlackScreen(СloseMap);
     }

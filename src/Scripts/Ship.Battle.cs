@@ -329,7 +329,7 @@ public partial class Ship : MonoBehaviour
 		// к кораблю можно пристать на абордаж, когда паруса разбиты или он сдался
 		if (BoardingArea1 != null && BoardingArea2 != null)
 		{
-			bool open = !DEFEATED && UnderAbordage == null && !BoardedOnce && !isDisabledAbordage && !isDisabledShipRam
+			bool open = !DEFEATED && UnderAbordage == null && !BoardedOnce && !isDisabledAbordage
 				&& !IsTower && FracIndex < 500 && currentView != ViewType.Boarding
 				&& (parus_HP.Get() < Max_HP_parus.Get() * 0.15f || (ESC_SURREND && !is_Me));
 			if (BoardingArea1.activeSelf != open) BoardingArea1.SetActive(open);

@@ -274,13 +274,13 @@ public class Team_managment_new : MonoBehaviour
 				}
 				else
 				{
-					if (H_input.delta[0].x < -0.05f)
+					if (H_input.delta[0].x > 0.05f)
 					{
 						SetTabern = true;
 						SetShipOnly = false;
 						SlideDetection = false;
 					}
-					if (H_input.delta[0].x > 0.05f)
+					if (H_input.delta[0].x < -0.05f)
 					{
 						SetTabern = false;
 						SetShipOnly = true;

@@ -399,7 +399,7 @@ public abstract class AbstractQuest : MonoBehaviour
 	/// </summary>
 	public Button btnSwitchToMap
 	{
-		get { return NEW_UI_aditional.singletne.UI_SwitchToMap.GetComponentInChildren<Button>(); }
+		get { return NEW_UI_aditional.singletne.UI_SwitchToMap.GetComponentInChildren<Button>(true); }
 	}
 
 	/// <summary>
@@ -407,7 +407,7 @@ public abstract class AbstractQuest : MonoBehaviour
 	/// </summary>
 	public Button btnJournal
 	{
-		get { return NEW_UI_aditional.singletne.UI_journBtn.GetComponentInChildren<Button>(); }
+		get { return NEW_UI_aditional.singletne.UI_journBtn.GetComponentInChildren<Button>(true); }
 	}
 	/// <summary>
 	/// Speed up button after the battle UI_fight_victory/Button
@@ -428,7 +428,7 @@ public abstract class AbstractQuest : MonoBehaviour
 	/// </summary>
 	public Button btnSwitchToWorld
 	{
-		get { return NEW_UI_aditional.singletne.UI_SwitchToWorld.GetComponentInChildren<Button>(); }
+		get { return NEW_UI_aditional.singletne.UI_SwitchToWorld.GetComponentInChildren<Button>(true); }
 	}/// <summary>
 	 /// Zoom button: GridInSlingshot/Arrow_Up/
 	 /// </summary>

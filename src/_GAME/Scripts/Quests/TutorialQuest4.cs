@@ -31,6 +31,7 @@ public class TutorialQuest4 : AbstractQuest
             Events.Singletone.DisableAllFightBars();
         }
 
+        ConfigPanel.Singleton.Call_BACK();
         SetQuestParametersState(true);
 
         H_blackScreen.ShowBlackScreen(СloseMap);

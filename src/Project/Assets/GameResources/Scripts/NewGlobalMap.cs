@@ -988,7 +988,7 @@ public class NewGlobalMap : MonoBehaviour
     {
         this.MapAditionalFunc = MapAditionalFunc;
         this.ItsMapChanging = ItsMapChanging;
-        if (Show != MapTargetShowed)
+        if (Show != MapTargetShowed || !Show && MapAditionalFunc != null)
         {
             ColossusAttack.AttackCount = 0;
             ConfigPanel.Singleton.OffersOutput.transform.parent.gameObject.SetActive(false);
