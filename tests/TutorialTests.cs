@@ -383,8 +383,6 @@ public class TutorialTests
     {
         InTheAcademy();
         int reward = Count(50);
-        // the skills window opened once before: the lesson finds the skills (Skills.Instance) only once they woke with it
-        Act("click NEW_UI_aditional/UI_conf/Captain", "click ConfigPanel/BackBtn/BackBtn0");
         Take(10);
         Act("click NEW_UI_aditional/UI_conf/Captain", "wait 2");
         Assert.Contains("mainText: Experience gives you skill points.", Screen());
