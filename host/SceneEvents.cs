@@ -155,7 +155,7 @@ namespace Host
             {
                 int fraction = i;
                 board.Fraction_spec_button[i] = Kid(board.Fraction_spec_panel.gameObject, "Service" + i);
-                board.Fraction_spec_button[i].AddComponent<Button>().onClick.AddListener(() => board.CALL_SPEC(fraction));
+                MenuButton(board.Fraction_spec_panel.gameObject, board.Fraction_spec_button[i], "Favour", () => board.CALL_SPEC(fraction));
             }
         }
 

@@ -124,7 +124,8 @@ namespace Host
             ui.UI_slot_details.SetActive(false);
             ui.UI_slot_details_BG.SetActive(false);
             ui.FF_PANEL.SetActive(false);
-            config.ItemsPredlog_LIST.SetParent(ui.UI_slot_predlog.transform, false);
+            // the list sits in the popup's viewport: the popup (two levels up) holds its arrows and the space around it
+            config.ItemsPredlog_LIST.SetParent(Kid(ui.UI_slot_predlog, "Viewport").transform, false);
             Resources.Register("ItemPredlog", () =>
             {
                 GameObject item = new GameObject("ItemPredlog", typeof(RectTransform), typeof(PredlogItem), typeof(Button));
@@ -172,15 +173,24 @@ namespace Host
             ui.FF_ProgressbarSlider.onValueChanged.AddListener(v => config.Counter_On_Change());
         }
 
-        // The trade window (Trum_managment_new): the hold's, the storage's and the market's category icons (a market's
-        // 8 and 10 are ships and decor), a tap opens the hold window (UI_Hold) on that side; the hold window lists the
-        // items of a category and sells, buys, throws overboard or moves the chosen one, 1, 10 or 50 at a time.
+        // The trade window (Trum_managment_new): the hold's, the storage's and the market's category icons, each showing
+        // the item list of its goods' type (a market's 8 and 10 are ships and decor; its 9, which the code never shows
+        // or hides, opens the hold window on the market); a short press on a side's area opens the hold window (UI_Hold)
+        // on that side. The hold window lists the items of a category and sells, buys, throws overboard or moves the
+        // chosen one, 1, 10 or 50 at a time.
         static void TradeHold(Dictionary<string, GameObject> scene, NEW_UI_aditional ui, ConfigPanel config)
         {
             Trum_managment_new trum = scene["Trum_managment_new"].GetComponent<Trum_managment_new>();
-            trum.Trum_Categories = TradeIcons(trum.gameObject, "Hold", 8, () => ui.onHoldPointUP(0));
-            trum.Storage_Categories = TradeIcons(trum.Storage, "Storage", 8, () => ui.onHoldPointUP(2));
-            trum.Market_Categories = TradeIcons(trum.Market, "Market", 11, () => ui.onHoldPointUP(1));
+            trum.Trum_Categories = TradeIcons(trum.gameObject, "Hold", 8, type => () => config.Show_TRUMED_TOWAR(type));
+            trum.Storage_Categories = TradeIcons(trum.Storage, "Storage", 8, type => () => config.Show_STORED_TOWAR(type));
+            trum.Market_Categories = TradeIcons(trum.Market, "Market", 11, i => i == 9 ? () => ui.onHoldPointUP(1)
+                : (UnityAction)(() => config.Show_MARKET_TOWAR(i < 8 ? i : i == 8 ? (int)SlotType.SHIP : (int)SlotType.ALL_decor)));
+            GameObject[] sides = { trum.gameObject, trum.Market, trum.Storage };
+            for (int i = 0; i < sides.Length; i++)
+            {
+                int window = i;
+                sides[i].AddComponent<Button>().onClick.AddListener(() => ui.onHoldPointUP(window));
+            }
             MenuButton(trum.Storage, trum.buttonAllToStorage, "All to storage", config.DropAllToStorage);
             MenuButton(trum.Storage, trum.buttonAllToShip, "All to ship", config.DropAllToTrum);
 
@@ -246,7 +256,6 @@ namespace Host
         {
             Services_Repair repair = scene["Services_Repair"].GetComponent<Services_Repair>();
             repair.transform.SetParent(ui.UI_RepairServ.transform, false);
-            ui.UI_RepairServ.SetActive(false);
             repair.RepairVal.minValue = 1f;
             repair.RepairVal.maxValue = 100f;
             repair.RepairVal.wholeNumbers = true;
@@ -407,14 +416,14 @@ namespace Host
             return Enumerable.Range(0, 4).Select(i => Kid(skills.gameObject, name + i)).ToArray();
         }
 
-        static GameObject[] TradeIcons(GameObject parent, string name, int count, UnityAction onClick)
+        static GameObject[] TradeIcons(GameObject parent, string name, int count, System.Func<int, UnityAction> onClick)
         {
             GameObject[] icons = new GameObject[count];
             for (int i = 0; i < count; i++)
             {
                 icons[i] = Kid(parent, name + i);
                 icons[i].AddComponent<Image>();
-                icons[i].AddComponent<Button>().onClick.AddListener(onClick);
+                icons[i].AddComponent<Button>().onClick.AddListener(onClick(i));
             }
             return icons;
         }

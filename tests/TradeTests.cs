@@ -42,10 +42,11 @@ public class TradeTests
         Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
     }
 
-    // In the trade window, a category of the hold, the market or the storage opens that side in the hold window.
+    // In the trade window, a short press on the hold's area (the window's own), the market's or the storage's opens that
+    // side in the hold window.
     void OpenHold(string side)
     {
-        Act("click NEW_UI_aditional/Trum_managment_new/" + side);
+        Act("click NEW_UI_aditional/Trum_managment_new" + side);
         Act("wait 2");
     }
 
@@ -89,7 +90,7 @@ public class TradeTests
     {
         InTown();
         Act("click NEW_UI_aditional/UI_conf/Trade");
-        OpenHold("Hold0");
+        OpenHold("");
         Act("click " + Hold + "Goods");
         Assert.Equal(new[] { "Map_fragment", "Rum", "Medicine" }, Listed());
 
@@ -110,7 +111,7 @@ public class TradeTests
     {
         InTown(120);
         Act("click NEW_UI_aditional/UI_conf/Trade");
-        OpenHold("Market/Market0");
+        OpenHold("/Market");
         Select("Sugar");
         Act("click " + Hold + "SellWindow/AmountCenterBTN");
         Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
@@ -132,7 +133,7 @@ public class TradeTests
     {
         InTown();
         Act("click NEW_UI_aditional/UI_conf/Trade");
-        OpenHold("Hold0");
+        OpenHold("");
         Select("Rum");
         Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
         Assert.Equal(710, Profile.piastresAmount.Get());
@@ -143,7 +144,7 @@ public class TradeTests
         Act("wait 60");
         Assert.False(Events.InTown);
         Act("click NEW_UI_aditional/UI_conf/Trade");
-        OpenHold("Hold0");
+        OpenHold("");
         Select("Rum");
         Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
         Assert.Equal(710, Profile.piastresAmount.Get());
@@ -155,7 +156,7 @@ public class TradeTests
     {
         InTown();
         Act("click NEW_UI_aditional/UI_conf/Trade");
-        OpenHold("Hold0");
+        OpenHold("");
         Select("Medicine");
         Act("click " + Hold + "SellWindow/AmountCenterBTN");
         Act("click " + Hold + "SellWindow/SellTenPanel/SellTenBTN");
@@ -163,7 +164,7 @@ public class TradeTests
         Assert.Equal(10, Count(Item("Medicine"), Events.InTown_SAVEINDEX));
 
         Act("click " + Hold + "Close");
-        OpenHold("Storage/Storage0");
+        OpenHold("/Storage");
         Select("Medicine");
         Act("click " + Hold + "SellWindow/SellTenPanel/SellTenBTN");
         Assert.Equal(1, Count(Item("Medicine")));
@@ -180,7 +181,7 @@ public class TradeTests
         Act("click NEW_UI_aditional/FF_PANEL/FF_Unequip");
         Assert.Equal(-1, Profile.allSlotsEqIndx[0].Get());
         Assert.True(ConfigPanel.__Speed < speed);
-        Act("click NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)");
+        Act("click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)");
         Act("click NEW_UI_aditional/FF_PANEL/FF_Equip");
         Assert.Equal(Item("Sails01")._SysIndex, Profile.itemProduct[Profile.allSlotsEqIndx[0]].Get());
         Assert.Equal(speed, ConfigPanel.__Speed);

@@ -31,6 +31,12 @@ public class TutorialTests
         return Events.Singletone.NewEventsList.Single(e => e.ID == "t_quest_" + n);
     }
 
+    // The lesson's step that makes its quest and keeps whether its reward was taken.
+    static CMD Reward(int n)
+    {
+        return Lesson(n).SCR.First(c => c.type == AWE_global.CommandTypes.CreateQuestPrefab);
+    }
+
     static SaveDataProfile Profile { get { return SavesManager.Profile; } }
 
     static int Count(int tovar) { return Profile.GetTowarCountUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars[tovar]._SysIndex, 0); }
@@ -51,7 +57,7 @@ public class TutorialTests
     // The board's lesson n, the earlier lessons' rewards taken (each opens the next).
     void Take(int n)
     {
-        for (int i = 1; i < n; i++) Lesson(i).SCR[0].param_int_save.Set(0);
+        for (int i = 1; i < n; i++) Reward(i).param_int_save.Set(0);
         Act("click NEW_UI_aditional/UI_conf/Quests", "click NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/Quest" + (n - 1) + "/Take", "wait 5");
     }
 
@@ -62,7 +68,7 @@ public class TutorialTests
         Act("click " + Window + "Accept", "wait 5");
         Assert.Empty(Object.FindObjectsOfType<AbstractQuest>());
         Assert.Equal(0, Lesson(n).ENABLE.Get());
-        Assert.Equal(0, Lesson(n).SCR[0].param_int_save.Get());
+        Assert.Equal(0, Reward(n).param_int_save.Get());
     }
 
     // A drag of the pointer across the screen, as a finger swipes.
@@ -179,7 +185,7 @@ public class TutorialTests
         Act("click " + Window + "Accept", "wait 2", "click " + Window + "Accept", "wait 2", "click " + Team + "HealButton", "wait 2");
         Assert.Contains("mainText: An officer makes the whole crew better.", Screen());
         Act("click " + Window + "Accept", "wait 2", "click " + Team + "Officer_Parus_51", "wait 2",
-            "click NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 100");
+            "click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 100");
 
         TakeTheReward(2, "Your crew is ready.");
         Assert.Equal(veterans + 1, TowarsOfRank5());
@@ -188,6 +194,37 @@ public class TutorialTests
     static int TowarsOfRank5()
     {
         return new[] { TowarListLoad.TEAM_rank_A5, TowarListLoad.TEAM_rank_P5, TowarListLoad.TEAM_rank_C5 }.Sum(t => Profile.GetTowarCountUNIVERSAL(t._SysIndex, 0));
+    }
+
+    [Fact]
+    public void TradeBuysCannonballsAtTheMarketStoresThemAndSellsThemFromTheHold()
+    {
+        InTheAcademy();
+        int piastres = Profile.piastresAmount.Get();
+        Take(3);
+        Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Market/Market7", "wait 2");
+        ClickTheFirstItem("10");
+        Act("click NEW_UI_aditional/FF_PANEL/FF_BuySimple", "wait 2");
+        ClickAroundTheItemList();
+        Assert.Contains("can wait in the town's", Screen());
+        Act("click " + Window + "Accept", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Hold7", "wait 2");
+        ClickTheFirstItem("10");
+        Act("click NEW_UI_aditional/FF_PANEL/FF_ToStorage", "wait 2");
+        Assert.Contains("Now sell the goods at the", Screen());
+        Act("click " + Window + "Accept", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Hold7", "wait 2");
+        ClickTheFirstItem("1");
+        Act("click NEW_UI_aditional/FF_PANEL/FF_Sell", "wait 2");
+        ClickAroundTheItemList();
+
+        TakeTheReward(3, "You know the market and the warehouse now.");
+        Assert.Equal(piastres + 700, Profile.piastresAmount.Get());
+    }
+
+    // The item list's first entry, and that many of it on the slider.
+    void ClickTheFirstItem(string amount)
+    {
+        UserActions.Click(ConfigPanel.Singleton.ItemsPredlog_LIST.GetChild(1).gameObject);
+        Act("wait 2", "set NEW_UI_aditional/FF_PANEL/FF_Progressbar/FF_ProgressbarSlider " + amount, "wait 2");
     }
 
     [Fact]
@@ -266,11 +303,11 @@ public class TutorialTests
         Take(5);
         Assert.Contains("PiastrOutputPC: 5000", Screen()); // the lesson's own purse
         Act("click NEW_UI_aditional/UI_conf/Equipment", "wait 2", "click NEW_UI_aditional/UI_conf_equip/Canon_36", "wait 2",
-            "click NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 2");
+            "click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 2");
         ClickAroundTheItemList();
         Assert.Contains("Equip them and upgrade them.", Screen());
         Act("click " + Window + "Accept", "wait 2", "click NEW_UI_aditional/UI_conf_equip/Canon_38", "wait 2",
-            "click NEW_UI_aditional/UI_slot_predlog/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 2");
+            "click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)", "wait 2", "click NEW_UI_aditional/FF_PANEL/FF_Equip", "wait 2");
         ClickAroundTheItemList();
 
         TakeTheReward(5, "Your ship is better armed now.");
@@ -282,6 +319,24 @@ public class TutorialTests
     {
         UserActions.Click(ConfigPanel.Singleton.ItemsPredlog_LIST.parent.parent.Find("COSE UNCLICK PC").GetChild(0).gameObject);
         Act("wait 3");
+    }
+
+    [Fact]
+    public void FactionFavoursWaitForAPirateTownWhoseBoardGivesTheBrethrensFavour()
+    {
+        InTheAcademy();
+        int piastres = Profile.piastresAmount.Get();
+        Take(6);
+        Act("wait 30");
+        Assert.Empty(Object.FindObjectsOfType<AbstractQuest>()); // the academy's board has no faction favours
+        Act("click ConfigPanel/BackBtn/BackBtn0", "wait 2", "click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        SailTo("Black_Cove");
+        Act("wait 5", "click NEW_UI_aditional/UI_conf/Quests", "wait 2");
+        Assert.Contains("Fraction_spec_panel/Service0/Text: Favour", Screen()); // the pirates' favour, and only it
+        Act("click NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/Fraction_spec_panel/Service0", "wait 5");
+
+        TakeTheReward(6, "Factions help those who serve them.");
+        Assert.Equal(piastres + 500, Profile.piastresAmount.Get());
     }
 
     [Fact]
@@ -368,7 +423,6 @@ public class TutorialTests
 
         Act("click " + Window + "Accept", "wait 200");
         SailTo("Sandy_Bay"); // 15% over
-        Act("click NEW_UI_aditional/UI_Hold/Close");
         for (int i = 0; i < 2 && !Trum_managment_new.singletone.gameObject.activeInHierarchy; i++) Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2");
         Act("click NEW_UI_aditional/Trum_managment_new/Hold0", "wait 3");
         ClickTheLessonsGoods(i => ConfigPanel.Singleton.TowarListLoad.Tovars[Profile.itemProduct[i]]);
