@@ -1,7 +1,6 @@
 // The events area of the scene: the event result window, the quest board, the journal, the tutorial quests' prefabs
 // and the HUD parts they point at.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -25,8 +24,8 @@ namespace Host
             toMap.name = "Map";
             // the info bar over the game (hidden while a window is open): the piastres and gold, the auto-fight alert
             GameObject infoBar = scene["InfoBar"];
-            Object.DestroyImmediate(InspectorField<GameObject>(ui, "ui_InfoBar_PC"));
-            SetInspectorField(ui, "ui_InfoBar_PC", infoBar);
+            Object.DestroyImmediate(GetField<GameObject>(ui, "ui_InfoBar_PC"));
+            SetField(ui, "ui_InfoBar_PC", infoBar);
             infoBar.transform.SetParent(ui.transform, false);
             config.MoneyOut.transform.SetParent(infoBar.transform, false);
             config.PiastrOutputPC.transform.SetParent(config.MoneyOut.transform, false);
@@ -43,8 +42,8 @@ namespace Host
             ui.taskWindow = HudPart<TaskWindow>(ui, "TaskWindow");
             ui.highlightInterface = HudPart<HighlightInterface>(ui, "HighlightInterface");
             ui.taskExplanationWindow = HudPart<TaskExplanationWindow>(ui, "TaskExplanationWindow");
-            GameObject explanation = InspectorField<GameObject>(ui.taskExplanationWindow, "explanationWindow");
-            InspectorField<Text>(ui.taskExplanationWindow, "explanationText").transform.SetParent(explanation.transform, false);
+            GameObject explanation = GetField<GameObject>(ui.taskExplanationWindow, "explanationWindow");
+            GetField<Text>(ui.taskExplanationWindow, "explanationText").transform.SetParent(explanation.transform, false);
             explanation.SetActive(false);
             // a ship's aim ring (marker child 4) shows only while a broadside aims at it: the first tutorial waits for it,
             // then shrinks the marker's circle (child 9) over the enemy
@@ -57,7 +56,7 @@ namespace Host
             {
                 GameObject go = new GameObject("TutorialQuest0", typeof(TutorialQuest0));
                 SceneFiller.Fill(new[] { go }, arrayLengths);
-                SetInspectorField(go.GetComponent<TutorialQuest0>(), "kraken", core.AllShipTypeList[13]);
+                SetField(go.GetComponent<TutorialQuest0>(), "kraken", core.AllShipTypeList[13]);
                 return go;
             });
             // the academy's sea: the tutorials sail, shoot and board in it, on the main scene's own water
@@ -84,14 +83,14 @@ namespace Host
             GameObject window = ui.UI_evnt_revard;
             Object.DestroyImmediate(result.MySelf);
             result.MySelf = window;
-            InspectorField<RectTransform>(result, "visibleAreaTransform").SetParent(result.scroll.transform, false);
-            RectTransform content = InspectorField<RectTransform>(result, "contentTransform");
-            content.SetParent(InspectorField<RectTransform>(result, "visibleAreaTransform"), false);
+            GetField<RectTransform>(result, "visibleAreaTransform").SetParent(result.scroll.transform, false);
+            RectTransform content = GetField<RectTransform>(result, "contentTransform");
+            content.SetParent(GetField<RectTransform>(result, "visibleAreaTransform"), false);
             result.mainText.transform.SetParent(content, false);
             result.EventTitle.transform.SetParent(window.transform, false);
             result.scroll.transform.SetParent(window.transform, false);
             result.TrophyToChoose.transform.SetParent(window.transform, false);
-            GridLayoutGroup rewardRow = InspectorField<GridLayoutGroup>(result, "contentRewardLayoutGroup");
+            GridLayoutGroup rewardRow = GetField<GridLayoutGroup>(result, "contentRewardLayoutGroup");
             rewardRow.transform.SetParent(window.transform, false);
             RewardInMessageBox[] rewards = new RewardInMessageBox[M_Event_ResultWin.ChooseTov.Length];
             for (int i = 0; i < rewards.Length; i++)
@@ -99,19 +98,19 @@ namespace Host
                 GameObject reward = Kid(rewardRow.gameObject, "Reward" + i);
                 rewards[i] = reward.AddComponent<RewardInMessageBox>();
                 SceneFiller.Fill(new[] { reward }, arrayLengths);
-                InspectorField<Button>(rewards[i], "button").onClick.AddListener(rewards[i].OnClickReward);
-                InspectorField<Text>(rewards[i], "countText").transform.SetParent(InspectorField<Button>(rewards[i], "button").transform, false);
+                GetField<Button>(rewards[i], "button").onClick.AddListener(rewards[i].OnClickReward);
+                GetField<Text>(rewards[i], "countText").transform.SetParent(GetField<Button>(rewards[i], "button").transform, false);
             }
-            SetInspectorField(result, "rewards", rewards);
+            SetField(result, "rewards", rewards);
             foreach (Button button in new[] { result.Accept, result.Decline })
             {
                 button.transform.SetParent(window.transform, false);
                 With<Image>(button.gameObject);
             }
-            InspectorField<Text>(result, "acceptText").transform.SetParent(result.Accept.transform, false);
-            InspectorField<Text>(result, "declineText").transform.SetParent(result.Decline.transform, false);
+            GetField<Text>(result, "acceptText").transform.SetParent(result.Accept.transform, false);
+            GetField<Text>(result, "declineText").transform.SetParent(result.Decline.transform, false);
             result.closeWinText.transform.SetParent(window.transform, false);
-            InspectorField<Image>(result, "bgImage").transform.SetParent(window.transform, false);
+            GetField<Image>(result, "bgImage").transform.SetParent(window.transform, false);
             // a picture and a line of the tutorial's text, one to each extra text
             Resources.Register("ImageAndText", () =>
             {
@@ -120,7 +119,7 @@ namespace Host
                 Kid(line, "Text").AddComponent<Text>();
                 return line;
             });
-            SetInspectorField(result, "imageAndTextPrefab", Resources.Load("ImageAndText", typeof(GameObject)));
+            SetField(result, "imageAndTextPrefab", Resources.Load("ImageAndText", typeof(GameObject)));
         }
 
         // The town's quest board: the board's button on the config bar (2) opens it in the quest panel; the faction's
@@ -227,17 +226,6 @@ namespace Host
             SceneFiller.Fill(new[] { go }, arrayLengths);
             go.SetActive(false);
             return part;
-        }
-
-        // A serialized private field of a scene component, as the inspector holds it.
-        static T InspectorField<T>(object owner, string field) where T : class
-        {
-            return owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner) as T;
-        }
-
-        static void SetInspectorField(object owner, string field, object value)
-        {
-            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
         }
     }
 }

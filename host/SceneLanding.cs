@@ -62,7 +62,7 @@ namespace Host
             // the land HUD: the captain's choice, the pistols, health, the fight buttons, the forces bar, the mission
             // panels; all under UI_Land, which a death empties but for the forces bar
             GameObject land = explore.UI_Land;
-            GameObject switchPers = LandGet<GameObject>(explore, "SwitchPers");
+            GameObject switchPers = GetField<GameObject>(explore, "SwitchPers");
             foreach (GameObject part in new[] { switchPers, explore.UI_PistolsPanel.gameObject, explore.UI_HPbarShadow, explore.UI_HPbar,
                 explore.UI_block, explore.UI_hit, explore.UI_hitL, explore.UI_Target.gameObject, explore.UI_Shoot.gameObject, explore.UI_CanonZalp.gameObject,
                 explore.ForcesBar, explore.Totems, explore.LandQwestWin, explore.ArenaUI, explore.ExitToShipFromFreeLanding })
@@ -179,8 +179,8 @@ namespace Host
             deckFrame.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
             PolygonCollider deck = deckFrame.AddComponent<PolygonCollider>();
             deck.SetPoints(new[] { new Vector3(-0.12f, 0f, -0.55f), new Vector3(-0.12f, 0f, 0.55f), new Vector3(0.12f, 0f, 0.55f), new Vector3(0.12f, 0f, -0.55f) });
-            LandSet(deck, "boardingArea", new Rect(0.05f, -0.1f, 0.1f, 0.4f));
-            LandSet(deck, "wallHeight", 0.1f);
+            SetField(deck, "boardingArea", new Rect(0.05f, -0.1f, 0.1f, 0.4f));
+            SetField(deck, "wallHeight", 0.1f);
             ship.boardingCollider = deck;
             ship.BoardingSizer.localPosition = new Vector3(-0.15f, 0f, 0f);
             while (ship.CrewSpounPoints.childCount < 6) Kid(ship.CrewSpounPoints.gameObject, "Crew" + ship.CrewSpounPoints.childCount);
@@ -318,13 +318,7 @@ namespace Host
         // while the captain stands at it (its bar over it), its pieces and lights; no guards.
         static void LandCamp()
         {
-            GameObject root = new GameObject("Camp");
-            CampData camp = root.AddComponent<CampData>();
-            camp.AllChests = new ChestOpening[0];
-            camp.AllEnemies = Kid(root, "Enemies").AddComponent<PointsList>();
-            LandSet(camp.AllEnemies, "points", new Vector3[0]);
-            camp.bigPart = Kid(root, "Big").transform;
-            camp.smallPart = Kid(root, "Small").transform;
+            CampData camp = EmptyCamp("Camp");
             Kid(camp.smallPart.gameObject, "FireCamp").AddComponent<HealHero>();
 
             GameObject cage = Kid(camp.bigPart.gameObject, "Cage");
@@ -334,7 +328,7 @@ namespace Host
             opening.OpenArea.localPosition = new Vector3(0f, 0f, -0.04f);
             H_AnimRotation door = Kid(cage, "Door").AddComponent<H_AnimRotation>();
             door.enabled = false;
-            LandSet(opening, "OpenAnim", door);
+            SetField(opening, "OpenAnim", door);
             opening.HumInCage = Kid(cage, "Prisoner").AddComponent<Animator>();
             camp.AllCages = new[] { opening };
 
@@ -351,8 +345,21 @@ namespace Host
             GameObject bar = LandOff(place, "Bar");
             Slider slider = bar.AddComponent<Slider>();
             slider.maxValue = 22f;
-            LandSet(totem, "totem", bar);
-            LandSet(totem, "totemSlider", slider);
+            SetField(totem, "totem", bar);
+            SetField(totem, "totemSlider", slider);
+        }
+
+        // A place on a DLC island (CampData): no cages, chests or guards, its near and far parts.
+        static CampData EmptyCamp(string name)
+        {
+            CampData camp = new GameObject(name).AddComponent<CampData>();
+            camp.AllCages = new CageOpening[0];
+            camp.AllChests = new ChestOpening[0];
+            camp.AllEnemies = Kid(camp.gameObject, "Enemies").AddComponent<PointsList>();
+            SetField(camp.AllEnemies, "points", new Vector3[0]);
+            camp.bigPart = Kid(camp.gameObject, "Big").transform;
+            camp.smallPart = Kid(camp.gameObject, "Small").transform;
+            return camp;
         }
 
         static Transform LandMark(GameObject map, string name, int parts)
@@ -365,13 +372,13 @@ namespace Host
         static EnemySettings LandFighter(GameObject[] models, int cost, int minWave, float hp, int blockChance, int shots, bool fastReload)
         {
             EnemySettings fighter = new EnemySettings();
-            LandSet(fighter, "models", models.ToList());
-            LandSet(fighter, "costPoints", cost);
-            LandSet(fighter, "minWave", minWave);
-            LandSet(fighter, "hp", hp);
-            LandSet(fighter, "blockChance", blockChance);
-            LandSet(fighter, "shots", shots);
-            LandSet(fighter, "fastReload", fastReload);
+            SetField(fighter, "models", models.ToList());
+            SetField(fighter, "costPoints", cost);
+            SetField(fighter, "minWave", minWave);
+            SetField(fighter, "hp", hp);
+            SetField(fighter, "blockChance", blockChance);
+            SetField(fighter, "shots", shots);
+            SetField(fighter, "fastReload", fastReload);
             return fighter;
         }
 
@@ -460,11 +467,11 @@ namespace Host
                 GameObject tile = new GameObject("PistolSelect", typeof(RectTransform), typeof(Image), typeof(Button));
                 PistolSelect select = tile.AddComponent<PistolSelect>();
                 string[] titles = { "pistol_damage", "pistol_reload", "pistol_shots" };
-                LandSet(select, "titles", titles.Select(key => { Text t = Kid(tile, key).AddComponent<Text>(); t.text = key; return t; }).ToArray());
-                LandSet(select, "damageText", Kid(tile, "Damage").AddComponent<Text>());
-                LandSet(select, "reloadText", Kid(tile, "Reload").AddComponent<Text>());
-                LandSet(select, "shootsText", Kid(tile, "Shoots").AddComponent<Text>());
-                LandSet(select, "iconImage", tile.GetComponent<Image>());
+                SetField(select, "titles", titles.Select(key => { Text t = Kid(tile, key).AddComponent<Text>(); t.text = key; return t; }).ToArray());
+                SetField(select, "damageText", Kid(tile, "Damage").AddComponent<Text>());
+                SetField(select, "reloadText", Kid(tile, "Reload").AddComponent<Text>());
+                SetField(select, "shootsText", Kid(tile, "Shoots").AddComponent<Text>());
+                SetField(select, "iconImage", tile.GetComponent<Image>());
                 UnityEditor.Events.UnityEventTools.AddPersistentListener(tile.GetComponent<Button>().onClick, select.IconOnClick);
                 return tile;
             });
@@ -474,22 +481,11 @@ namespace Host
         static PistolData LandPistol(string id, int damage, int reload, int shoots)
         {
             PistolData pistol = new PistolData();
-            LandSet(pistol, "id", id);
-            LandSet(pistol, "damage", damage);
-            LandSet(pistol, "reload", reload);
-            LandSet(pistol, "shoots", shoots);
+            SetField(pistol, "id", id);
+            SetField(pistol, "damage", damage);
+            SetField(pistol, "reload", reload);
+            SetField(pistol, "shoots", shoots);
             return pistol;
-        }
-
-        // A serialized private field, as the inspector holds it.
-        static void LandSet(object owner, string field, object value)
-        {
-            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
-        }
-
-        static T LandGet<T>(object owner, string field)
-        {
-            return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         // Every sound list the object picks from at random holds a clip.

@@ -1,6 +1,5 @@
 // The world map's part of the main scene: the map, time, weather and towns (issue 11).
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -46,7 +45,7 @@ namespace Host
             Object.DestroyImmediate(ui.UI_Compass);
             ui.UI_Compass = compass.gameObject;
             foreach (string letter in new[] { "N", "S", "W", "E" })
-                ((GameObject)GetMapField(compass, letter)).AddComponent<Text>().text = letter;
+                ((GameObject)GetField<object>(compass, letter)).AddComponent<Text>().text = letter;
             foreach (string marks in new[] { "TownsPoints", "Enemy", "Allay" })
             {
                 GameObject[] row = new GameObject[marks == "TownsPoints" ? 4 : 8];
@@ -56,7 +55,7 @@ namespace Host
                     row[i].AddComponent<Image>();
                     row[i].SetActive(false);
                 }
-                SetMapField(compass, marks, row);
+                SetField(compass, marks, row);
             }
 
             // the town's bar: the town's name and faction over the services, and the price offer
@@ -73,8 +72,8 @@ namespace Host
 
             // the colours of the sun, the haze, the fog and the shadows for each hour: night blue, dawn and dusk warm, noon white
             WeatherController weather = scene["WeatherController"].GetComponent<WeatherController>();
-            Color[] light = (Color[])GetMapField(weather, "HoursColor_Light"), haze = (Color[])GetMapField(weather, "HoursColor_HAZE");
-            Color[] fog = (Color[])GetMapField(weather, "HoursColor_Fog"), shadow = (Color[])GetMapField(weather, "HoursColor_Shadow");
+            Color[] light = (Color[])GetField<object>(weather, "HoursColor_Light"), haze = (Color[])GetField<object>(weather, "HoursColor_HAZE");
+            Color[] fog = (Color[])GetField<object>(weather, "HoursColor_Fog"), shadow = (Color[])GetField<object>(weather, "HoursColor_Shadow");
             for (int hour = 0; hour < 24; hour++)
             {
                 float day = Mathf.Clamp01(Mathf.Sin((hour - 4f) / 16f * Mathf.PI) * 1.6f);
@@ -88,15 +87,15 @@ namespace Host
             // Our Town (DLC): the goods each level adds to its market, the town quests done and the piastres each upgrade
             // asks, and the upgrade button in the town
             OurTownScript ourTown = scene["OurTownScript"].GetComponent<OurTownScript>();
-            SetMapField(ourTown, "townGoodsNamesLists", new List<OurTownScript.ListOfGoods>
+            SetField(ourTown, "townGoodsNamesLists", new List<OurTownScript.ListOfGoods>
             {
                 new OurTownScript.ListOfGoods { goodsList = new List<string> { "Rum", "Timber" } },
                 new OurTownScript.ListOfGoods { goodsList = new List<string> { "Sugar", "Coffee", "Sails02" } },
                 new OurTownScript.ListOfGoods { goodsList = new List<string> { "Silk", "Cannons02", "Case02" } },
                 new OurTownScript.ListOfGoods { goodsList = new List<string> { "Cannons03", "ShipBrig" } },
             });
-            SetMapField(ourTown, "questsRequirdForNextLevel", new List<int> { 2, 5, 10 });
-            SetMapField(ourTown, "piastrsForUpgrade", new List<int> { 5000, 15000, 40000 });
+            SetField(ourTown, "questsRequirdForNextLevel", new List<int> { 2, 5, 10 });
+            SetField(ourTown, "piastrsForUpgrade", new List<int> { 5000, 15000, 40000 });
             MenuButton(config.gameObject, config.TownUpgradeBtn, "Upgrade town", ourTown.UpgradeBtnAct);
             config.TownUpgradeBtn.SetActive(false);
             config.TownUpgradeBtnBack.SetActive(false);
@@ -128,7 +127,7 @@ namespace Host
                 ResourcesFactory factory = Kid(factories.gameObject, field).AddComponent<ResourcesFactory>();
                 factory.folder = field == "dlcIslandsFactory" ? "DLCIslands" : field == "dlcResourceFactory" ? "DLCResources" : string.Empty;
                 factory.assetsList = new string[0];
-                SetMapField(factories, field, factory);
+                SetField(factories, field, factory);
             }
 
             Resources.Register("DLCMapController", () =>
@@ -136,15 +135,15 @@ namespace Host
                 GameObject root = new GameObject("DLCMapController");
                 ChunksController chunks = root.AddComponent<ChunksController>();
                 chunks.chunkSize = 40;
-                SetMapField(chunks, "followShip", true);
+                SetField(chunks, "followShip", true);
                 MapController controller = root.AddComponent<MapController>();
-                SetMapField(controller, "chunksController", chunks);
+                SetField(controller, "chunksController", chunks);
                 UnityEditor.Events.UnityEventTools.AddPersistentListener(chunks.onPlayerPositionChanged, controller.OnPlayerPositionChanged);
                 for (int k = 0; k < centres.Length; k++)
                 {
                     Island island = Kid(root, "Island" + k).AddComponent<Island>();
                     island.transform.localPosition = MapWorld(centres[k]);
-                    SetMapField(island, "islandResourceID", "DLC_Island_" + k);
+                    SetField(island, "islandResourceID", "DLC_Island_" + k);
                     island.highLoadingRadius = island.lowLoadingRadius = 240f;
                     island.showingRadius = 200f;
                 }
@@ -190,11 +189,11 @@ namespace Host
                     initer.LandingComplex = Kid(root, "Landings").AddComponent<LandingPointsList>();
                     SetMapPoints(initer.LandingComplex, landing, "DLC_LandingPoint");
                     // the ship anchors off the landing point while the captain is ashore, out of its reach
-                    SetMapField(initer.LandingComplex, "additionalData", new[] { new Vector3(2f, 0f, 0f) }, typeof(LandingPointsList));
+                    SetField(initer.LandingComplex, "additionalData", new[] { new Vector3(2f, 0f, 0f) });
                     initer.ExitLandingComplex = Kid(root, "Exits").AddComponent<PointsList>();
                     SetMapPoints(initer.ExitLandingComplex, landing, "DLC_ExitPoint");
                     initer.ExitLandingComplex.gameObject.SetActive(false);
-                    SetMapField(initer, "resourcesList", new[] { "DLC_LandingPoint", "DLC_ExitPoint" });
+                    SetField(initer, "resourcesList", new[] { "DLC_LandingPoint", "DLC_ExitPoint" });
                     initer.LOD_Dst_inSea = initer.LOD_Dst_inLand = initer.LOD_Dst_inSeaPalm = 10000f;
                     initer.LOD_Dst_RockLoop = 100f;
                     return root;
@@ -208,8 +207,8 @@ namespace Host
                     ChunksController chunks = root.AddComponent<ChunksController>();
                     chunks.chunkSize = 10;
                     chunks.onPlayerPositionChanged.AddListener(details.OnPlayerPositionChanged);
-                    SetMapField(details, "chunksController", chunks);
-                    SetMapField(details, "scenesFactory", root.AddComponent<ScenesFactory>());
+                    SetField(details, "chunksController", chunks);
+                    SetField(details, "scenesFactory", root.AddComponent<ScenesFactory>());
                     details.forestRenderer = Kid(root, "Forest").AddComponent<BillboardForestRenderer>();
                     details.forestIniter = details.forestRenderer.gameObject.AddComponent<ForestIniter>();
                     details.BigEnviormentComplex = Kid(root, "Environment").transform;
@@ -237,19 +236,9 @@ namespace Host
 
         static void SetMapPoints(PointsList list, Vector3 point, string asset)
         {
-            SetMapField(list, "points", new[] { point }, typeof(PointsList));
-            SetMapField(list, "rotations", new[] { Quaternion.identity }, typeof(PointsList));
-            SetMapField(list, "assetIDs", new[] { asset }, typeof(PointsList));
-        }
-
-        static object GetMapField(object owner, string field)
-        {
-            return owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-        }
-
-        static void SetMapField(object owner, string field, object value, System.Type declaring = null)
-        {
-            (declaring ?? owner.GetType()).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(owner, value);
+            SetField(list, "points", new[] { point });
+            SetField(list, "rotations", new[] { Quaternion.identity });
+            SetField(list, "assetIDs", new[] { asset });
         }
     }
 }

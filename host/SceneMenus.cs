@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -82,11 +81,11 @@ namespace Host
             static void SetupSettings(H_Settings settings, H_input input, GameObject window)
             {
                 settings.oceanPresetNames = new[] { "Low", "Medium", "High" };
-                Set(settings, "WaterQ", Toggles(window, "WaterQ", 3));
+                SetField(settings, "WaterQ", Toggles(window, "WaterQ", 3));
                 settings.Lang = Toggles(window, "Lang", 2);
                 Label(settings.Lang[0].gameObject, "English");
                 Label(settings.Lang[1].gameObject, "Русский");
-                foreach (var group in new[] { settings.Lang, Get<Toggle[]>(settings, "WaterQ"), Get<Toggle[]>(settings, "Difficult"), settings.AA, settings.Resol.Take(8).ToArray() })
+                foreach (var group in new[] { settings.Lang, GetField<Toggle[]>(settings, "WaterQ"), GetField<Toggle[]>(settings, "Difficult"), settings.AA, settings.Resol.Take(8).ToArray() })
                 {
                     ToggleGroup toggleGroup = Kid(window, group[0].name + "Group").AddComponent<ToggleGroup>();
                     toggleGroup.allowSwitchOff = true; // none on until the screen shows the settings
@@ -94,12 +93,12 @@ namespace Host
                 }
 
                 // slider ranges (SaveDataSettings), set before the calls are wired
-                Get<Slider>(settings, "Cam").maxValue = 1f;
-                Get<Slider>(settings, "CamCinemat").maxValue = 100f;
-                Get<Slider>(settings, "EyeDst").minValue = 0.005f;
-                Get<Slider>(settings, "EyeDst").maxValue = 0.03f;
-                Get<Slider>(settings, "AddDepth").maxValue = 0.9f;
-                Slider uiSize = Get<Slider>(settings, "UIsize");
+                GetField<Slider>(settings, "Cam").maxValue = 1f;
+                GetField<Slider>(settings, "CamCinemat").maxValue = 100f;
+                GetField<Slider>(settings, "EyeDst").minValue = 0.005f;
+                GetField<Slider>(settings, "EyeDst").maxValue = 0.03f;
+                GetField<Slider>(settings, "AddDepth").maxValue = 0.9f;
+                Slider uiSize = GetField<Slider>(settings, "UIsize");
                 uiSize.minValue = -1300f;
                 uiSize.maxValue = -150f;
                 uiSize.wholeNumbers = true;
@@ -126,8 +125,8 @@ namespace Host
                 OnToggle(settings, "ShadowsLanding", settings.SetShadowsOnLand);
                 float[] difficulty = { 0.6f, 1f, 1.4f };
                 int[] antiAliasing = { 0, 2, 4 };
-                Toggle[] water = Get<Toggle[]>(settings, "WaterQ");
-                Toggle[] difficult = Get<Toggle[]>(settings, "Difficult");
+                Toggle[] water = GetField<Toggle[]>(settings, "WaterQ");
+                Toggle[] difficult = GetField<Toggle[]>(settings, "Difficult");
                 for (int i = 0; i < 3; i++)
                 {
                     int n = i;
@@ -184,9 +183,9 @@ namespace Host
 
             static void SetupMobileSettings(Dictionary<string, GameObject> scene, Settings_mobile mobile)
             {
-                GameObject body = Get<GameObject>(mobile, "windowBody");
+                GameObject body = GetField<GameObject>(mobile, "windowBody");
                 foreach (Transform widget in mobile.transform.Cast<Transform>().ToList())
-                    if (widget.gameObject != body && widget.gameObject != Get<GameObject>(mobile, "backScreenShield"))
+                    if (widget.gameObject != body && widget.gameObject != GetField<GameObject>(mobile, "backScreenShield"))
                         widget.SetParent(body.transform, false);
                 Shut(mobile);
                 // the resolutions as H_Settings lists them (largest first), as Settings_mobile.ResolutionUpdate fills them
@@ -210,19 +209,19 @@ namespace Host
 
                 H_Achieves achieves = scene["H_Achieves"].GetComponent<H_Achieves>();
                 Shut(achieves);
-                GameObject achievesBody = Get<GameObject>(achieves, "windowBody");
-                Set(achieves, "progressTexts", Enum.GetNames(typeof(Achievement)).Select(a => Kid(achievesBody, a).AddComponent<Text>()).ToArray());
+                GameObject achievesBody = GetField<GameObject>(achieves, "windowBody");
+                SetField(achieves, "progressTexts", Enum.GetNames(typeof(Achievement)).Select(a => Kid(achievesBody, a).AddComponent<Text>()).ToArray());
                 ButtonIn(achievesBody, "Close_btn", "Close", achieves.Close);
-                GameObject achievesButton = Get<GameObject>(mobile, "achievesButton");
+                GameObject achievesButton = GetField<GameObject>(mobile, "achievesButton");
                 achievesButton.AddComponent<Button>().onClick.AddListener(mobile.onAchievementsButtonClicked);
                 Label(achievesButton, "Achievements");
 
                 BaseWindow credits = AddObject(scene, "Credits", typeof(BaseWindow)).GetComponent<BaseWindow>();
                 Shut(credits);
-                GameObject creditsBody = Get<GameObject>(credits, "windowBody");
+                GameObject creditsBody = GetField<GameObject>(credits, "windowBody");
                 Kid(creditsBody, "Text").AddComponent<Text>().text = "Pirates";
                 ButtonIn(creditsBody, "Close_btn", "Close", credits.Close);
-                Set(mobile, "creditsWindow", credits);
+                SetField(mobile, "creditsWindow", credits);
                 ButtonIn(body, "Credits_btn", "Credits", mobile.OnCredirtsButtonClicked);
                 ButtonIn(body, "Leaderboards_btn", "Leaderboards", mobile.OnLeaderboardsButtonClicked);
             }
@@ -230,7 +229,7 @@ namespace Host
             static H_Message SetupMessage(H_Message message)
             {
                 foreach (Transform part in message.transform.Cast<Transform>().ToList())
-                    if (part.gameObject != message.MsgWin && part.gameObject != Get<GameObject>(message, "backScreenShield"))
+                    if (part.gameObject != message.MsgWin && part.gameObject != GetField<GameObject>(message, "backScreenShield"))
                         part.SetParent(message.MsgWin.transform, false);
                 UnityEngine.Events.UnityAction[] acts = { message.Act_Btn_1, message.Act_Btn_2, message.Act_Btn_3 };
                 for (int i = 0; i < message.Btns.Length; i++)
@@ -238,7 +237,7 @@ namespace Host
                     Kid(message.Btns[i].gameObject, "Text").AddComponent<Text>();
                     message.Btns[i].onClick.AddListener(acts[i]);
                 }
-                Set(Get<MobileLayoutGroupSizeFitter>(message, "mobSizeFitter"), "maxSizes", new Vector2[3]);
+                SetField(GetField<MobileLayoutGroupSizeFitter>(message, "mobSizeFitter"), "maxSizes", new Vector2[3]);
                 message.MsgPopupPrefab.gameObject.AddComponent<Text>();
                 return message;
             }
@@ -260,8 +259,8 @@ namespace Host
             // a window of the scene starts shut
             static void Shut(BaseWindow window)
             {
-                Get<GameObject>(window, "windowBody").SetActive(false);
-                Get<GameObject>(window, "backScreenShield").SetActive(false);
+                GetField<GameObject>(window, "windowBody").SetActive(false);
+                GetField<GameObject>(window, "backScreenShield").SetActive(false);
             }
 
             static Toggle[] Toggles(GameObject parent, string name, int count)
@@ -291,32 +290,12 @@ namespace Host
 
             static void OnValue(H_Settings settings, string slider, UnityEngine.Events.UnityAction<float> call)
             {
-                Get<Slider>(settings, slider).onValueChanged.AddListener(call);
+                GetField<Slider>(settings, slider).onValueChanged.AddListener(call);
             }
 
             static void OnToggle(H_Settings settings, string toggle, UnityEngine.Events.UnityAction<bool> call)
             {
-                Get<Toggle>(settings, toggle).onValueChanged.AddListener(call);
-            }
-
-            static T Get<T>(object owner, string field)
-            {
-                return (T)Field(owner, field).GetValue(owner);
-            }
-
-            static void Set(object owner, string field, object value)
-            {
-                Field(owner, field).SetValue(owner, value);
-            }
-
-            static FieldInfo Field(object owner, string name)
-            {
-                for (Type t = owner.GetType(); t != null; t = t.BaseType)
-                {
-                    FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                    if (f != null) return f;
-                }
-                throw new MissingFieldException(owner.GetType().Name, name);
+                GetField<Toggle>(settings, toggle).onValueChanged.AddListener(call);
             }
         }
     }

@@ -161,18 +161,13 @@ namespace Host
             return clips;
         }
 
-        static void SeaSetField(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-        }
-
         // Floating loot: its mesh shows it, PickUp counts it.
         static GameObject SeaLoot(string path)
         {
             return SeaPrefab(path, loot =>
             {
-                SeaSetField(loot.GetComponent<PickUp>(), "meshes", new[] { Kid(loot, "Mesh").AddComponent<MeshRenderer>() });
-                SeaSetField(loot.GetComponent<PickUp>(), "particleSystems", new ParticleSystem[0]);
+                SetField(loot.GetComponent<PickUp>(), "meshes", new[] { Kid(loot, "Mesh").AddComponent<MeshRenderer>() });
+                SetField(loot.GetComponent<PickUp>(), "particleSystems", new ParticleSystem[0]);
             }, typeof(PickUp));
         }
 
@@ -223,9 +218,9 @@ namespace Host
                         lowered[i].localPosition = new Vector3(0f, 0.3f, 0.4f - i * 0.8f);
                     }
                     JunkSails junk = rig.GetComponent<JunkSails>();
-                    SeaSetField(junk, "ParusJunk", sails);
-                    SeaSetField(junk, "ParusJunkStartPos", hoisted);
-                    SeaSetField(junk, "ParusJunkFinPos", lowered);
+                    SetField(junk, "ParusJunk", sails);
+                    SetField(junk, "ParusJunkStartPos", hoisted);
+                    SetField(junk, "ParusJunkFinPos", lowered);
                 }, typeof(JunkSails)).GetComponent<JunkSails>();
             }
             else if (hull == 12)
@@ -239,10 +234,10 @@ namespace Host
                         cloths[i] = Kid(rig, "Cloth" + i).AddComponent<MeshRenderer>().transform;
                         cloths[i].localPosition = new Vector3(0f, 1f, 0.6f - i * 0.6f);
                     }
-                    SeaSetField(rig.GetComponent<Rank13Ship>(), "Sails", cloths);
-                    SeaSetField(rig.GetComponent<Sails_GrimReaper>(), "shipSails", rig.GetComponent<Rank13Ship>());
+                    SetField(rig.GetComponent<Rank13Ship>(), "Sails", cloths);
+                    SetField(rig.GetComponent<Sails_GrimReaper>(), "shipSails", rig.GetComponent<Rank13Ship>());
                 }, typeof(Rank13Ship), typeof(Sails_GrimReaper)).GetComponent<Sails_GrimReaper>();
-                SeaSetField(reaper, "ship", ship);
+                SetField(reaper, "ship", ship);
                 ship.sailsController = reaper;
             }
             else
@@ -278,11 +273,11 @@ namespace Host
                 Kid(muzzles, "Muzzle0").transform.localPosition = new Vector3(-0.1f, 0.2f, 0f);
                 Kid(muzzles, "Muzzle1").transform.localPosition = new Vector3(0.1f, 0.2f, 0f);
                 AditionalCanons chasers = go.GetComponent<AditionalCanons>();
-                SeaSetField(chasers, "MyShootPoints", muzzles.transform);
-                SeaSetField(chasers, "MyTeleg", cone);
-                SeaSetField(chasers, "FrontCanons", front);
+                SetField(chasers, "MyShootPoints", muzzles.transform);
+                SetField(chasers, "MyTeleg", cone);
+                SetField(chasers, "FrontCanons", front);
             }, typeof(Telegraph), typeof(AditionalCanons));
-            SeaSetField(guns.GetComponent<AditionalCanons>(), "MyShip", ship);
+            SetField(guns.GetComponent<AditionalCanons>(), "MyShip", ship);
         }
 
         // The octopus an artefact puts on a ship: eight tentacles that rise, hold it and sink.
@@ -366,7 +361,7 @@ namespace Host
                 dragon.DeathSound = go.AddComponent<AudioSource>();
                 dragon.FireAttack = go.AddComponent<AudioSource>();
                 dragon.PFXfire = new[] { Kid(go, "Fire").AddComponent<ParticleSystem>() };
-                SeaSetField(dragon, "FireLight", Kid(go, "FireLight").AddComponent<Light>());
+                SetField(dragon, "FireLight", Kid(go, "FireLight").AddComponent<Light>());
                 return go;
             });
             GameObject prefab = (GameObject)Resources.Load("BLACK_DRAGON_PBR", typeof(GameObject));

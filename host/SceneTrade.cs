@@ -310,14 +310,7 @@ namespace Host
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += TownOnTheIsland;
             UnityEngine.SceneManagement.SceneManager.Register("DLC_Town_0", () =>
             {
-                GameObject root = new GameObject("Town");
-                CampData camp = root.AddComponent<CampData>();
-                camp.AllCages = new CageOpening[0];
-                camp.AllChests = new ChestOpening[0];
-                camp.AllEnemies = Kid(root, "Enemies").AddComponent<PointsList>();
-                TradeField(camp.AllEnemies, "points", new Vector3[0]);
-                camp.bigPart = Kid(root, "Big").transform;
-                camp.smallPart = Kid(root, "Small").transform;
+                GameObject root = EmptyCamp("Town").gameObject;
                 TownCircle(root, "Market", new Vector3(-0.07f, 0f, 0.07f), "OpenStore");
                 TownCircle(root, "Tavern", new Vector3(-0.21f, 0f, 0.21f), "OpenTabern");
             });
@@ -333,7 +326,7 @@ namespace Host
             IslLocation town = Kid(details.AllIslLocationComplex[0].transform.parent.gameObject, "Town").AddComponent<IslLocation>();
             town.transform.localPosition = island.ExitLandingComplex.GetPointPosition(0) + exit.transform.GetChild(1).localPosition;
             town.Town = true;
-            TradeField(town, "TownEventLink", "Sandy_Bay");
+            SetField(town, "TownEventLink", "Sandy_Bay");
             town.locationID = "DLC_Town_0";
             town.loadDistance = 200;
             town.showDistance = 150;
@@ -348,13 +341,8 @@ namespace Host
             MarketCircle market = circle.AddComponent<MarketCircle>();
             GameObject area = Kid(circle, "OpenArea");
             area.SetActive(false);
-            TradeField(market, "OpenArea", area);
-            TradeField(market, opens, true);
-        }
-
-        static void TradeField(object owner, string field, object value)
-        {
-            owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(owner, value);
+            SetField(market, "OpenArea", area);
+            SetField(market, opens, true);
         }
 
         // The captain's skills: twelve skills in pairs (learning one locks its pair), a book written from experience is a
@@ -397,12 +385,11 @@ namespace Host
             shop.SetActive(false);
             roots.Remove(shop);
             ShopDialogNew dialog = shop.GetComponent<ShopDialogNew>();
-            System.Reflection.BindingFlags field = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            typeof(ShopDialogNew).GetField("premiumBundles", field).SetValue(dialog, new List<BundleInfo>
+            SetField(dialog, "premiumBundles", new List<BundleInfo>
             {
                 new BundleInfo { Id = "piastres_chest", Title = "bundle_piastres_chest", Price = "$1.99", Piastres = 5000 },
             });
-            typeof(ShopDialogNew).GetField("dlcBundles", field).SetValue(dialog, new List<BundleInfo>
+            SetField(dialog, "dlcBundles", new List<BundleInfo>
             {
                 new BundleInfo { Id = Purchaser.MobileDLC1SaveId, Title = "bundle_dlc1", Price = "$2.99" },
             });
