@@ -185,6 +185,17 @@ public static class PhotonNetwork
         return true;
     }
 
+    // Not PUN: another player comes into this client's room, or the last one who came goes; the room stays on the server
+    // while anyone is in it.
+    public static void OtherPlayerInRoom(bool comes)
+    {
+        Room r = currentRoom;
+        PhotonPlayer other = comes ? new PhotonPlayer { ID = ++r.lastActorNumber } : r.players.Last(p => p != localPlayer);
+        if (comes) r.players.Add(other); else r.players.Remove(other);
+        if (r.masterClientId == other.ID) r.masterClientId = localPlayer.ID;
+        Answer(() => SendMonoMessage(comes ? "OnPhotonPlayerConnected" : "OnPhotonPlayerDisconnected", other));
+    }
+
     static bool ReadyOnMaster(string operation)
     {
         if (state == ClientState.OnMaster) return true;
@@ -255,6 +266,7 @@ public static class PhotonNetwork
             return;
         }
         SentRpcs.Add(new SentRpc { view = view, methodName = methodName, target = target, parameters = parameters });
+        if (SentRpcs.Count > SentRpcsKept) SentRpcs.RemoveAt(0);
         // no other player shares this process, so Others reaches nobody
         if (target == PhotonTargets.All) ExecuteRpc(view, methodName, parameters);
     }
@@ -293,6 +305,8 @@ public static class PhotonNetwork
         public object[] parameters;
     }
 
+    // the last calls sent, enough for the few seconds of play a test reads
+    const int SentRpcsKept = 1000;
     public static readonly List<SentRpc> SentRpcs = new List<SentRpc>();
 
     // An RPC that another player in the room sent to this client: it runs now on the view's object.

@@ -45,6 +45,7 @@ namespace UnityEngine
             Each("OnGUI");
             Resume(c => c.wait is WaitForEndOfFrame);
             RunDestroys();
+            RemoteSettings.SessionFetched();
             Input.EndFrame();
         }
 

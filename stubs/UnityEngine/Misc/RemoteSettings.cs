@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 // Stand-in for Unity's RemoteSettings: there is no server, so every lookup gives its default unless a value was
-// put in with SetRemoteValue, which is not Unity's: it plays the service delivering a key and raises Updated.
+// put in with SetRemoteValue, which is not Unity's: it plays the service delivering a key and raises Updated. As the
+// service once a session has its settings, Updated is raised once at the end of the first frame (with no values).
 namespace UnityEngine
 {
     public static class RemoteSettings
@@ -10,6 +11,7 @@ namespace UnityEngine
         public static event UpdatedEventHandler Updated;
 
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static bool fetched;
 
         public static string GetString(string key, string defaultValue = "")
         {
@@ -28,6 +30,14 @@ namespace UnityEngine
             if (Updated != null) Updated();
         }
 
-        internal static void Reset() { values.Clear(); Updated = null; }
+        // the engine stand-in's call at the end of each frame: the session's settings arrive after the first
+        internal static void SessionFetched()
+        {
+            if (fetched) return;
+            fetched = true;
+            if (Updated != null) Updated();
+        }
+
+        internal static void Reset() { values.Clear(); Updated = null; fetched = false; }
     }
 }
