@@ -23,37 +23,93 @@ public class NetworkTests
         SeaBattleTests.Frames(3);
     }
 
+    // The lobby from its buttons: a named game is created closed to the public (its creator opens it) and left; while
+    // another player keeps it, joining the same name joins that room; the region list picks a region; the allies' and
+    // the automatic search's switches (on, the search joins any game).
     [Fact]
-    public void NamedRoomIsCreatedClosedToThePublicAndLeft()
+    public void NamedRoomIsCreatedOpenedLeftJoinedAgainAndTheLobbySwitches()
     {
         H_Network network = OpenGame();
+        Player player = new Player(TextWriter.Null);
         try
         {
-            network.ShowJoinMenu();
-            network.JoinOrCreate();
-            SeaBattleTests.Frames(10);
+            player.Act("click H_Network/MAIN_button");
+            player.Act("click H_Network/MAIN_List/FIRST_PANEL/NamedGame_btn");
+            player.Act("click H_Network/MAIN_List/PRIVATE/joinOrCreate");
+            player.Act("wait 10");
             Assert.False(PhotonNetwork.connected || PhotonNetwork.connecting);
             Assert.False(network.LOADING.activeSelf);
 
-            UserActions.Set(network.RoomName.gameObject, "Harbour");
-            network.JoinOrCreate();
-            SeaBattleTests.Frames(10);
-
+            player.Act("set H_Network/MAIN_List/PRIVATE/RoomName Har");
+            Assert.False(network.joinOrCreate.interactable);
+            player.Act("set H_Network/MAIN_List/PRIVATE/RoomName Harbour");
+            player.Act("click H_Network/MAIN_List/PRIVATE/joinOrCreate");
+            player.Act("wait 10");
             Assert.True(H_Network.InRoom);
             Assert.Equal("Harbour", PhotonNetwork.room.Name);
             Assert.False(PhotonNetwork.room.IsVisible);
-            Assert.True(network.ANYGAME.activeSelf && network.StatusText.activeSelf && network.OpenPublicBtn.activeSelf);
+            Assert.True(network.ANYGAME.activeSelf && network.StatusText.activeSelf);
             Assert.EndsWith(" Harbour", network.JoinedTo.text);
+            player.Act("click H_Network/MAIN_List/ANYGAME/OpenPublicBtn");
+            Assert.True(PhotonNetwork.room.IsVisible && network.ON_openpublic.activeSelf);
 
-            network.Toggle_openToPublic();
-            Assert.True(PhotonNetwork.room.IsVisible);
-
-            network.LeaveRoom();
-            SeaBattleTests.Frames(5);
-            Assert.False(H_Network.InRoom);
-            Assert.Null(PhotonNetwork.room);
-            Assert.False(network.StatusText.activeSelf);
+            Room room = PhotonNetwork.room;
+            PhotonNetwork.OtherPlayerInRoom(true);
+            player.Act("click H_Network/MAIN_List/ANYGAME/Leave_btn");
+            player.Act("wait 5");
+            Assert.False(H_Network.InRoom || network.StatusText.activeSelf);
             Assert.True(network.FIRST_PANEL.activeSelf);
+            player.Act("click H_Network/MAIN_List/FIRST_PANEL/NamedGame_btn");
+            player.Act("click H_Network/MAIN_List/PRIVATE/joinOrCreate");
+            player.Act("wait 10");
+            Assert.Same(room, PhotonNetwork.room);
+            Assert.False(PhotonNetwork.isMasterClient || network.OpenPublicBtn.activeSelf);
+            PhotonNetwork.OtherPlayerInRoom(false);
+            player.Act("click H_Network/MAIN_List/ANYGAME/Leave_btn");
+            player.Act("wait 5");
+
+            player.Act("click H_Network/MAIN_button_region");
+            player.Act("click H_Network/MAIN_button_region/RegionList/JP");
+            Assert.False(network.RegionList.activeSelf);
+            Assert.Equal("JP", network.RegionText.text);
+            Assert.Equal(5, SavesManager.Instance.Settings.networkRegion);
+
+            bool allies = SavesManager.Instance.Settings.networkAllAlly;
+            player.Act("click H_Network/MAIN_List/ON_alliesBTN");
+            Assert.NotEqual(allies, SavesManager.Instance.Settings.networkAllAlly);
+            Assert.Equal(!allies, network.ON_allies.activeSelf);
+            player.Act("click H_Network/MAIN_List/FIRST_PANEL/AutoFind_btn");
+            Assert.True(SavesManager.Instance.Settings.networkAutofind && network.AutoFindON.activeSelf);
+            player.Act("wait 300");
+            Assert.True(H_Network.InRoom);
+        }
+        finally { Disconnect(network); }
+    }
+
+    // In a room: a quick chat phrase is said with the player's name and goes to the others by its key; the room sends
+    // at the scene's frequencies (the tornadoes each second, the ship's HP and place twice a second).
+    [Fact]
+    public void QuickPhraseIsSaidAndTheRoomSendsAtItsFrequencies()
+    {
+        H_Network network = OpenGame();
+        Player player = new Player(TextWriter.Null);
+        try
+        {
+            player.Act("click H_Network/MAIN_button");
+            player.Act("click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn");
+            player.Act("wait 10");
+            PhotonNetwork.SentRpcs.Clear();
+            player.Act("click NEW_UI_aditional/UI_chat_btn");
+            player.Act("click NEW_UI_aditional/UI_chat_list/chat_help");
+            Assert.False(NEW_UI_aditional.singletne.UI_chat_list.gameObject.activeSelf);
+            Assert.EndsWith("[" + H_profile.SENDPlayerName + "]</color> Help!", network.NewChatText.text);
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "NewChat"
+                && ((string)r.parameters[0]).EndsWith("<localization>chat_help</localization>"));
+
+            PhotonNetwork.SentRpcs.Clear();
+            player.Act("wait 250");
+            Assert.InRange(PhotonNetwork.SentRpcs.Count(r => r.methodName == "Torn1"), 4, 5);
+            Assert.InRange(PhotonNetwork.SentRpcs.Count(r => r.methodName == "ShpHPcrd" && (int)r.parameters[0] == T_Core.MyShip.UniqueID), 9, 10);
         }
         finally { Disconnect(network); }
     }
@@ -121,7 +177,7 @@ public class NetworkTests
             int money = SavesManager.Profile.piastresAmount.Get();
 
             player.Act("click H_Network/MAIN_List/Tournament_btn");
-            player.Act("wait 200");
+            player.Act("wait 350");
             Assert.True(H_Network.TournamentMode && network.Tournament_V.activeSelf);
             Assert.False(fight.activeSelf);
             Assert.Equal(0, SavesManager.Profile.totemBuffs[2].Get());

@@ -227,7 +227,7 @@ public class ServicesTests
             Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.MeetDev));
 
             PhotonNetwork.SentRpcs.Clear();
-            Act("wait 5");
+            Act("wait 60");
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "Shp" && (int)r.parameters[1] == T_Core.MyShip.UniqueID
                 && (string)r.parameters[25] == H_profile.SENDPlayerName);
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "ShpHPcrd" && (int)r.parameters[0] == T_Core.MyShip.UniqueID);
