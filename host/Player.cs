@@ -1,8 +1,11 @@
-// The player's actions, one a line, as the start reads them: wait N, key NAME, hold NAME N, click PATH, set PATH VALUE,
-// mouse X Y, press 0|1, screen, quit.
+// The player's actions, one a line, as the start reads them: wait N, key NAME, hold NAME|PATH N, click PATH, set PATH VALUE,
+// mouse X Y, press 0|1, drag X1 Y1 X2 Y2, receive METHOD ARGS, screen, quit. A path or a text with spaces goes in double
+// quotes; NAME#N in a path is the N-th (from 1) of the siblings of that name.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,41 +19,79 @@ namespace Host
 
         public void Act(string line)
         {
-            string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#")) return;
-            switch (words[0])
+            string rest = line;
+            string action = Next(ref rest);
+            if (action == null || action.StartsWith("#")) return;
+            switch (action)
             {
-                case "wait": Frames(Number(words, 1, 1)); break;
-                case "key": Hold(Key(words), 1); break;
-                case "hold": Hold(Key(words), Number(words, 2, 1)); break;
-                case "press": Hold(KeyCode.Mouse0 + Number(words, 1, 0), 1); break;
+                case "wait": Frames(Number(ref rest, 1)); break;
+                case "key": Hold(Key(Next(ref rest)), 1); break;
+                case "hold":
+                    string name = Next(ref rest);
+                    if (Enum.TryParse(name, true, out KeyCode key) && !char.IsDigit(name[0])) Hold(key, Number(ref rest, 1));
+                    else Hold(Find(name), Number(ref rest, 1));
+                    break;
+                case "press": Hold(KeyCode.Mouse0 + Number(ref rest, 0), 1); break;
                 case "mouse":
-                    Input.SetMouse(new Vector3(Number(words, 1, 0), Number(words, 2, 0), 0f));
+                    Input.SetMouse(new Vector3(Number(ref rest, 0), Number(ref rest, 0), 0f));
                     Frames(1);
                     break;
-                case "click": UserActions.Click(Find(words[1])); Frames(1); break;
-                case "set": UserActions.Set(Find(words[1]), words.Length > 2 ? words[2] : ""); Frames(1); break;
+                case "drag":
+                    Drag(new Vector3(Number(ref rest, 0), Number(ref rest, 0), 0f), new Vector3(Number(ref rest, 0), Number(ref rest, 0), 0f));
+                    break;
+                case "click": UserActions.Click(Find(Next(ref rest))); Frames(1); break;
+                case "set": UserActions.Set(Find(Next(ref rest)), rest.Trim()); Frames(1); break;
+                case "receive": Receive(Next(ref rest), rest); Frames(1); break;
                 case "screen": Screen(); break;
                 case "quit": Application.Quit(); break;
                 default: throw new ArgumentException("unknown action: " + line);
             }
         }
 
-        static int Number(string[] words, int index, int fallback)
+        // The line's next word, or the text between double quotes; null at the end of the line.
+        static string Next(ref string rest)
         {
-            return words.Length > index ? int.Parse(words[index].Split(' ')[0]) : fallback;
+            rest = rest.TrimStart();
+            if (rest.Length == 0) return null;
+            bool quoted = rest[0] == '"';
+            int end = quoted ? rest.IndexOf('"', 1) : rest.IndexOf(' ');
+            if (end < 0) end = rest.Length;
+            string word = quoted ? rest.Substring(1, end - 1) : rest.Substring(0, end);
+            rest = rest.Substring(Math.Min(end + 1, rest.Length));
+            return word;
         }
 
-        static KeyCode Key(string[] words)
+        static int Number(ref string rest, int fallback)
         {
-            return (KeyCode)Enum.Parse(typeof(KeyCode), words[1].Split(' ')[0], true);
+            string word = Next(ref rest);
+            return word != null ? int.Parse(word) : fallback;
+        }
+
+        static KeyCode Key(string name)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name ?? "", true);
         }
 
         static GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
-            if (go == null) throw new ArgumentException("nothing active at " + path);
+            if (string.IsNullOrEmpty(path)) throw new ArgumentException("no path");
+            int hash = path.IndexOf('#'), slash = hash < 0 ? -1 : path.LastIndexOf('/', hash);
+            GameObject go = hash < 0 ? GameObject.Find(path) : slash < 0 ? null : Below(Find(path.Substring(0, slash)).transform, path.Substring(slash + 1));
+            if (go == null || !go.activeInHierarchy) throw new ArgumentException("nothing active at " + path);
             return go;
+        }
+
+        // The object at that path below t, NAME#N being the N-th child of that name.
+        static GameObject Below(Transform t, string path)
+        {
+            foreach (string part in path.Split('/'))
+            {
+                string[] name = part.Split('#');
+                int n = name.Length > 1 ? int.Parse(name[1]) : 1;
+                t = t.Cast<Transform>().Where(c => c.name == name[0]).ElementAtOrDefault(n - 1);
+                if (t == null) return null;
+            }
+            return t.gameObject;
         }
 
         static void Frames(int n)
@@ -64,6 +105,59 @@ namespace Host
             Frames(Math.Max(frames, 1));
             Input.Release(key);
             Frames(1);
+        }
+
+        // The pointer held down on a UI object for that many frames.
+        static void Hold(GameObject target, int frames)
+        {
+            GameObject pressed = UserActions.Press(target);
+            Frames(Math.Max(frames, 1));
+            UserActions.Release(target, pressed);
+            Frames(1);
+        }
+
+        // The left button goes down at one point, the pointer moves to the other over ten frames, and the button comes up.
+        static void Drag(Vector3 from, Vector3 to)
+        {
+            Input.SetMouse(from);
+            Frames(1);
+            Input.Press(KeyCode.Mouse0);
+            Frames(1);
+            for (int i = 1; i <= 10; i++)
+            {
+                Input.SetMouse(from + (to - from) * (i / 10f));
+                Frames(1);
+            }
+            Input.Release(KeyCode.Mouse0);
+            Frames(1);
+        }
+
+        // Another player in the room calls the game's [PunRPC] method of that name: the server delivers it to the view that
+        // has it, the arguments read from the line by the method's parameter types (a Vector3 as three numbers).
+        static void Receive(string method, string rest)
+        {
+            if (PhotonNetwork.room == null) throw new ArgumentException("not in a room: no other player can send");
+            foreach (PhotonView view in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+                foreach (MonoBehaviour mb in view.GetComponents<MonoBehaviour>())
+                {
+                    MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(c => c.Name == method && c.IsDefined(typeof(PunRPC), true));
+                    if (m == null) continue;
+                    object[] args = new object[m.GetParameters().Length];
+                    for (int i = 0; i < args.Length; i++) args[i] = Argument(m.GetParameters()[i].ParameterType, ref rest);
+                    PhotonNetwork.DeliverFromServer(view, method, args);
+                    return;
+                }
+            throw new ArgumentException("no view takes the call " + method);
+        }
+
+        static object Argument(Type type, ref string rest)
+        {
+            if (type == typeof(Vector3))
+                return new Vector3((float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest));
+            string word = Next(ref rest);
+            if (word == null) throw new ArgumentException("too few arguments: a " + type.Name + " is missing");
+            return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
         }
 
         void Screen()

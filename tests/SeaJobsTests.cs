@@ -76,9 +76,7 @@ public class SeaJobsTests
         Act("wait 600");
         Assert.True(SavesManager.Statictics.distancePassed > 0);
         heading = ship.Ship_RotationCurr360;
-        helm.setLeft_touch(true);
-        Act("wait 100");
-        helm.setLeft_touch(false);
+        Act("hold NEW_UI_aditional/UI_fight_controll/ROT_LEFT 100");
         Assert.True(Mathf.DeltaAngle(heading, ship.Ship_RotationCurr360) < -20f);
 
         // the guns turn with E and Q; the spyglass zooms in, Tab zooms out

@@ -27,22 +27,21 @@ public class ServicesTests
     // Another player, Bob: what his game sends reaches this one through the server.
     const int Bob = 777;
 
-    static void BobSends(string rpc, params object[] args)
-    {
-        PhotonNetwork.DeliverFromServer(H_Network.singletone.GetComponent<PhotonView>(), rpc, args);
-    }
+    void BobSends(string call) { Act("receive " + call); }
 
-    static Vector3 OffUs(float metres)
+    // a point that far east of this ship, as the three numbers of a Vector3 on the line
+    static string OffUs(float metres)
     {
-        return T_Core.MyShip.transform.position + NewGlobalMap.OFFSET + new Vector3(metres, 0f, 0f);
+        Vector3 at = T_Core.MyShip.transform.position + NewGlobalMap.OFFSET + new Vector3(metres, 0f, 0f);
+        return string.Join(" ", new[] { at.x, at.y, at.z }.Select(f => f.ToString("R", System.Globalization.CultureInfo.InvariantCulture)));
     }
 
     // his ship as his game sends it each second (H_Network.Shp), then its HP, place and artefacts (ShpHPcrd)
-    static Ship BobsShip(int hull, int artefact)
+    Ship BobsShip(int hull, int artefact)
     {
         int map = SavesManager.Profile.map.currentMapNumber;
-        BobSends("Shp", 0, Bob, OffUs(20f), 90f, false, map, 0f, false, 0f, false, 1, 2, 0, 0, 500, 300, 40, 5, 5, 5, 0, 0, 0, 0, 0, "Bob", false);
-        BobSends("ShpHPcrd", Bob, false, 0, OffUs(25f), 45f, false, map, hull, 100, 20, 2f, artefact, 0, 0, 0, true);
+        BobSends($"Shp 0 {Bob} {OffUs(20f)} 90 false {map} 0 false 0 false 1 2 0 0 500 300 40 5 5 5 0 0 0 0 0 Bob false");
+        BobSends($"ShpHPcrd {Bob} false 0 {OffUs(25f)} 45 false {map} {hull} 100 20 2 {artefact} 0 0 0 true");
         return Ship.ShipsArray.First(s => s.UniqueID == Bob);
     }
 
@@ -193,7 +192,7 @@ public class ServicesTests
         {
             Assert.True(H_Network.InRoom);
             WeatherController.RAIN = false;
-            PhotonNetwork.DeliverFromServer(network.GetComponent<PhotonView>(), "Rain", true);
+            Act("receive Rain true");
             Assert.True(WeatherController.RAIN);
 
             PhotonNetwork.SentRpcs.Clear();
@@ -217,13 +216,13 @@ public class ServicesTests
             Assert.Contains("Bob", network.players_name.text);
             Assert.EndsWith("Bob", Ship.MapShipsArray.Select(m => m.GetComponent<MapShip>()).Single(m => m.UniquieID == Bob).PlayerName.text);
             Assert.Equal(123, bob.case_HP.Get());
-            Assert.Equal(OffUs(25f).x - NewGlobalMap.OFFSET.x, bob.MustBeHere.x, 3);
-            BobSends("ShpHPfromClient", Bob, 50, 10, false);
+            Assert.Equal(T_Core.MyShip.transform.position.x + 25f, bob.MustBeHere.x, 3);
+            BobSends($"ShpHPfromClient {Bob} 50 10 false");
             Assert.Equal(10, bob.team_HP.Get());
 
-            BobSends("NewChat", "<color=#00BFFFFF>[Bob]</color> <localization>network_player_left_game</localization>");
+            BobSends("NewChat \"<color=#00BFFFFF>[Bob]</color> <localization>network_player_left_game</localization>\"");
             Assert.EndsWith("[Bob]</color> left the game", network.NewChatText.text);
-            BobSends("DevMeterMeet", "Bob");
+            BobSends("DevMeterMeet Bob");
             Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.MeetDev));
 
             PhotonNetwork.SentRpcs.Clear();
@@ -248,20 +247,20 @@ public class ServicesTests
             Ship me = T_Core.MyShip;
             int hull = me.case_HP.Get();
             int ball = ConfigPanel.Singleton.TowarListLoad.Tovars.First(t => t._Type == AWE_global.SlotType.Canonballs)._SysIndex;
-            BobSends("ShootL", Bob, me.UniqueID, ball, 0, 100f, 3);
+            BobSends($"ShootL {Bob} {me.UniqueID} {ball} 0 100 3");
             Act("wait 200");
             Assert.True(me.case_HP.Get() < hull);
 
-            BobSends("Artef_USE", Bob, 0, 1f, 50777, me.UniqueID, 50777);
+            BobSends($"Artef_USE {Bob} 0 1 50777 {me.UniqueID} 50777");
             Assert.True(me.PoisonTimer > 0f);
 
-            BobSends("Collosus", OffUs(10f), 3);
+            BobSends($"Collosus {OffUs(10f)} 3");
             Assert.Equal(2, ColossusAttack.AttackCount);
             Act("wait 5");
             Assert.True(NEW_UI_aditional.singletne.UI_fight.activeSelf);
 
             int xp = SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.XP_pointTowar._SysIndex, 0);
-            BobSends("giveXP", 40, Bob);
+            BobSends($"giveXP 40 {Bob}");
             Assert.Equal(xp + 20, SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.XP_pointTowar._SysIndex, 0));
 
             // and a kill of ours goes out to the others

@@ -71,22 +71,6 @@ public class TutorialTests
         Assert.Equal(0, Reward(n).param_int_save.Get());
     }
 
-    // A drag of the pointer across the screen, as a finger swipes.
-    static void Swipe(int from, int to)
-    {
-        Input.SetMouse(new Vector3(from, 300f, 0f));
-        SeaBattleTests.Frames(1);
-        Input.Press(KeyCode.Mouse0);
-        SeaBattleTests.Frames(1);
-        for (int i = 1; i <= 10; i++)
-        {
-            Input.SetMouse(new Vector3(from + (to - from) * i / 10, 300f, 0f));
-            SeaBattleTests.Frames(1);
-        }
-        Input.Release(KeyCode.Mouse0);
-        SeaBattleTests.Frames(1);
-    }
-
     static bool Aimed(Ship enemy)
     {
         Ship me = T_Core.MyShip;
@@ -171,12 +155,12 @@ public class TutorialTests
         int veterans = TowarsOfRank5();
         Take(2);
         Act("click NEW_UI_aditional/UI_conf/Crew", "wait 2", "click " + Window + "Accept", "wait 2");
-        Swipe(600, 200); // to the tavern
+        Act("drag 600 300 200 300"); // to the tavern
         Act("wait 60", "click " + Window + "Accept", "wait 2");
         for (int i = 0; i < 20 && !M_Event_ResultWin.singletone.MySelf.activeSelf; i++) Act("click " + Team + "TabernBG/hire_salag", "wait 2");
         Assert.Equal(ConfigPanel.__TeamMAX, Team_managment_new.cnt_summ);
         Act("click " + Window + "Accept", "wait 2");
-        Swipe(200, 600); // back to the ship
+        Act("drag 200 300 600 300"); // back to the ship
         Act("wait 60", "click " + Window + "Accept", "wait 2");
         Act("click " + Team + "Boarding1_next", "click " + Team + "Boarding1_next", "wait 2");
         Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf); // the gun deck's note
@@ -314,11 +298,10 @@ public class TutorialTests
         Assert.Equal(piastres + 1000, Profile.piastresAmount.Get());
     }
 
-    // The space around the item list shuts it ("COSE UNCLICK PC": the start's click takes no path with spaces).
+    // The space around the item list shuts it.
     void ClickAroundTheItemList()
     {
-        UserActions.Click(ConfigPanel.Singleton.ItemsPredlog_LIST.parent.parent.Find("COSE UNCLICK PC").GetChild(0).gameObject);
-        Act("wait 3");
+        Act("click \"NEW_UI_aditional/UI_slot_predlog/COSE UNCLICK PC/Close\"", "wait 3");
     }
 
     [Fact]
@@ -396,14 +379,11 @@ public class TutorialTests
         Assert.Equal(town, Events.Town_Event.ID);
     }
 
-    // In the item list, the entry of the lesson's goods (the market's entries count the town's sale list, the hold's the
-    // profile's items).
-    void ClickTheLessonsGoods(System.Func<int, Tovar> entry)
+    // In the item list, the n-th entry: the lesson's goods.
+    void ClickTheLessonsGoods(int n)
     {
-        Transform goods = ConfigPanel.Singleton.ItemsPredlog_LIST.Cast<Transform>()
-            .Single(t => t.gameObject.activeSelf && t.GetComponent<PredlogItem>() != null && entry(t.GetComponent<PredlogItem>().MyIndex_Slot)._ID == "t_unique_goods");
-        UserActions.Click(goods.gameObject);
-        Act("wait 2", "set NEW_UI_aditional/FF_PANEL/FF_Progressbar/FF_ProgressbarSlider 10");
+        Act("click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)#" + n, "wait 2",
+            "set NEW_UI_aditional/FF_PANEL/FF_Progressbar/FF_ProgressbarSlider 10");
     }
 
     [Fact]
@@ -417,7 +397,7 @@ public class TutorialTests
         Act("click " + Window + "Accept", "wait 30");
         SailTo("Black_Cove"); // 10% under the price
         Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Market/Market0", "wait 3");
-        ClickTheLessonsGoods(i => Events.InTown_sale_list[i]);
+        ClickTheLessonsGoods(6);
         Act("click NEW_UI_aditional/FF_PANEL/FF_BuySimple", "wait 100");
         Assert.Contains("pays <color=#FF4400>well</color> for those goods.", Screen());
 
@@ -425,7 +405,7 @@ public class TutorialTests
         SailTo("Sandy_Bay"); // 15% over
         for (int i = 0; i < 2 && !Trum_managment_new.singletone.gameObject.activeInHierarchy; i++) Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2");
         Act("click NEW_UI_aditional/Trum_managment_new/Hold0", "wait 3");
-        ClickTheLessonsGoods(i => ConfigPanel.Singleton.TowarListLoad.Tovars[Profile.itemProduct[i]]);
+        ClickTheLessonsGoods(4);
         Act("click NEW_UI_aditional/FF_PANEL/FF_Sell", "wait 10");
 
         TakeTheReward(9, "Buy cheap, sell dear");

@@ -8,21 +8,33 @@ namespace UnityEngine.UI
 {
     public static class UserActions
     {
-        public static void Click(GameObject target)
+        public static void Click(GameObject target) { Release(target, Press(target)); }
+
+        // The pointer goes down on the object and stays there, as a held finger; gives what it pressed, for Release.
+        public static GameObject Press(GameObject target)
         {
-            if (!Reachable(target)) return;
+            if (!Reachable(target)) return null;
             EventSystem es = EventSystem.current;
-            PointerEventData data = new PointerEventData(es) { position = Input.mousePosition, button = PointerEventData.InputButton.Left, clickCount = 1 };
             GameObject selectGo = Handler<Selectable>(target);
             Selectable selectable = selectGo == null ? null : selectGo.GetComponents<Selectable>().FirstOrDefault(s => s.IsActive());
             if (es != null) es.SetSelectedGameObject(selectable != null && selectable.IsInteractable() ? selectGo : null);
             if (selectable is InputField field) field.ActivateInputField();
             GameObject press = Handler<IPointerDownHandler>(target);
-            Execute<IPointerDownHandler>(press, h => h.OnPointerDown(data));
-            GameObject clickGo = Handler<IPointerClickHandler>(target);
-            if (press == null) press = clickGo;
-            Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
-            if (clickGo != null && press == clickGo) Execute<IPointerClickHandler>(clickGo, h => h.OnPointerClick(data));
+            Execute<IPointerDownHandler>(press, h => h.OnPointerDown(Pointer()));
+            return press ?? Handler<IPointerClickHandler>(target);
+        }
+
+        // The pointer comes up from what Press pressed: a click too, when the object under it still takes it there.
+        public static void Release(GameObject target, GameObject pressed)
+        {
+            Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(Pointer()));
+            GameObject clickGo = pressed == null ? null : Handler<IPointerClickHandler>(target);
+            if (clickGo != null && pressed == clickGo) Execute<IPointerClickHandler>(clickGo, h => h.OnPointerClick(Pointer()));
+        }
+
+        static PointerEventData Pointer()
+        {
+            return new PointerEventData(EventSystem.current) { position = Input.mousePosition, button = PointerEventData.InputButton.Left, clickCount = 1 };
         }
 
         public static void Set(GameObject target, string value)
