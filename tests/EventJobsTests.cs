@@ -1,9 +1,9 @@
 using System.IO;
 using System.Linq;
 using AWE_global;
-using Host;
 using UnityEngine;
 using Xunit;
+using static SeaJobsTests;
 
 // Events, quests, tutorials and the journal (issue 15), as the player runs them from the start: the faction quest of
 // Black Cove (faction 0) taken on its board, its story window, its journal note, its reward; the first tutorial; the
@@ -11,30 +11,10 @@ using Xunit;
 public class EventJobsTests
 {
     readonly string data = Directory.CreateTempSubdirectory().FullName;
-    readonly StringWriter screen = new StringWriter();
-    Player player;
-
-    void Act(params string[] lines)
-    {
-        foreach (string line in lines) player.Act(line);
-    }
-
-    string Screen()
-    {
-        screen.GetStringBuilder().Clear();
-        Act("screen");
-        return screen.ToString();
-    }
 
     static NewEvent Event(string id)
     {
         return Events.Singletone.NewEventsList.Single(e => e.ID == id);
-    }
-
-    void Start()
-    {
-        Program.Start(new Options { DataFolder = data, Seed = 1 });
-        player = new Player(screen);
     }
 
     void SailTo(float x, float z, int frames)
@@ -46,9 +26,7 @@ public class EventJobsTests
     // A new captain, the tutorial already asked, sails the map into Black Cove.
     void InBlackCove()
     {
-        Start();
-        SavesManager.Profile.tutorialAsked = true;
-        Act("set H_Menu/Profile/PlayerName Tester", "click H_Menu/Profile/Ok_btn", "click H_Menu/Menu/Play_btn", "wait 100");
+        OnTheMap(data);
         CMD town = Event("Black_Cove").SCR[0];
         SailTo(town.param_flo[0], town.param_flo[1], 2500);
         Assert.True(Events.InTown);
@@ -73,7 +51,7 @@ public class EventJobsTests
         int read = quest.SCR[0].param_journ_save.Get();
         Assert.Equal(17531026, read); // the day the window was accepted
 
-        Start();
+        Start(data);
         quest = Event("Frac_0_1");
         Assert.Equal(1, quest.ENABLE.Get());
         Assert.Equal(2, quest.EXE.Get());
@@ -112,10 +90,10 @@ public class EventJobsTests
     }
 
     [Fact]
-    public void TheFirstPlayStartsTheTutorialBattleAndItsSkipButtonLeavesItForTheMap()
+    public void TheFirstPlayStartsTheTutorialBattleItsSkipButtonLeavesItForTheMapAndTheNextStartPlaysOnTheMap()
     {
-        Start();
-        Act("set H_Menu/Profile/PlayerName Tester", "key Return", "wait 60", "click H_Menu/Menu/Play_btn", "wait 300");
+        Start(data);
+        Act("wait 60", "click H_Menu/Menu/Play_btn", "wait 300");
         TutorialQuest0 tutorial = Object.FindObjectOfType<TutorialQuest0>();
         Assert.NotNull(tutorial);
         Ship pirate = Ship.ShipsArray.Single(s => s.name == "Пират_3");
@@ -128,6 +106,11 @@ public class EventJobsTests
         Assert.True(SavesManager.Profile.tutorialAsked);
         Assert.True(NewGlobalMap.MapShowed);
         Assert.False(NEW_UI_aditional.singletne.skipTutBtn.activeSelf);
+
+        Start(data); // the next start loads the save: Play goes straight to the map
+        Act("click H_Menu/Menu/Play_btn", "wait 100");
+        Assert.True(NewGlobalMap.MapShowed);
+        Assert.Null(Object.FindObjectOfType<TutorialQuest0>());
     }
 
     // The tutorial's window, once it is up, read and accepted.
@@ -140,8 +123,8 @@ public class EventJobsTests
     [Fact]
     public void TheFirstTutorialBattleIsFoughtUntilTheKrakenSinksTheShipAndTheCaptainsOwnProfileSailsTheMap()
     {
-        Start();
-        Act("set H_Menu/Profile/PlayerName Tester", "key Return", "wait 60", "click H_Menu/Menu/Play_btn");
+        Start(data);
+        Act("wait 60", "click H_Menu/Menu/Play_btn");
         ReadTheWindow(); // the pirate is in the broadside
         Ship pirate = Ship.ShipsArray.Single(s => s.name == "Пират_3");
         Act("click NewControlling/Shoot");
@@ -206,7 +189,7 @@ public class EventJobsTests
         Act("wait 60");
         H_Core.GLOBAL_SAVE();
 
-        Start();
+        Start(data);
         Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.FractionRating));
     }
 

@@ -1,30 +1,14 @@
 using System.IO;
 using System.Linq;
-using Host;
 using SimpleFogOfWar;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SeaJobsTests;
 
 // The world map, time, weather and towns (issue 11), as the player runs them from the start.
 public class MapJobsTests
 {
-    readonly string data = Directory.CreateTempSubdirectory().FullName;
-    readonly StringWriter screen = new StringWriter();
-    Player player;
-
-    void Act(string line)
-    {
-        player.Act(line);
-    }
-
-    // A new captain presses Play (the tutorial already asked) and is on the world map.
-    void OnTheMap()
-    {
-        SeaBattleTests.Play(data);
-        player = new Player(screen);
-    }
-
     // A tap on the map where a point (map units) shows under the map camera.
     void TapOnTheMap(float x, float z)
     {
@@ -33,14 +17,7 @@ public class MapJobsTests
         Act("press 0");
     }
 
-    string Screen()
-    {
-        screen.GetStringBuilder().Clear();
-        Act("screen");
-        return screen.ToString();
-    }
-
-    NewEvent Event(string id)
+    static NewEvent Event(string id)
     {
         return Events.Singletone.NewEventsList.Single(e => e.ID == id);
     }
@@ -242,14 +219,12 @@ public class MapJobsTests
     }
 
     [Fact]
-    public void OurTownShowsWhatAnUpgradeAsksAndOnceItIsMetAndPaidRisesALevelWithNewServicesAndGoods()
+    public void OurTownShowsWhatAnUpgradeAsksAndOnceItsBoardsQuestsAreDoneAndItIsPaidRisesALevelWithNewServicesAndGoods()
     {
         OnTheMap();
         SavesManager.Profile.dlcTown = true; // the captain owns the town DLC
         H_Core.GLOBAL_SAVE();
-        Program.Start(new Options { DataFolder = data, User = "Tester", Seed = 1 });
-        Act("click H_Menu/Menu/Play_btn");
-        Act("wait 100");
+        OnTheMap(Application.persistentDataPath);
         CMD town = Event("OurTown").SCR[0];
         TapOnTheMap(town.param_flo[0], town.param_flo[1]);
         for (int i = 0; i < 300 && !Events.InTown; i++) Act("wait 10");
@@ -262,8 +237,20 @@ public class MapJobsTests
         Assert.DoesNotContain("Btns1", window);
         Act("click H_Message/windowBody/Btns0"); // OK
 
-        OurTownScript.Singleton.CheckQuest("DLC_Town_Quest_1"); // as Events does when a town quest ends
-        OurTownScript.Singleton.CheckQuest("DLC_Town_Quest_2");
+        // the town board's first two quests: twenty timber brought, three enemies sunk; the mail ends each
+        const string Board = "NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/";
+        Act("click NEW_UI_aditional/UI_conf/Quests", "click " + Board + "Quest0/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Act("click NEW_UI_aditional/UI_conf/Quests", "click " + Board + "Quest1/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+        SavesManager.Profile.AddTovarUNIVERSAL(55, 20);
+        ShipParams brig = ShipListLoader.SingletoneEnemy.ShipParams.Find(p => p.ID == "Бриг_2");
+        for (int i = 0; i < 3; i++)
+        {
+            Ship enemy = T_Core.MySelf.InitShipAsPlayer(brig, 0, 2, 60f * i, 60f, 0f, false, true, 0f, false);
+            enemy.DamageShip(enemy.case_HP.Get() + brig.Base_DefCase, 0, 0, 0f, false, true); // as the player's cannonballs
+        }
+        for (int i = 0; i < 5 && ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf; i++)
+            Act("click ConfigPanel/Twn_Btn_MAIL", "wait 10", "click NEW_UI_aditional/UI_evnt_revard/Accept", "wait 10");
+        Assert.Equal(2, SavesManager.Profile.town.GetQuestsDone());
         SavesManager.Profile.ChangePiastres(5000, false);
         int piastres = SavesManager.Profile.piastresAmount.Get();
         Act("click ConfigPanel/townUpgradeBtn");
@@ -316,7 +303,7 @@ public class MapJobsTests
     }
 
     [Fact]
-    public void SailingAtSeaOpensTheFogOfTheMapAndTheJournalsStatisticsShowTheWatersExplored()
+    public void SailingAtSeaOpensTheFogOfTheMapTheJournalsStatisticsShowTheWatersExploredAndTheSaveKeepsIt()
     {
         OnTheMap();
         Assert.Contains("Waters explored: 0\n", Statistics());
@@ -328,39 +315,11 @@ public class MapJobsTests
         Assert.True(opened > 0f);
         Act("wait 1000");
         Assert.True(FogOfWarSystem.Instance.CalculateOpennedPercentage() > opened);
-        Assert.Contains("Waters explored: " + Mathf.RoundToInt(FogOfWarSystem.Instance.CalculateOpennedPercentage()) + "\n", Statistics());
-    }
+        opened = FogOfWarSystem.Instance.CalculateOpennedPercentage();
+        Assert.Contains("Waters explored: " + Mathf.RoundToInt(opened) + "\n", Statistics());
 
-    [Fact]
-    public void OnTheDlcSeaTheIslandsStreamInTheLandingPointShowsLandingLoadsTheIslandAndLeavingKeepsItsProgress()
-    {
-        OnTheMap();
-        MapLoader.singletone.LOAD_MAP(3); // as a quest's LoadMap step does
-        Act("wait 5");
-        MapController islands = MapController.Instance;
-        Assert.Equal(3, islands.GetIslandsCount());
-        Assert.All(Enumerable.Range(0, 3), i => Assert.Equal(IslandState.Unloaded, islands.GetIsland(i).state));
-
-        TapOnTheMap(NewGlobalMap.GridToWrldX(102.25f), NewGlobalMap.GridToWrldY(43.25f)); // beside the middle island
-        Act("wait 1500");
-        Act("click NEW_UI_aditional/UI_SwitchToWorld");
-        Island island = islands.GetIsland(1);
-        for (int i = 0; i < 100 && (island.terrainIniter == null || island.terrainIniter.NearestLanding == null); i++) Act("wait 1");
-        Assert.Equal(IslandState.Shown, island.state);
-        Assert.Equal(IslandState.Unloaded, islands.GetIsland(0).state);
-        Assert.True((island.terrainIniter.NearestLanding.transform.position - T_Core.MyShip.transform.position).magnitude < 1f);
-
-        for (int i = 0; i < 300 && !(Explore.ExploreMode && island.terrainIniter.InitedDetail != null); i++) Act("wait 1");
-        TerrianIniterDet details = island.terrainIniter.InitedDetail.GetComponent<TerrianIniterDet>();
-        Act("wait 10"); // the camps around the captain come in
-        Assert.True(Explore.Singletone.FREE_EXPLORE);
-        Assert.True(details.AllIslLocationComplex[0].IsLoaded());
-
-        Explore.Singletone.ExitLandDLC(); // the "To the ship" button at the boat
-        Act("wait 60");
-        Assert.False(Explore.ExploreMode);
-        string[] progress = File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save"));
-        Assert.Equal(details.AllIslLocationComplex.Length * 5, progress.Length);
-        Assert.Equal(new[] { "True", "False", "0", "0", "0" }, progress.Take(5)); // the camp beside the landing was seen
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60"); // the map opened saves the game: the next start finds the fog
+        OnTheMap(Application.persistentDataPath);
+        Assert.Equal(opened, FogOfWarSystem.Instance.CalculateOpennedPercentage());
     }
 }

@@ -5,43 +5,25 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SeaJobsTests;
 using Object = UnityEngine.Object;
+using Screen = UnityEngine.Screen;
 
 // The menus: main menu, game speed, settings (PC and mobile), controls, progress reset, saves, messages, Escape/Enter
 // and the gamepad cursor, as the player works them through the start.
 public class MenusTests
 {
-    static void Act(params string[] lines)
-    {
-        Player player = new Player(TextWriter.Null);
-        foreach (string line in lines) player.Act(line);
-    }
-
     static Text Label(string path)
     {
         return GameObject.Find(path).GetComponent<Text>();
     }
 
-    // a new profile: the start asks for the captain's name before it shows the menu
-    static string NewCaptain()
-    {
-        string data = Directory.CreateTempSubdirectory().FullName;
-        Program.Start(new Options { DataFolder = data });
-        Act("set H_Menu/Profile/PlayerName Morgan", "key Return");
-        return data;
-    }
-
     [Fact]
-    public void MenuPlaysTheTutorialThenTheMapPausesResumesAndQuits()
+    public void TheMenuShowsTheVersionPausesResumesAndQuits()
     {
-        string data = NewCaptain();
-        Assert.Equal("Morgan", SavesManager.Profile.playerName);
+        OnTheMap();
         Assert.Equal(Application.version, H_Menu.singletone.versionText.text);
-        Act("click H_Menu/Menu/Play_btn", "wait 300");
-        Assert.NotNull(Object.FindObjectOfType<TutorialQuest0>());
-
-        Program.Start(new Options { DataFolder = data });
-        Act("click H_Menu/Menu/Play_btn", "wait 100", "click NEW_UI_aditional/PauseBt", "wait 2");
+        Act("click NEW_UI_aditional/PauseBt", "wait 2");
         Assert.True(H_Core.Pause);
         Assert.Equal(0f, Time.timeScale);
         Act("click H_Menu/Menu/Resume_btn", "wait 2");
@@ -54,7 +36,7 @@ public class MenusTests
     [Fact]
     public void SpeedButtonDoublesTimeAndBackAndTheSlowMoKeyStopsIt()
     {
-        SeaJobsTests.AtSea();
+        AtSea();
         Text label = Label("ButtonSpeedUpDown/textButton");
         Act("click ButtonSpeedUpDown", "wait 60");
         Assert.Equal(2f, Time.timeScale);
@@ -71,7 +53,8 @@ public class MenusTests
     [Fact]
     public void SettingsChangeTheGameLiveAndANewStartRestoresThem()
     {
-        string data = NewCaptain();
+        string data = Start();
+        Cursor.lockState = CursorLockMode.None; // as a new start has it (the stand-in keeps it from the last test)
         Act("click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Lang1");
         Assert.Equal("Играть", Label("H_Menu/Menu/Play_btn/Text").text);
         Assert.Equal("Ускорить", Label("ButtonSpeedUpDown/textButton").text);
@@ -91,7 +74,7 @@ public class MenusTests
         Act("click H_Settings/SettingsWindow/Close_btn");
         Assert.False(H_Settings.singletone.SettingsWindow.activeSelf);
 
-        Program.Start(new Options { DataFolder = data });
+        Start(data);
         SaveDataSettings s = SavesManager.Instance.Settings;
         Assert.Equal(GameLanguage.Russian, s.language);
         Assert.Equal("Играть", Label("H_Menu/Menu/Play_btn/Text").text);
@@ -109,7 +92,7 @@ public class MenusTests
     [Fact]
     public void TheNextKeyPressedBecomesTheBindingAndWorksAtSea()
     {
-        SeaJobsTests.AtSea();
+        AtSea();
         Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Controls/Key40");
         Text slowMo = Label("H_Settings/SettingsWindow/Controls/Key40/Text");
         Assert.Equal("?", slowMo.text);
@@ -132,7 +115,7 @@ public class MenusTests
     [Fact]
     public void MobileSettingsWindow()
     {
-        NewCaptain();
+        Start();
         Settings_mobile mobile = Settings_mobile.singletone;
         GUIWindowsController.Instance.Push(mobile);
         mobile.Open();
@@ -163,11 +146,12 @@ public class MenusTests
     }
 
     [Fact]
-    public void ResetAfterTheConfirmKeepsNamePurchasesAndDlcAndStartsTheTutorial()
+    public void ResetAfterTheConfirmKeepsNameAchievementsPurchasesAndDlcAndStartsTheTutorial()
     {
-        SeaJobsTests.AtSea();
+        AtSea();
         SavesManager.Profile.purchases.mapsPurchased = 1;
         SavesManager.Profile.dlcChine = true;
+        SavesManager.Profile.achievements.achievementValues[(int)Achievement.Boarding] = 4;
         SavesManager.Profile.ChangePiastres(5000);
         Act("click NEW_UI_aditional/PauseBt", "wait 50", "click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/ResetSaves_btn");
         Assert.StartsWith("Reset all progress?", H_Message.singletone.MessageText.text);
@@ -177,6 +161,7 @@ public class MenusTests
         Assert.Equal("Morgan", profile.playerName);
         Assert.Equal(1, (int)profile.purchases.mapsPurchased);
         Assert.True(profile.dlcChine);
+        Assert.Equal(4, (int)profile.achievements.achievementValues[(int)Achievement.Boarding]);
         Assert.Equal((int)SavesManager.Instance.CreateProfile().piastresAmount, (int)profile.piastresAmount);
         Assert.NotNull(Object.FindObjectOfType<TutorialQuest0>());
         Assert.False(H_Settings.singletone.SettingsWindow.activeSelf);
@@ -222,7 +207,7 @@ public class MenusTests
     [Fact]
     public void MessagesWithOneToThreeButtonsTheWindowStackHelpPopupsAndToasts()
     {
-        NewCaptain();
+        Start();
         CanvasGroup mainUI = H_Menu.singletone.UserMainUI.GetComponent<CanvasGroup>();
         int answer = -1;
         H_Message.ShowMessage("reset_question", "yes", "no", "close", () => answer = 0, () => answer = 1, () => answer = 2);
@@ -270,7 +255,7 @@ public class MenusTests
     [Fact]
     public void EscapeAndEnterPressTheirButtonsAndTheGamepadCursorWorksTheMenu()
     {
-        SeaJobsTests.AtSea();
+        AtSea();
         Act("key Escape");
         Assert.True(H_Menu.singletone.Menu.activeSelf);
         Assert.True(H_Core.Pause);

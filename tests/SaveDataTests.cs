@@ -39,23 +39,4 @@ public class SaveDataTests
         Assert.Equal((int)fresh.piastresAmount, (int)SavesManager.Profile.piastresAmount);
         Assert.Equal(0, SavesManager.Skills.GetSkillLevel(SkillTypes.Gunner));
     }
-
-    [Fact]
-    public void ProgressResetKeepsNameAndAchievementsAndStartsANewProfile()
-    {
-        StartIn(Directory.CreateTempSubdirectory().FullName);
-        SaveDataProfile profile = SavesManager.Profile;
-        profile.playerName = "Morgan";
-        profile.achievements.achievementValues[(int)Achievement.Boarding] = 4;
-        profile.achievements.achievementValues[(int)Achievement.Manuevers] = 9;
-        profile.ChangePiastres(5000);
-
-        H_Core.STRICT_LOAD_INSTANT(false, true);
-
-        Assert.NotSame(profile, SavesManager.Profile);
-        Assert.Equal("Morgan", SavesManager.Profile.playerName);
-        Assert.Equal(4, (int)SavesManager.Profile.achievements.achievementValues[(int)Achievement.Boarding]);
-        Assert.Equal(9, (int)SavesManager.Profile.achievements.achievementValues[(int)Achievement.Manuevers]);
-        Assert.Equal((int)SavesManager.Instance.CreateProfile().piastresAmount, (int)SavesManager.Profile.piastresAmount);
-    }
 }

@@ -1,11 +1,10 @@
-using System;
 using System.IO;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The sea rules: ships spawned by T_Core as the event spawner puts them, the player's broadside, armour, reload, sinking.
+// The sea rules: ships spawned by T_Core as the event spawner puts them, armour, sinking.
 public class SeaBattleTests
 {
     internal static void Frames(int n)
@@ -33,21 +32,6 @@ public class SeaBattleTests
         return T_Core.MySelf.InitShipAsPlayer(Brig, 0, 2, at.x, at.z, 0f, false, true, 0f, false);
     }
 
-    // At sea, with an enemy in the left telegraph and the guns loaded.
-    static Ship EnemyInTheLeftTelegraph()
-    {
-        Play();
-        UserActions.Click(NEW_UI_aditional.singletne.UI_SwitchToWorld);
-        Frames(100);
-        Telegraph left = T_Core.MyShip.Telegraph_LEFT;
-        Ship enemy = Enemy(left.transform.position + left.transform.forward * left.Radius * 0.5f);
-        for (int i = 0; i < 1000 && !(left.GetVisiblity && left.MyTargets[0] == enemy); i++) Frames(1);
-        Assert.True(left.MyTargets[0] == enemy);
-        return enemy;
-    }
-
-    static GameObject ShootButton { get { return NewControlling.singletone.CANON_SHOOT_BUTTON_ICON.transform.parent.gameObject; } }
-
     [Fact]
     public void ShipAtZeroHullSinksAndTheKillIsCountedOnce()
     {
@@ -67,43 +51,5 @@ public class SeaBattleTests
         Frames(400);
         Assert.True(enemy == null);
         Assert.DoesNotContain(enemy, Ship.ShipsArray);
-    }
-
-    [Fact]
-    public void BroadsideAtAShipInTheTelegraphHitsItsHullThroughArmour()
-    {
-        Ship enemy = EnemyInTheLeftTelegraph();
-        Frames(200); // the aim closes in (NewControlling.PrecissionShootTime)
-        int hull = enemy.case_HP.Get(), shot = SavesManager.Statictics.canonballsShoot;
-        int fired = 0;
-        Action<object> count = n => fired += (int)n;
-        InGameEventManager.Subsribe(InGameEvents.OnPlayerShoot, count);
-        try { UserActions.Click(ShootButton); }
-        finally { InGameEventManager.Unsubsribe(InGameEvents.OnPlayerShoot, count); }
-        Assert.True(fired > 0);
-        Assert.Equal(fired, (int)SavesManager.Statictics.canonballsShoot - shot);
-
-        // the first ball to land (a fire it may start burns only after it)
-        for (int i = 0; i < 60 && enemy.case_HP.Get() == hull; i++) Frames(1);
-        Assert.Equal(hull - (NewControlling.SelectedAmunition._damage_case - Brig.Base_DefCase), enemy.case_HP.Get());
-    }
-
-    [Fact]
-    public void ReloadingHoldsTheNextBroadsideUntilItEnds()
-    {
-        Ship enemy = EnemyInTheLeftTelegraph();
-        int before = SavesManager.Statictics.canonballsShoot;
-        UserActions.Click(ShootButton);
-        int shot = SavesManager.Statictics.canonballsShoot;
-        Assert.True(shot > before);
-
-        Frames(10);
-        UserActions.Click(ShootButton);
-        Assert.Equal(shot, (int)SavesManager.Statictics.canonballsShoot);
-
-        Telegraph left = T_Core.MyShip.Telegraph_LEFT;
-        for (int i = 0; i < 1000 && !(left.GetVisiblity && left.MyTargets[0] == enemy); i++) Frames(1);
-        UserActions.Click(ShootButton);
-        Assert.True(SavesManager.Statictics.canonballsShoot > shot);
     }
 }

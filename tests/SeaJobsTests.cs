@@ -12,20 +12,36 @@ using Object = UnityEngine.Object;
 // and the sails.
 public class SeaJobsTests
 {
-    static Player player;
+    static readonly StringWriter screen = new StringWriter();
+    static readonly Player player = new Player(screen);
 
-    static void Act(params string[] lines)
+    internal static void Act(params string[] lines)
     {
         foreach (string line in lines) player.Act(line);
+    }
+
+    // What the start's `screen` prints now.
+    internal static string Screen()
+    {
+        screen.GetStringBuilder().Clear();
+        Act("screen");
+        return screen.ToString();
+    }
+
+    // The game started on its data folder, a new one unless one is given; a new profile's captain gives his name.
+    internal static string Start(string data = null)
+    {
+        data = data ?? Directory.CreateTempSubdirectory().FullName;
+        Program.Start(new Options { DataFolder = data, Seed = 1 });
+        if (H_Menu.singletone.Profile.activeSelf) Act("set H_Menu/Profile/PlayerName Morgan", "key Return");
+        return data;
     }
 
     // A returning captain (the tutorial already asked) on the map of the first sea; his game in a new data folder
     // unless one is given.
     internal static void OnTheMap(string data = null)
     {
-        Program.Start(new Options { DataFolder = data ?? Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        player = new Player(TextWriter.Null);
-        if (H_Menu.singletone.Profile.activeSelf) Act("set H_Menu/Profile/PlayerName Morgan", "key Return");
+        Start(data);
         SavesManager.Profile.tutorialAsked = true;
         Act("click H_Menu/Menu/Play_btn", "wait 100");
     }
@@ -168,7 +184,7 @@ public class SeaJobsTests
     }
 
     [Fact]
-    public void TheChosenShotGainsPrecisionHitsTheTargetsSailsAndTheChasersFireByThemselves()
+    public void TheChosenShotGainsPrecisionHitsTheTargetsSailsTheReloadHoldsTheNextAndTheChasersFireByThemselves()
     {
         AtSea();
         SavesManager.Profile.AddTovarUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars.FindIndex(t => t._ID == "AmmoK01"), 100, 0, false, false);
@@ -187,10 +203,15 @@ public class SeaJobsTests
         Assert.EndsWith("%", NEW_UI_aditional.singletne.ReloadTimeL.text);
         for (int i = 0; i < 500 && T_Core.MyShip.PrecissionTime_LEFT < NewControlling.PrecissionShootTime; i++) Act("wait 1");
 
-        int sails = enemy.parus_HP.Get();
+        int sails = enemy.parus_HP.Get(), shot = SavesManager.Statictics.canonballsShoot;
         Act("click NewControlling/Shoot", "wait 60");
         Assert.True(enemy.parus_HP.Get() < sails);
+        Assert.True(SavesManager.Statictics.canonballsShoot > shot);
+        // while the guns reload, the next broadside holds
         Assert.EndsWith(H_Localization.GetTextLang("sec"), NEW_UI_aditional.singletne.ReloadTimeL.text);
+        shot = SavesManager.Statictics.canonballsShoot;
+        Act("click NewControlling/Shoot");
+        Assert.Equal(shot, (int)SavesManager.Statictics.canonballsShoot);
 
         // an enemy ahead: after two seconds in their cone the bow chasers fire four knippels
         Ship ahead = PirateAt(T_Core.MyShip.transform.position - T_Core.MyShip.transform.forward * 5f);

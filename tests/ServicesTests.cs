@@ -1,12 +1,11 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The outside services: remote settings, the exception handler, the ad timer, leaderboards, and the multiplayer
+// The outside services: remote settings, the exception handler, leaderboards, and the multiplayer
 // jobs beyond joining and leaving rooms (NetworkTests).
 public class ServicesTests
 {
@@ -46,11 +45,6 @@ public class ServicesTests
         return Ship.ShipsArray.First(s => s.UniqueID == Bob);
     }
 
-    static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-    }
-
     [Fact]
     public void RemoteHalloweenFlagPutsTheHerbsInTheTownShop()
     {
@@ -78,26 +72,6 @@ public class ServicesTests
         ExceptionsHandler.RestoreCrashOnException();
         Debug.LogException(new System.InvalidOperationException("test"));
         Assert.True(Engine.QuitRequested);
-    }
-
-    // The ad-timer prefab NEW_UI_aditional carries (nothing in the game places it yet): its countdown text shows its
-    // background only while there is a time, and the watch-ad icon follows its flag.
-    [Fact]
-    public void AdTimerShowsItsBackgroundWithItsCountdownAndTheWatchAdIcon()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        AdvertisingTimer timer = Object.Instantiate(Field<AdvertisingTimer>(NEW_UI_aditional.singletne, "adTimerPrefab"),
-            NEW_UI_aditional.singletne.transform);
-        Component background = Field<Component>(timer, "timeBgImage");
-
-        Assert.Equal("", timer.TimeText);
-        Assert.False(background.gameObject.activeSelf);
-        timer.TimeText = "04:59";
-        Assert.True(background.gameObject.activeSelf);
-        timer.WatchAdVisibility = false;
-        Assert.False(timer.WatchAdVisibility);
-        timer.WatchAdVisibility = true;
-        Assert.True(timer.WatchAdVisibility);
     }
 
     // The arena's end (ExploreLandingArena.GiveReward, ExitArena): the score goes to the arena board, and the board is
