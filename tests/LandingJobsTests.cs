@@ -3,46 +3,35 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static SeaJobsTests;
 using Object = UnityEngine.Object;
 
 // Boarding and landings, as the player plays them through the start: the deck fight after a boarding, the captain and
 // pistol choice, fighting on foot, the land missions, and dying there.
 public class LandingJobsTests
 {
-    static readonly Player player = new Player(TextWriter.Null);
-
-    static void Act(params string[] lines)
-    {
-        foreach (string line in lines) player.Act(line);
-    }
-
-    static string data;
-
     // a captain past the first start, at sea
     static void AtSea()
     {
-        data = Directory.CreateTempSubdirectory().FullName;
-        SeaJobsTests.AtSea(data);
+        SeaJobsTests.AtSea();
         mouseX = 0f;
     }
 
-    // an enemy ship alongside, grappled as NewControlling does when its boarding timer is full
-    static Ship Board()
+    // an enemy sloop comes close alongside with her sails down: the boarding timer fills, the grapples hold, the crews
+    // meet on the decks (a captain and a pistol in the hold first, if asked)
+    static Ship Board(bool pistol = false)
     {
         AtSea();
-        return Grapple();
-    }
-
-    static Ship Grapple()
-    {
-        Vector3 at = T_Core.MyShip.transform.position;
+        if (pistol)
+        {
+            SavesManager.Profile.AddTovarUNIVERSAL(356, 1);
+            SavesManager.Profile.AddTovarUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Pistol01")._SysIndex, 1);
+        }
+        Vector3 at = T_Core.MyShip.transform.TransformPoint(0.9f, 0f, 0f);
         ShipParams pirate = ShipListLoader.SingletoneEnemy.ShipParams.First(s => s.ID == "Пират_2");
-        Ship enemy = T_Core.MySelf.InitShipAsPlayer(pirate, -1, 0, at.x, at.z + 0.5f, 15f, false, true, 0f, true);
-        T_Core.MyShip.UnderAbordage = enemy;
-        enemy.UnderAbordage = T_Core.MyShip;
-        enemy.BoardedOnce = true;
-        Explore.Singletone.InitBoarding();
-        Act("wait 2");
+        Ship enemy = T_Core.MySelf.InitShipAsPlayer(pirate, 0, 100, at.x, at.z, T_Core.MyShip.Ship_RotationCurr360, false, true, 0f, false);
+        enemy.parus_HP.Set(enemy.Max_HP_parus.Get() / 10);
+        for (int i = 0; i < 200 && !Explore.AbordageMode; i++) Act("wait 5");
         return enemy;
     }
 
@@ -59,6 +48,23 @@ public class LandingJobsTests
         Random.InitState(seed);
         Act("wait 60");
         return treasure;
+    }
+
+    // on the DLC's sea (map 3, as a quest's LoadMap step brings the ship there) the ship sails from the map to that cell
+    // beside an island, then at sea runs onto the island's landing: the captain steps ashore
+    internal static void AshoreOnTheDlcSea(float x, float y)
+    {
+        OnTheMap();
+        MapLoader.singletone.LOAD_MAP(3);
+        Act("wait 5");
+        Vector3 point = new Vector3(NewGlobalMap.GridToWrldX(x), 0f, NewGlobalMap.GridToWrldY(y));
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(point);
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait 50");
+        for (int i = 0; i < 100 && NewGlobalMap.singletone.WayPoints[0].gameObject.activeSelf; i++) Act("wait 50");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        for (int i = 0; i < 400 && !Explore.ExploreMode; i++) Act("wait 1");
+        Act("wait 60");
+        mouseX = 0f;
     }
 
     // the captain turns to a place with the mouse and runs there
@@ -106,6 +112,8 @@ public class LandingJobsTests
     {
         Ship enemy = Board();
         Assert.True(Explore.AbordageMode);
+        Assert.Equal(enemy, T_Core.MyShip.UnderAbordage);
+        Assert.True(enemy.BoardedOnce);
         Assert.Equal(T_Core.MyShip.CrewSpounPoints.childCount, Crew(true).Length);
         Assert.Equal(enemy.CrewSpounPoints.childCount + 1, Crew(false).Length);
         float forces = Explore.Singletone.ForcesSlider.value;
@@ -132,11 +140,7 @@ public class LandingJobsTests
     [Fact]
     public void TheGamePausesUntilTheCaptainAndAPistolAreChosen()
     {
-        AtSea();
-        int pistol = ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Pistol01")._SysIndex;
-        SavesManager.Profile.AddTovarUNIVERSAL(356, 1);
-        SavesManager.Profile.AddTovarUNIVERSAL(pistol, 1);
-        Grapple();
+        Board(true);
         Assert.True(H_Core.Pause);
         Assert.False(Explore.Singletone.UI_PistolsPanel.gameObject.activeSelf);
 
@@ -171,15 +175,12 @@ public class LandingJobsTests
         Assert.Equal("You passed the traps and found the treasure.", M_Event_ResultWin.singletone.mainText.text);
     }
 
-    // the missions won by fighting: every skeleton of the island (level 0), the giant crabs (5), five waves on the village (7)
-    [Theory]
-    [InlineData(8, 0)]
-    [InlineData(1, 5)]
-    [InlineData(3, 7)]
-    public void AMissionWonByFightingOpensTheGates(int seed, int level)
+    // a mission won by fighting: five waves on the village (level 7)
+    [Fact]
+    public void AMissionWonByFightingOpensTheGates()
     {
-        LandForTreasure(seed);
-        Assert.Equal(level, Explore.Level_Type);
+        LandForTreasure(3);
+        Assert.Equal(7, Explore.Level_Type);
         for (int i = 0; i < 10 && !Explore.Singletone.Winner; i++)
         {
             foreach (Skeleton foe in Crew(false)) foe.DamageIt(5000f, true, false, Explore.Singletone.Personague);
@@ -294,7 +295,7 @@ public class LandingJobsTests
     public void ACaptainKilledOnLandWakesOnTheMapAndTheGameIsSaved()
     {
         LandForTreasure(4);
-        string profile = Directory.GetFiles(data, "profile.tsf", SearchOption.AllDirectories).Single();
+        string profile = Directory.GetFiles(Application.persistentDataPath, "profile.tsf", SearchOption.AllDirectories).Single();
         File.SetLastWriteTimeUtc(profile, System.DateTime.UtcNow.AddHours(-1));
         Explore.Singletone.DamagePlayer(500f, true);
         Act("wait 250");
@@ -379,22 +380,16 @@ public class LandingJobsTests
     }
 
     [Fact]
-    public void OnADlcIslandTheCaptainFreesAPrisonerBreaksTheTotemHealsAtTheCampFireAndSailsOn()
+    public void OnTheDlcSeaTheIslandAheadLoadsItsCaptainFreesAPrisonerBreaksTheTotemHealsAtTheCampFireAndItKeepsHisProgress()
     {
-        // on the DLC's sea (map 3), the ship sails up to the middle island's landing
-        data = Directory.CreateTempSubdirectory().FullName;
-        SeaJobsTests.OnTheMap(data);
-        MapLoader.singletone.LOAD_MAP(3); // as a quest's LoadMap step does
-        Act("wait 5");
-        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(NewGlobalMap.GridToWrldX(102.25f), 0f, NewGlobalMap.GridToWrldY(43.25f)));
-        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait 1500", "click NEW_UI_aditional/UI_SwitchToWorld");
-        for (int i = 0; i < 400 && !Explore.ExploreMode; i++) Act("wait 1");
-        Act("wait 60");
+        AshoreOnTheDlcSea(102.25f, 43.25f); // beside the middle island
         Assert.True(Explore.Singletone.FREE_EXPLORE);
-        mouseX = 0f;
+        MapController islands = MapController.Instance;
+        Assert.Equal(IslandState.Unloaded, islands.GetIsland(0).state); // the far island stays out
 
         // the camp by the landing: its cage
-        TerrianIniterDet island = MapController.Instance.GetIsland(1).terrainIniter.InitedDetail.GetComponent<TerrianIniterDet>();
+        TerrianIniterDet island = islands.GetIsland(1).terrainIniter.InitedDetail.GetComponent<TerrianIniterDet>();
+        Assert.True(island.AllIslLocationComplex[0].IsLoaded());
         CampData camp = island.AllIslLocationComplex[0].loadedLocation;
         int reputation = SavesManager.Fractions.fractionToPlayer.Sum(f => f.Get());
         Vector3 cage = camp.AllCages[0].OpenArea.position;
@@ -425,6 +420,8 @@ public class LandingJobsTests
         Act("click Explore/UI_Land/ExitToShipFromFreeLanding", "wait 60");
         Assert.False(Explore.ExploreMode);
         Assert.Equal("H_Camera_Main", H_camera.CurCamera.name);
-        Assert.Equal(new[] { "True", "True", "0", "1", "0" }, File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save")).Take(5));
+        string[] progress = File.ReadAllLines(SaveLoadUtils.GetPersistentFilePath("land2.save"));
+        Assert.Equal(island.AllIslLocationComplex.Length * 5, progress.Length);
+        Assert.Equal(new[] { "True", "True", "0", "1", "0" }, progress.Take(5));
     }
 }

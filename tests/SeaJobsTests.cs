@@ -8,8 +8,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 // Sailing and battle at sea (issue 12), as the player works them through the start: the helm, a fight an event puts
-// at sea or settles at once, the guns and the artefacts, the hazards and the monsters, sinking, loot, morale, boarding
-// and the sails.
+// at sea or settles at once, the guns and the artefacts, the hazards and the monsters, sinking, loot, morale and the
+// sails.
 public class SeaJobsTests
 {
     static readonly StringWriter screen = new StringWriter();
@@ -384,23 +384,6 @@ public class SeaJobsTests
         Assert.NotEqual(pay, helm.TeamPaymentDaily.text);
         Act("click NewControlling/Morale");
         Assert.Equal(H_Localization.GetTextLang("HintMorale2"), H_Message.singletone.MessageText.text);
-    }
-
-    [Fact]
-    public void BoardingStartsWhenTheTimerFillsAlongsideAnEnemyWithItsSailsDown()
-    {
-        AtSea();
-        // close alongside: the enemy turns away from a ship this near, and its boarding side still reaches ours
-        Ship enemy = PirateAt(T_Core.MyShip.transform.TransformPoint(0.9f, 0f, 0f));
-        enemy.parus_HP.Set(enemy.Max_HP_parus.Get() / 10);
-        Act("wait 40");
-        Assert.NotNull(GameObject.Find("NewControlling/PCBoardingWaiter"));
-        for (int i = 0; i < 100 && T_Core.MyShip.UnderAbordage == null; i++) Act("wait 5");
-        Assert.Equal(enemy, T_Core.MyShip.UnderAbordage);
-        Assert.True(enemy.BoardedOnce);
-        Assert.True(H_blackScreen.singletone.gameObject.activeSelf);
-        for (int i = 0; i < 30 && !Explore.AbordageMode; i++) Act("wait 10");
-        Assert.True(Explore.AbordageMode);
     }
 
     [Fact]

@@ -289,21 +289,12 @@ public class TradeTests
         Assert.False(Profile.purchases.wasGoldPurchased);
     }
 
-    // On the China DLC's sea (a quest's LoadMap step brings the ship there) the ship runs onto the first island's landing
-    // point: the captain steps ashore in the island's town and walks ahead through the market's circle, then the tavern's.
+    // On the China DLC's sea the captain steps ashore in the first island's town and walks ahead through the market's
+    // circle, then the tavern's.
     [Fact]
     public void OnFootTheMarketAndTavernCirclesOpenAndCloseTheirWindows()
     {
-        AtSea();
-        MapLoader.singletone.LOAD_MAP(3);
-        Act("wait 5");
-        Act("click NEW_UI_aditional/UI_SwitchToWorld");
-        Island island = MapController.Instance.GetIsland(0);
-        SailTo(island.transform.position + new Vector3(20f, 0f, 0f));
-        for (int i = 0; i < 300 && (island.terrainIniter == null || island.terrainIniter.NearestLanding == null); i++) Act("wait 1");
-        SailTo(island.terrainIniter.NearestLanding.transform.position);
-        for (int i = 0; i < 300 && !(Explore.ExploreMode && island.terrainIniter.InitedDetail != null); i++) Act("wait 1");
-        Act("wait 30");
+        LandingJobsTests.AshoreOnTheDlcSea(47.25f, 23.25f); // beside the first island
         Assert.Equal("Sandy_Bay", Events.Town_Event.ID);
 
         GameObject trade = NEW_UI_aditional.singletne.UI_trum_storage_market, team = NEW_UI_aditional.singletne.UI_conf_team;
@@ -316,12 +307,5 @@ public class TradeTests
         Assert.True(Team_managment_new.singletone.TabernBG.activeSelf);
         for (int i = 0; i < 100 && team.activeSelf; i++) Act("hold W 2");
         Assert.False(team.activeSelf);
-    }
-
-    // the ship put at a place of the sea, as InTown puts it in the town
-    static void SailTo(Vector3 at)
-    {
-        Ship ship = T_Core.MyShip;
-        ship.PrevMustBeHere = ship.MustBeHereSmooth = ship.MustBeHere = ship.transform.position = at;
     }
 }
