@@ -1,30 +1,14 @@
-using System.IO;
 using System.Linq;
-using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SeaJobsTests;
 
 // The academy's lessons (issue 15): each taken on Mother's Cape's board and played from its first step to its reward.
 public class TutorialTests
 {
     const string Window = "NEW_UI_aditional/UI_evnt_revard/";
     const string Team = "NEW_UI_aditional/Team_managment_new/";
-
-    readonly StringWriter screen = new StringWriter();
-    Player player;
-
-    void Act(params string[] lines)
-    {
-        foreach (string line in lines) player.Act(line);
-    }
-
-    string Screen()
-    {
-        screen.GetStringBuilder().Clear();
-        Act("screen");
-        return screen.ToString();
-    }
 
     static NewEvent Lesson(int n)
     {
@@ -44,11 +28,7 @@ public class TutorialTests
     // A new captain at sea, the ship put at Mother's Cape's town detector: the academy takes her in.
     void InTheAcademy()
     {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        player = new Player(screen);
-        Profile.tutorialAsked = true;
-        Act("set H_Menu/Profile/PlayerName Tester", "click H_Menu/Profile/Ok_btn", "click H_Menu/Menu/Play_btn", "wait 100",
-            "click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
+        AtSea();
         T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
         Act("wait 60");
         Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
