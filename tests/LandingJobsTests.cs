@@ -336,7 +336,7 @@ public class LandingJobsTests
     }
 
     [Fact]
-    public void TheArenaBuysItsWavesPaysForThemAndTheRewardGoesToTheLeaderboard()
+    public void TheArenaBuysItsWavesPaysForThemAndTheRewardGoesToTheLeaderboardShownAfterward()
     {
         AtSea();
         NewEvent arena = Events.Singletone.NewEventsList.First(e => e.ID == "DLC_Town_Arena");
@@ -356,11 +356,14 @@ public class LandingJobsTests
         Assert.Equal(100f, Explore.Singletone.UI_HP.value);
         Assert.Equal("Take the reward", H_Message.singletone.Btns[0].GetComponentInChildren<UnityEngine.UI.Text>().text);
 
-        int piastres = SavesManager.Profile.piastresAmount;
-        Act("key Return", "wait 60");
+        int piastres = SavesManager.Profile.piastresAmount, shown = Services.Leaderboards.Shown.Count;
+        Act("key Return", "wait 5");
+        Assert.Equal(200L, Services.Leaderboards.Scores["arena"].Last());
+        Assert.Equal(shown, Services.Leaderboards.Shown.Count); // the board waits for the black screen to go
+        Act("wait 60");
         Assert.False(Explore.ExploreMode);
         Assert.Equal(piastres + 200, (int)SavesManager.Profile.piastresAmount);
-        Assert.Contains(200L, Services.Leaderboards.Scores.Values.SelectMany(s => s));
+        Assert.Equal("arena", Services.Leaderboards.Shown.Skip(shown).Single());
     }
 
     [Fact]

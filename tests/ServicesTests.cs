@@ -4,19 +4,17 @@ using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SeaJobsTests;
 
-// The outside services: remote settings, the exception handler, leaderboards, and the multiplayer
-// jobs beyond joining and leaving rooms (NetworkTests).
+// The outside services: remote settings, the exception handler, and the multiplayer jobs beyond joining and leaving
+// rooms (NetworkTests).
 public class ServicesTests
 {
-    readonly Player player = new Player(TextWriter.Null);
-
-    void Act(string action) { player.Act(action); }
-
-    // At sea and in a random room.
+    // A signed-in captain at sea and in a random room.
     H_Network InARoomAtSea()
     {
-        TradeTests.AtSea();
+        SeaBattleTests.Play();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
         H_Network.singletone.BTN_JoinRandomGme();
         Act("wait 10");
         Assert.True(H_Network.InRoom);
@@ -48,7 +46,7 @@ public class ServicesTests
     [Fact]
     public void RemoteHalloweenFlagPutsTheHerbsInTheTownShop()
     {
-        TradeTests.AtSea();
+        AtSea();
         RemoteSettings.SetRemoteValue("halloweenSellHerbs", false);
         T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
         Act("wait 60");
@@ -72,27 +70,6 @@ public class ServicesTests
         ExceptionsHandler.RestoreCrashOnException();
         Debug.LogException(new System.InvalidOperationException("test"));
         Assert.True(Engine.QuitRequested);
-    }
-
-    // The arena's end (ExploreLandingArena.GiveReward, ExitArena): the score goes to the arena board, and the board is
-    // shown only once the black screen has gone.
-    [Fact]
-    public void ArenaScoreIsKeptAndTheBoardWaitsForTheBlackScreen()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        Services.Leaderboards.Scores.Clear();
-        Services.Leaderboards.Shown.Clear();
-
-        H_Leaderboards.AddScoreToArenaLeaderboard(120);
-        Assert.Equal(new long[] { 120 }, Services.Leaderboards.Scores["arena"]);
-
-        H_blackScreen.ShowBlackScreen(null);
-        H_Leaderboards.ShowLeaderboardAfterBlackscreen();
-        Act("wait 60");
-        Assert.Empty(Services.Leaderboards.Shown);
-        H_blackScreen.HideBlackScreen();
-        Act("wait 60");
-        Assert.Equal(new[] { "arena" }, Services.Leaderboards.Shown);
     }
 
     // The multiplayer button is there only for a signed-in player (--user); the region chosen is kept and named; when
@@ -159,13 +136,9 @@ public class ServicesTests
     [Fact]
     public void RainArrivesFromAnotherPlayerAndOursIsSent()
     {
-        TradeTests.AtSea();
-        H_Network network = H_Network.singletone;
-        network.BTN_JoinRandomGme();
-        Act("wait 10");
+        H_Network network = InARoomAtSea();
         try
         {
-            Assert.True(H_Network.InRoom);
             WeatherController.RAIN = false;
             PhotonNetwork.DeliverFromServer(network.GetComponent<PhotonView>(), "Rain", true);
             Assert.True(WeatherController.RAIN);

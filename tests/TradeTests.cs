@@ -3,6 +3,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static SeaJobsTests;
 
 // Trade: the catalogues, the hold, market and storage, equipment, repair, the crew, the skills and the premium shop.
 public class TradeTests
@@ -12,24 +13,7 @@ public class TradeTests
     const string Skill = "NEW_UI_aditional/UI_conf/UI_conf_skill/Skills/";
     const string MessageYes = "H_Message/windowBody/Btns0";
 
-    readonly Player player = new Player(TextWriter.Null);
-
     static SaveDataProfile Profile { get { return SavesManager.Profile; } }
-
-    void Act(string action) { player.Act(action); }
-
-    // A new game on the first map, the ship out at sea (the menu's Play after the tutorial was offered, then the
-    // map's button to the open world), every window shut.
-    internal static void AtSea()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        Profile.tutorialAsked = true;
-        H_Menu.singletone.MM_Play();
-        SeaBattleTests.Frames(100);
-        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop_nodelegat();
-        SeaBattleTests.Frames(100);
-        ConfigPanel.Singleton.Call_BACK_All();
-    }
 
     // The ship sails into Mother's Cape: its town detector takes it in (market, storage, tavern, shipyard) at the
     // town's price offer (100% in the catalogue).
