@@ -36,7 +36,7 @@ public class MenusTests
     [Fact]
     public void SpeedButtonDoublesTimeAndBackAndTheSlowMoKeyStopsIt()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Text label = Label("ButtonSpeedUpDown/textButton");
         Act("click ButtonSpeedUpDown", "wait 60");
         Assert.Equal(2f, Time.timeScale);
@@ -92,7 +92,7 @@ public class MenusTests
     [Fact]
     public void TheNextKeyPressedBecomesTheBindingAndWorksAtSea()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Controls/Key40");
         Text slowMo = Label("H_Settings/SettingsWindow/Controls/Key40/Text");
         Assert.Equal("?", slowMo.text);
@@ -148,7 +148,7 @@ public class MenusTests
     [Fact]
     public void ResetAfterTheConfirmKeepsNameAchievementsPurchasesAndDlcAndStartsTheTutorial()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         SavesManager.Profile.purchases.mapsPurchased = 1;
         SavesManager.Profile.dlcChine = true;
         SavesManager.Profile.achievements.achievementValues[(int)Achievement.Boarding] = 4;
@@ -255,7 +255,7 @@ public class MenusTests
     [Fact]
     public void EscapeAndEnterPressTheirButtonsAndTheGamepadCursorWorksTheMenu()
     {
-        AtSea();
+        SeaJobsTests.AtSea();
         Act("key Escape");
         Assert.True(H_Menu.singletone.Menu.activeSelf);
         Assert.True(H_Core.Pause);
