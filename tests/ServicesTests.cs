@@ -1,23 +1,20 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SeaJobsTests;
 
-// The outside services: remote settings, the exception handler, the ad timer, leaderboards, and the multiplayer
-// jobs beyond joining and leaving rooms (NetworkTests).
+// The outside services: remote settings, the exception handler, and the multiplayer jobs beyond joining and leaving
+// rooms (NetworkTests).
 public class ServicesTests
 {
-    readonly Player player = new Player(TextWriter.Null);
-
-    void Act(string action) { player.Act(action); }
-
-    // At sea and in a random room.
+    // A signed-in captain at sea and in a random room.
     H_Network InARoomAtSea()
     {
-        TradeTests.AtSea();
+        SeaBattleTests.Play();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
         H_Network.singletone.BTN_JoinRandomGme();
         Act("wait 10");
         Assert.True(H_Network.InRoom);
@@ -45,15 +42,10 @@ public class ServicesTests
         return Ship.ShipsArray.First(s => s.UniqueID == Bob);
     }
 
-    static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-    }
-
     [Fact]
     public void RemoteHalloweenFlagPutsTheHerbsInTheTownShop()
     {
-        TradeTests.AtSea();
+        AtSea();
         RemoteSettings.SetRemoteValue("halloweenSellHerbs", false);
         T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
         Act("wait 60");
@@ -77,47 +69,6 @@ public class ServicesTests
         ExceptionsHandler.RestoreCrashOnException();
         Debug.LogException(new System.InvalidOperationException("test"));
         Assert.True(Engine.QuitRequested);
-    }
-
-    // The ad-timer prefab NEW_UI_aditional carries (nothing in the game places it yet): its countdown text shows its
-    // background only while there is a time, and the watch-ad icon follows its flag.
-    [Fact]
-    public void AdTimerShowsItsBackgroundWithItsCountdownAndTheWatchAdIcon()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        AdvertisingTimer timer = Object.Instantiate(Field<AdvertisingTimer>(NEW_UI_aditional.singletne, "adTimerPrefab"),
-            NEW_UI_aditional.singletne.transform);
-        Component background = Field<Component>(timer, "timeBgImage");
-
-        Assert.Equal("", timer.TimeText);
-        Assert.False(background.gameObject.activeSelf);
-        timer.TimeText = "04:59";
-        Assert.True(background.gameObject.activeSelf);
-        timer.WatchAdVisibility = false;
-        Assert.False(timer.WatchAdVisibility);
-        timer.WatchAdVisibility = true;
-        Assert.True(timer.WatchAdVisibility);
-    }
-
-    // The arena's end (ExploreLandingArena.GiveReward, ExitArena): the score goes to the arena board, and the board is
-    // shown only once the black screen has gone.
-    [Fact]
-    public void ArenaScoreIsKeptAndTheBoardWaitsForTheBlackScreen()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-        Services.Leaderboards.Scores.Clear();
-        Services.Leaderboards.Shown.Clear();
-
-        H_Leaderboards.AddScoreToArenaLeaderboard(120);
-        Assert.Equal(new long[] { 120 }, Services.Leaderboards.Scores["arena"]);
-
-        H_blackScreen.ShowBlackScreen(null);
-        H_Leaderboards.ShowLeaderboardAfterBlackscreen();
-        Act("wait 60");
-        Assert.Empty(Services.Leaderboards.Shown);
-        H_blackScreen.HideBlackScreen();
-        Act("wait 60");
-        Assert.Equal(new[] { "arena" }, Services.Leaderboards.Shown);
     }
 
     // The multiplayer button is there only for a signed-in player (--user); the region chosen is kept and named; when
@@ -184,13 +135,9 @@ public class ServicesTests
     [Fact]
     public void RainArrivesFromAnotherPlayerAndOursIsSent()
     {
-        TradeTests.AtSea();
-        H_Network network = H_Network.singletone;
-        network.BTN_JoinRandomGme();
-        Act("wait 10");
+        H_Network network = InARoomAtSea();
         try
         {
-            Assert.True(H_Network.InRoom);
             WeatherController.RAIN = false;
             Act("receive Rain true");
             Assert.True(WeatherController.RAIN);

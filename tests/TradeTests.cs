@@ -3,6 +3,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static SeaJobsTests;
 
 // Trade: the catalogues, the hold, market and storage, equipment, repair, the crew, the skills and the premium shop.
 public class TradeTests
@@ -12,24 +13,7 @@ public class TradeTests
     const string Skill = "NEW_UI_aditional/UI_conf/UI_conf_skill/Skills/";
     const string MessageYes = "H_Message/windowBody/Btns0";
 
-    readonly Player player = new Player(TextWriter.Null);
-
     static SaveDataProfile Profile { get { return SavesManager.Profile; } }
-
-    void Act(string action) { player.Act(action); }
-
-    // A new game on the first map, the ship out at sea (the menu's Play after the tutorial was offered, then the
-    // map's button to the open world), every window shut.
-    internal static void AtSea()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        Profile.tutorialAsked = true;
-        H_Menu.singletone.MM_Play();
-        SeaBattleTests.Frames(100);
-        NEW_UI_aditional.singletne.Ship_Map_TimeGoStop_nodelegat();
-        SeaBattleTests.Frames(100);
-        ConfigPanel.Singleton.Call_BACK_All();
-    }
 
     // The ship sails into Mother's Cape: its town detector takes it in (market, storage, tavern, shipyard) at the
     // town's price offer (100% in the catalogue).
@@ -289,21 +273,12 @@ public class TradeTests
         Assert.False(Profile.purchases.wasGoldPurchased);
     }
 
-    // On the China DLC's sea (a quest's LoadMap step brings the ship there) the ship runs onto the first island's landing
-    // point: the captain steps ashore in the island's town and walks ahead through the market's circle, then the tavern's.
+    // On the China DLC's sea the captain steps ashore in the first island's town and walks ahead through the market's
+    // circle, then the tavern's.
     [Fact]
     public void OnFootTheMarketAndTavernCirclesOpenAndCloseTheirWindows()
     {
-        AtSea();
-        MapLoader.singletone.LOAD_MAP(3);
-        Act("wait 5");
-        Act("click NEW_UI_aditional/UI_SwitchToWorld");
-        Island island = MapController.Instance.GetIsland(0);
-        SailTo(island.transform.position + new Vector3(20f, 0f, 0f));
-        for (int i = 0; i < 300 && (island.terrainIniter == null || island.terrainIniter.NearestLanding == null); i++) Act("wait 1");
-        SailTo(island.terrainIniter.NearestLanding.transform.position);
-        for (int i = 0; i < 300 && !(Explore.ExploreMode && island.terrainIniter.InitedDetail != null); i++) Act("wait 1");
-        Act("wait 30");
+        LandingJobsTests.AshoreOnTheDlcSea(47.25f, 23.25f); // beside the first island
         Assert.Equal("Sandy_Bay", Events.Town_Event.ID);
 
         GameObject trade = NEW_UI_aditional.singletne.UI_trum_storage_market, team = NEW_UI_aditional.singletne.UI_conf_team;
@@ -316,12 +291,5 @@ public class TradeTests
         Assert.True(Team_managment_new.singletone.TabernBG.activeSelf);
         for (int i = 0; i < 100 && team.activeSelf; i++) Act("hold W 2");
         Assert.False(team.activeSelf);
-    }
-
-    // the ship put at a place of the sea, as InTown puts it in the town
-    static void SailTo(Vector3 at)
-    {
-        Ship ship = T_Core.MyShip;
-        ship.PrevMustBeHere = ship.MustBeHereSmooth = ship.MustBeHere = ship.transform.position = at;
     }
 }
