@@ -54,7 +54,6 @@ public class MenusTests
     public void SettingsChangeTheGameLiveAndANewStartRestoresThem()
     {
         string data = Start();
-        Cursor.lockState = CursorLockMode.None; // as a new start has it (the stand-in keeps it from the last test)
         Act("click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Lang1");
         Assert.Equal("Играть", Label("H_Menu/Menu/Play_btn/Text").text);
         Assert.Equal("Ускорить", Label("ButtonSpeedUpDown/textButton").text);

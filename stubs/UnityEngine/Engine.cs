@@ -65,6 +65,7 @@ namespace UnityEngine
             SceneManager.ResetScenes();
             Resources.ResetLoaded();
             RemoteSettings.Reset();
+            Cursor.lockState = CursorLockMode.None; Cursor.visible = true;
             Application.ResetLog();
         }
 
