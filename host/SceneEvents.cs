@@ -176,7 +176,7 @@ namespace Host
                 tab.transform.SetParent(window.transform, false);
                 if (tab.GetComponentInChildren<Text>(true) == null)
                     Kid(tab, "Text").AddComponent<Text>();
-                MenuButton(window, Kid(window, labels[i]), labels[i], () =>
+                MenuButton(window, Kid(window, labels[i] + "_btn"), labels[i], () =>
                 {
                     foreach (GameObject other in tabs)
                         other.SetActive(other == tab);

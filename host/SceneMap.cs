@@ -1,5 +1,6 @@
 // The world map's part of the main scene: the map, time, weather and towns (issue 11).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -83,6 +84,18 @@ namespace Host
                 fog[hour] = Color.Lerp(new Color(0.08f, 0.1f, 0.16f), new Color(0.62f, 0.7f, 0.78f), day);
                 shadow[hour] = Color.Lerp(new Color(0.1f, 0.12f, 0.2f), new Color(0.45f, 0.47f, 0.5f), day);
             }
+
+            // the sea's weather (the water controller makes its own from this prefab): the wind on the water for each
+            // state, calm in the sun, rough in a storm
+            Resources.Register("ComunityOceanWeather", () =>
+            {
+                ComunityOceanWeather oceanWeather = new GameObject("ComunityOceanWeather").AddComponent<ComunityOceanWeather>();
+                SetField(oceanWeather, "states", new List<WeatherState> { WeatherState.Sunny, WeatherState.Windy, WeatherState.Rainy, WeatherState.RainyAndWindy });
+                SetField(oceanWeather, "weatherParams", new[] { 0.1f, 0.6f, 0.3f, 0.9f }.Select(w => new ComunityOceanWeather.WeatherParams { windPower = w }).ToArray());
+                return oceanWeather.gameObject;
+            });
+            SetField(scene["WaterWeatherController"].GetComponent<WaterWeatherController>(), "comunityWeather",
+                ((GameObject)Resources.Load("ComunityOceanWeather", typeof(GameObject))).GetComponent<ComunityOceanWeather>());
 
             // Our Town (DLC): the goods each level adds to its market, the town quests done and the piastres each upgrade
             // asks, and the upgrade button in the town

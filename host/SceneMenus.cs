@@ -113,6 +113,8 @@ namespace Host
                 uiSize.onValueChanged.AddListener(v => settings.OnUIsizeChanged());
                 OnToggle(settings, "TV3D_render", v => settings.SetTV3D_render());
                 OnToggle(settings, "Wheel", settings.SetWheel);
+                // the steering wheel in the game is hidden as a new player's settings leave it; the saved setting shows it
+                GetField<GameObject>(settings, "WheelInGame").SetActive(false);
                 OnToggle(settings, "InvX", settings.SetInvX);
                 OnToggle(settings, "InvY", settings.SetInvY);
                 OnToggle(settings, "InvZoom", settings.SetInvZoom);
@@ -188,8 +190,6 @@ namespace Host
                     if (widget.gameObject != body && widget.gameObject != GetField<GameObject>(mobile, "backScreenShield"))
                         widget.SetParent(body.transform, false);
                 Shut(mobile);
-                // the resolutions as H_Settings lists them (largest first), as Settings_mobile.ResolutionUpdate fills them
-                Options(mobile.Resolution, Screen.resolutions.Reverse().Where(r => r.width >= 1024 && r.height >= 600).Select(r => r.width + "x" + r.height).ToArray());
                 foreach (Dropdown dropdown in new[] { mobile.Language, mobile.Resolution, mobile.WaterQ, mobile.Difficulty })
                 {
                     dropdown.captionText = Kid(dropdown.gameObject, "Label").AddComponent<Text>();
@@ -224,6 +224,20 @@ namespace Host
                 SetField(mobile, "creditsWindow", credits);
                 ButtonIn(body, "Credits_btn", "Credits", mobile.OnCredirtsButtonClicked);
                 ButtonIn(body, "Leaderboards_btn", "Leaderboards", mobile.OnLeaderboardsButtonClicked);
+
+                // the menu's entry under the others opens the window over the menu; its first opening starts it
+                // (Settings_mobile.OnStart: the saved choices and the resolutions H_Settings lists)
+                H_Menu menu = scene["H_Menu"].GetComponent<H_Menu>();
+                menu.SettingsMobile = mobile;
+                bool started = false;
+                MenuButton(menu.Menu, Kid(menu.Menu, "SettingsMobile_btn"), "More settings", () =>
+                {
+                    if (!started) mobile.OnStart();
+                    started = true;
+                    GUIWindowsController.Instance.Push(menu.SettingsMobile);
+                    menu.SettingsMobile.Open();
+                });
+                menu.Menu.transform.Find("SettingsMobile_btn").localPosition = new Vector3(0f, -300f, 0f);
             }
 
             static H_Message SetupMessage(H_Message message)

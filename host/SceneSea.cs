@@ -42,9 +42,10 @@ namespace Host
             SeaHoldButton(ui.UI_fight_controll, "CANNONS_INC", "Guns +", controlling.RotateTelegraph_INCREASE);
             SeaHoldButton(ui.UI_fight_controll, "CANNONS_DEC", "Guns -", controlling.RotateTelegraph_DECREASE);
 
-            // the take-all button over floating loot; the ammunition list (its slots choose the shot)
+            // the take-all button over floating loot (shut until loot floats near); the ammunition list (its slots choose the shot)
             ui.UI_fight_pickup.AddComponent<Button>().onClick.AddListener(controlling.PickUP);
             Kid(ui.UI_fight_pickup, "Text").AddComponent<Text>().text = "Take all";
+            ui.UI_fight_pickup.SetActive(false);
             controlling.AmunList = new GameObject[controlling.Potencial_Amun_Index.Length];
             controlling.AmunList_icon = new Image[controlling.AmunList.Length];
             controlling.AmunList_text = new Text[controlling.AmunList.Length];

@@ -231,8 +231,11 @@ namespace Host
                 hold.ItemWeightParam, hold.ItemParamsTitle, hold.ItemParams, hold.ItemParamsTitle2, hold.ItemParams2, hold.AmountLeftBTN,
                 hold.AmountCenterBTN, hold.AmountRightBTN, hold.SellOnePanel.transform, hold.SellTenPanel.transform, hold.craftComponentsPanel })
                 part.transform.SetParent(hold.SellWindow.transform, false);
-            hold.ItemParamsTitleOLD.gameObject.SetActive(false);
-            hold.ItemParamsOLD.gameObject.SetActive(false);
+            // the chosen item's parameters are copied from the config panel's description, which the game fills
+            Object.DestroyImmediate(hold.ItemParamsTitleOLD.gameObject);
+            Object.DestroyImmediate(hold.ItemParamsOLD.gameObject);
+            hold.ItemParamsTitleOLD = config.DescribeParam_title;
+            hold.ItemParamsOLD = config.DescribeParam_1;
             RectTransform[] amounts = { hold.AmountLeftBTN, hold.AmountCenterBTN, hold.AmountRightBTN };
             string[] amountLabels = { "1", "10", "50" };
             for (int i = 0; i < amounts.Length; i++)

@@ -176,7 +176,7 @@ public class EventJobsTests
     }
 
     [Fact]
-    public void TheJournalListsTheQuestWithItsNoteAndTheReputationWithEachFaction()
+    public void TheJournalListsTheQuestWithItsNoteTheGoodsInTheHoldAndTheReputationWithEachFaction()
     {
         InBlackCove();
         TakeTheSmugglersTide();
@@ -185,7 +185,9 @@ public class EventJobsTests
         Assert.Contains("Task/Text: The smugglers' tide\n26.10.1753: Smugglers are loading", quests);
         Assert.Contains("Wait one day at sea, then return to Black Cove.", quests);
 
-        Act("click Journal/UI_Journal/Reputation");
+        Act("click Journal/UI_Journal/Goods_btn");
+        Assert.Contains("Goods/Goods0: Map fragment x2\nSloop x1", Screen());
+        Act("click Journal/UI_Journal/Reputation_btn");
         string reputation = Screen();
         Assert.DoesNotContain("Task/Text", reputation);
         Assert.Contains("Status/Flag0/Reputation: -17", reputation);

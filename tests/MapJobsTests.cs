@@ -49,6 +49,7 @@ public class MapJobsTests
     public void TheMapOpensWithItsDateAndMusicAndClosingItBuildsTheSeaAroundTheShip()
     {
         OnTheMap();
+        Assert.DoesNotContain("Take all", Screen()); // no loot floats near
         Act("click NEW_UI_aditional/UI_SwitchToWorld");
         Act("wait 60");
         Assert.False(NewGlobalMap.MapShowed);
@@ -158,6 +159,25 @@ public class MapJobsTests
     }
 
     [Fact]
+    public void TheSeaRisesWithTheStormAndIsCalmerNearATown()
+    {
+        OnTheMap();
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 60");
+        WaterWeatherController water = SingletonMonoBehaviour<WaterWeatherController>.Instance;
+        do NewGlobalMap.DayProcAdd(1f, true); // an hour at sea, until a storm
+        while (!(WeatherController.RAIN && WeatherController.WIND));
+        Assert.Equal(WeatherState.RainyAndWindy, water.state);
+        float humidity = Ocean.Singleton.humidity;
+        Act("wait 200");
+        Assert.True(Ocean.Singleton.humidity > humidity); // the waves rise towards the storm's
+        Assert.Equal(water.scaleParamMax, Ocean.Singleton.scale); // far from the towns
+        T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
+        Act("wait 2");
+        Assert.Equal(water.scaleParamMin, Ocean.Singleton.scale);
+    }
+
+    [Fact]
     public void EachHourAtSeaRerollsRainAndWindWithFogAtDawnTheSunByDayTheMoonByNightAndLightningInTheRain()
     {
         OnTheMap();
@@ -196,6 +216,19 @@ public class MapJobsTests
             brightest = Mathf.Max(brightest, weather.mainLight.color.b);
         }
         Assert.True(brightest - dimmest > 0.05f); // a lightning flash
+    }
+
+    [Fact]
+    public void WithTheShipOnAFightsMarkerATapOnTheMarkerEntersTheFight()
+    {
+        OnTheMap();
+        CMD fight = Event("Fight_1").SCR[0];
+        NewGlobalMap.singletone.ShipPoint.position = NewGlobalMap.singletone.ShipPointVirtual = new Vector3(fight.param_flo[0], 0f, fight.param_flo[1]);
+        Act("wait 2");
+        TapOnTheMap(fight.param_flo[0], fight.param_flo[1]);
+        Act("wait 100");
+        Assert.False(NewGlobalMap.MapShowed);
+        Assert.Contains(Ship.ShipsArray, s => s.InitedFromHere == Event("Fight_1"));
     }
 
     [Fact]
@@ -309,7 +342,7 @@ public class MapJobsTests
     string Statistics()
     {
         Act("click NEW_UI_aditional/UI_journBtn");
-        Act("click Journal/UI_Journal/Statistics");
+        Act("click Journal/UI_Journal/Statistics_btn");
         string statistics = Screen();
         Act("click Journal/UI_Journal/Close");
         return statistics;

@@ -80,6 +80,7 @@ public class MenusTests
             "click H_Settings/SettingsWindow/Difficult2", "click H_Settings/SettingsWindow/AA2", "click H_Settings/SettingsWindow/WaterQ0",
             "click H_Settings/SettingsWindow/Resol1", "click H_Settings/SettingsWindow/LockCursorInWindow", "click H_Settings/SettingsWindow/InvY",
             "click H_Settings/SettingsWindow/Autoshoot", "click H_Settings/SettingsWindow/Lighting", "click H_Settings/SettingsWindow/TV3D_render",
+            "click H_Settings/SettingsWindow/Wheel",
             "set H_Settings/SettingsWindow/EyeDst 0.02", "click H_Settings/SettingsWindow/SoundTest_btn", "wait 50");
         Assert.Equal(0.3f, AudioListener.volume);
         Assert.Equal(4, QualitySettings.antiAliasing);
@@ -100,8 +101,9 @@ public class MenusTests
         Assert.Equal("Low", Ocean.Singleton.loadedPreset);
         Assert.True(H_camera.Stereo3D);
         Assert.Equal((0.2f, 0.9f, 20f, 0.8f, -700, 1.4f), (s.musicVolume, s.mainCameraSensitivity, s.cinematicCameraDuration, s.mapTimeSpeed, s.UISize, s.difficulty));
-        Assert.Equal((true, true, true, false), (s.lockCursorInWindow, s.invertedY, s.autoshoot, s.lightnings));
+        Assert.Equal((true, true, true, false, true), (s.lockCursorInWindow, s.invertedY, s.autoshoot, s.lightnings, s.wheelEnabled));
         Act("click H_Menu/Menu/Settings_btn");
+        Assert.True(GameObject.Find("H_Settings/SettingsWindow/Wheel").GetComponent<Toggle>().isOn && s.wheelEnabled);
         Assert.True(GameObject.Find("H_Settings/SettingsWindow/Difficult2").GetComponent<Toggle>().isOn);
         Assert.Equal(0.3f, GameObject.Find("H_Settings/SettingsWindow/Snd").GetComponent<Slider>().value);
     }
@@ -130,12 +132,11 @@ public class MenusTests
     }
 
     [Fact]
-    public void MobileSettingsWindow()
+    public void TheMenuOpensTheMobileSettingsWindow()
     {
         NewCaptain();
         Settings_mobile mobile = Settings_mobile.singletone;
-        GUIWindowsController.Instance.Push(mobile);
-        mobile.Open();
+        Act("click H_Menu/Menu/SettingsMobile_btn");
         string body = "Settings_mobile/windowBody/";
         Act("set " + body + "Language Russian");
         Assert.Equal(GameLanguage.Russian, SavesManager.Instance.Settings.language);
@@ -160,6 +161,9 @@ public class MenusTests
         Assert.NotNull(GameObject.Find("Credits/windowBody"));
         Act("click Credits/windowBody/Close_btn", "click " + body + "Leaderboards_btn");
         Assert.Equal("arena", Services.Leaderboards.Shown.Last());
+        // opened again, the window lists each resolution once
+        Act("click " + body + "Close_btn", "click H_Menu/Menu/SettingsMobile_btn");
+        Assert.Equal(H_Settings.ResoultionCount, mobile.Resolution.options.Count);
     }
 
     [Fact]

@@ -86,7 +86,7 @@ public class TradeTests
     }
 
     [Fact]
-    public void HoldWindowListsACategoryAndShowsTheChosenItemBy1And50()
+    public void HoldWindowListsACategoryAndShowsTheChosenItemItsParametersBy1And50()
     {
         InTown();
         Act("click NEW_UI_aditional/UI_conf/Trade");
@@ -98,6 +98,7 @@ public class TradeTests
         Select("AmmoB01");
         Assert.Equal("Round shot", UI_Hold.singletne.ItemName.text);
         Assert.Equal("500", UI_Hold.singletne.ItemAmountParam.text);
+        Assert.StartsWith(Item("AmmoB01")._damage_case + "\n", UI_Hold.singletne.ItemParams.text); // its parameters, the hull damage first
         Assert.EndsWith(" 1", UI_Hold.singletne.SellOneTitle.text);
         Act("click " + Hold + "SellWindow/AmountCenterBTN");
         Assert.EndsWith(" 10", UI_Hold.singletne.SellOneTitle.text);
