@@ -256,6 +256,13 @@ public class LandingJobsTests
         }
         Assert.Equal(140, SavesManager.Profile.totemBuffs[Explore.Singletone.AwaitTotEnergy].Get());
         Assert.True(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+        // back at the boats, the totem's window tells of its power
+        Vector3 boats = GameObject.Find("EscapeLand").transform.position;
+        WalkTo(boats.x, boats.z);
+        Act("wait 100");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal("The totem's power", M_Event_ResultWin.singletone.EventTitle.text);
+        Assert.StartsWith("The totem accepts your offering.", M_Event_ResultWin.singletone.mainText.text);
     }
 
     [Fact]

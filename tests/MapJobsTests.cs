@@ -97,7 +97,7 @@ public class MapJobsTests
     public void ABarredTownLetsTheShipInForAFeeTheCrewAsksItsWagesAndSailingOffLeavesTheTown()
     {
         OnTheMap();
-        SavesManager.Fractions.ChangeFrac2Player(0, -200); // England's garrison at Black Cove bars the way
+        SavesManager.Fractions.ChangeFrac2Player(0, -200); // the Brethren's garrison at Black Cove bars the way
         SavesManager.Profile.teamPay = 200; // wages owed after a long voyage
         int piastres = SavesManager.Profile.piastresAmount.Get();
         float morale = NewControlling.singletone.CurrentMorale;
@@ -116,7 +116,7 @@ public class MapJobsTests
         Assert.False(Events.InTown_serv_reconfig);
         string inTown = Screen();
         Assert.Contains("UI_top_title: Black Cove", inTown);
-        Assert.Contains("UI_fraction: England", inTown);
+        Assert.Contains("UI_fraction: Brethren of the Coast", inTown);
         Assert.Contains("OffersOutput: -10%", inTown);
         Assert.Contains("MessageText: The crew demands its wages: 200 piastres", inTown);
 

@@ -16,7 +16,7 @@ public class TradeTests
 
     static SaveDataProfile Profile { get { return SavesManager.Profile; } }
 
-    void Act(string action) { player.Act(action); }
+    void Act(params string[] actions) { foreach (string action in actions) player.Act(action); }
 
     // A new game on the first map, the ship out at sea (the menu's Play after the tutorial was offered, then the
     // map's button to the open world), every window shut.
@@ -126,6 +126,35 @@ public class TradeTests
         Act("click " + MessageYes);
         Assert.True(Says("no_gold"));
         Assert.Equal(10, Count(Item("Sugar")));
+    }
+
+    // Mother's Cape's oak planking is made to order from timber: without it in the hold the market asks for it, with
+    // it the timber goes into the planking; the equipped sails' panel names each of their parameters
+    [Fact]
+    public void ACraftedGoodIsBoughtOnlyWithItsComponentsAndThePanelNamesItsParameters()
+    {
+        InTown();
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("/Market");
+        Profile.ChangePiastres(5000, false);
+        Select("Case01");
+        int piastres = Profile.piastresAmount.Get(), planking = Count(Item("Case01"));
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Assert.True(Says("Not_enought_mtrl"));
+        Assert.Equal(planking, Count(Item("Case01")));
+        Assert.Equal(piastres, Profile.piastresAmount.Get());
+        Act("click " + MessageYes);
+
+        Select("Timber");
+        for (int i = 0; i < 6; i++) Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Select("Case01");
+        piastres = Profile.piastresAmount.Get();
+        Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
+        Assert.Equal(planking + 1, Count(Item("Case01")));
+        Assert.Equal(1, Count(Item("Timber")));
+        Assert.True(Profile.piastresAmount.Get() < piastres);
+        Act("click " + Hold + "Close", "click NEW_UI_aditional/UI_conf/Equipment", "click NEW_UI_aditional/UI_conf_equip/Parus_0");
+        Assert.StartsWith("Speed\nManoeuvrability\nSail setting\n", ConfigPanel.Singleton.DescribeParam_title.text);
     }
 
     [Fact]

@@ -170,7 +170,10 @@ public class TutorialTests
         InTheAcademy();
         int veterans = TowarsOfRank5();
         Take(2);
-        Act("click NEW_UI_aditional/UI_conf/Crew", "wait 2", "click " + Window + "Accept", "wait 2");
+        Act("click NEW_UI_aditional/UI_conf/Crew", "wait 2");
+        Assert.Contains("mainText: A ship needs a crew. Swipe to the <color=#FF4400FF>tavern</color> to hire sailors.", Screen());
+        Act("click " + Window + "Accept", "wait 2");
+        Assert.Contains(": Swipe to the tavern\n", Screen());
         Swipe(600, 200); // to the tavern
         Act("wait 60", "click " + Window + "Accept", "wait 2");
         for (int i = 0; i < 20 && !M_Event_ResultWin.singletone.MySelf.activeSelf; i++) Act("click " + Team + "TabernBG/hire_salag", "wait 2");
