@@ -33,11 +33,11 @@ public class LandingJobsTests
         return Grapple();
     }
 
-    static Ship Grapple()
+    static Ship Grapple(Ship enemy = null)
     {
         Vector3 at = T_Core.MyShip.transform.position;
         ShipParams pirate = ShipListLoader.SingletoneEnemy.ShipParams.First(s => s.ID == "Пират_2");
-        Ship enemy = T_Core.MySelf.InitShipAsPlayer(pirate, -1, 0, at.x, at.z + 0.5f, 15f, false, true, 0f, true);
+        if (enemy == null) enemy = T_Core.MySelf.InitShipAsPlayer(pirate, -1, 0, at.x, at.z + 0.5f, 15f, false, true, 0f, true);
         T_Core.MyShip.UnderAbordage = enemy;
         enemy.UnderAbordage = T_Core.MyShip;
         enemy.BoardedOnce = true;
@@ -127,6 +127,23 @@ public class LandingJobsTests
         Assert.False(Explore.AbordageMode);
         Assert.Equal("H_Camera_Main", H_camera.CurCamera.name);
         Assert.Equal(0, enemy.team_HP.Get());
+    }
+
+    // the map's first fight at sea, as its point puts it when the ship sails in: its brigantine, boarded and won, is
+    // taken as a trophy
+    [Fact]
+    public void ABrigantineOfTheMapsFightBoardedAndWonIsTakenAsATrophy()
+    {
+        AtSea();
+        NewEvent fight = Events.Singletone.NewEventsList.First(e => e.ID == "Fight_1");
+        EventShipSpawner.SpawnEnemyShip(fight, 0, false);
+        Act("wait 60");
+        Grapple(Ship.ShipsArray.First(s => s.InitedFromHere == fight && s.ParamsLink.ID == "Пират_2"));
+        foreach (Skeleton foe in Crew(false)) foe.DamageIt(500f, true, false, Explore.Singletone.Personague);
+        int ships = SavesManager.Profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.SHIP);
+        Act("click NewControlling/BoardingResult/Trophy_btn");
+        Assert.Equal(ships + 1, SavesManager.Profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.SHIP));
+        Assert.Equal(1, SavesManager.Profile.GetTowarCountUNIVERSAL("ShipBrigantine", 0));
     }
 
     [Fact]

@@ -167,6 +167,29 @@ public class SeaJobsTests
         Assert.True(T_Core.MyShip.case_HP.Get() >= T_Core.MyShip.Max_HP_case.Get() * 0.12f - 1);
     }
 
+    // The raiders' fight has no point on the map: sailing through their waters brings up its bar, and its Auto button
+    // settles it by the hold's balls
+    [Fact]
+    public void AFightWithoutAMapPointComesAsABarInItsWatersAndAutoSettlesIt()
+    {
+        OnTheMap();
+        NewEvent raiders = Events.Singletone.NewEventsList.Find(e => e.ID == "Fight_2");
+        Vector3 waters = raiders.SCR[0].param_vec3[0], beyond = new Vector3(waters.x + 0.1f, 0f, waters.y - 0.1f);
+        Vector3 tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(beyond);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        Events events = Events.Singletone;
+        for (int i = 0; i < 400 && !events.FightBAR[0].activeSelf; i++) Act("wait 10");
+        Assert.Equal(raiders, events.FightBar_event[0]);
+        Assert.Equal("Pirate raiders", events.FightBAR_title[0].text);
+        Assert.True(events.FightBAR_auto[0].activeSelf);
+
+        int kills = SavesManager.Statictics.kills;
+        Act("click Events/FightBAR0/FightBAR_auto0", "wait 100");
+        Assert.Equal(kills + 2, (int)SavesManager.Statictics.kills);
+        Assert.False(events.FightBAR[0].activeSelf);
+        Assert.Equal(AWE_global.CommandTypes.WaitHours, raiders.SCR[raiders.EXE.Get()].type);
+    }
+
     [Fact]
     public void TheChosenShotGainsPrecisionHitsTheTargetsSailsAndTheChasersFireByThemselves()
     {
