@@ -358,6 +358,28 @@ public class LandingJobsTests
         Assert.Equal(7, (int)landing.param_int_save);
     }
 
+    // with the town DLC bought (the store's answer set here), the arena is offered in a town the ship sails into: its
+    // letter takes the captain there
+    [Fact]
+    public void TheArenaIsOfferedInATownAndItsLetterTakesTheCaptainThere()
+    {
+        data = Directory.CreateTempSubdirectory().FullName;
+        SeaJobsTests.OnTheMap(data);
+        SavesManager.Profile.dlcTown = true;
+        H_Core.GLOBAL_SAVE();
+        SeaJobsTests.OnTheMap(data);
+        CMD town = Events.Singletone.NewEventsList.First(e => e.ID == "Mothers_CAP").SCR[0];
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(town.param_flo[0], 0f, town.param_flo[1]));
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0");
+        for (int i = 0; i < 300 && !Events.InTown; i++) Act("wait 10");
+        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+        Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf);
+
+        Act("click ConfigPanel/Twn_Btn_MAIL", "wait 80");
+        Assert.True(Explore.ExploreMode);
+        Assert.Equal(1, Events.Singletone.NewEventsList.First(e => e.ID == "DLC_Town_Arena").EXE.Get());
+    }
+
     [Fact]
     public void TheArenaBuysItsWavesPaysForThemAndTheRewardGoesToTheLeaderboard()
     {
