@@ -108,6 +108,7 @@ namespace Host
             list.prefabs[55] = core.AllShipTypeList[14];
             list.prefabs[87] = SeaUnicorn(core.AllShipTypeList[15]);
             list.prefabs[88] = core.AllShipTypeList[13];
+            list.prefabs[56] = SeaTower(core.AllShipTypeList[0]);
 
             // the hazards: two tornados circling the map's middle, and the colossus's strikes near a colossus
             SeaTornado(scene, "Tornado1", 180f, false);
@@ -370,6 +371,22 @@ namespace Host
             ai.Attack = SeaBlow(prefab, "Attack", new Vector3(0f, 0f, -2f), 1.5f, 80, 40, 30);
             ai.SplashHit = ai.Attack.transform;
             return prefab;
+        }
+
+        // A fort's tower (the forts' locations put them by their number in the list): a hull that stands where it is
+        // put and fires both broadsides.
+        static GameObject SeaTower(GameObject hull)
+        {
+            Resources.Register("Tower", () =>
+            {
+                GameObject go = Object.Instantiate(hull);
+                Ship tower = go.GetComponent<Ship>();
+                tower.IsTower = tower.is_AI = true;
+                tower.Max_HP_case = tower.case_HP = 600;
+                tower.Max_HP_parus = tower.parus_HP = tower.Max_HP_team = tower.team_HP = 100;
+                return go;
+            });
+            return (GameObject)Resources.Load("Tower", typeof(GameObject));
         }
 
         // The sea serpent: four rolling segments (the head last, carrying the ship) and the head's horn.

@@ -302,6 +302,38 @@ public class SeaJobsTests
         Assert.True(strike == null);
     }
 
+    // Spain's fort, for a captain at war with Spain: its towers turn on him, and each one he brings down counts, the
+    // fort for the quest that asks for one
+    [Fact]
+    public void AFortTurnsOnACaptainOutOfFavourAndItsDestroyedTowersCount()
+    {
+        OnTheMap();
+        SavesManager.Fractions.ChangeFrac2Player(2, -200);
+        NewEvent quest = Events.Singletone.NewEventsList.Find(e => e.ID == "DLC_Town_Quest_7");
+        Events.Singletone.EnableQuest(quest.ID); // as the town's board gives it
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Assert.Equal(AWE_global.CommandTypes.IfDestroyedForts, quest.SCR[quest.EXE.Get()].type);
+
+        CMD fort = Events.Singletone.NewEventsList.Find(e => e.ID == "Fort_2").SCR[0];
+        Vector3 off = new Vector3(fort.param_flo[0] - 0.07f, 0f, fort.param_flo[1]), tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(off);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - off).magnitude > 0.02f; i++) Act("wait 10");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
+        Ship[] towers = Ship.ShipsArray.Where(s => s.IsTower).ToArray();
+        Assert.Equal(3, towers.Length);
+        Assert.All(towers, t => Assert.Equal(102, t.FracIndex));
+
+        int destroyed = SavesManager.Statictics.towersDestroyed;
+        foreach (Ship tower in towers)
+        {
+            tower.lastHitedBy = T_Core.MyShip;
+            tower.DamageShip(tower.case_HP.Get() + 100, 0, 0, 0f, false, true);
+        }
+        Act("wait 100");
+        Assert.Equal(destroyed + 3, (int)SavesManager.Statictics.towersDestroyed);
+        Assert.Equal(1, quest.SCR[2].param_int_save.Get());
+    }
+
     [Fact]
     public void SeaMonstersFindTheNearestShipStrikeItAndDie()
     {
