@@ -358,6 +358,7 @@ namespace Host
                 GameObject go = Object.Instantiate(hull);
                 Dragon_AI dragon = go.AddComponent<Dragon_AI>();
                 dragon.MyShip = go.GetComponent<Ship>();
+                dragon.MyShip.Sys_config = "SYS_dragon";
                 dragon.MyAnim = go.AddComponent<Animator>();
                 dragon.DeathSound = go.AddComponent<AudioSource>();
                 dragon.FireAttack = go.AddComponent<AudioSource>();

@@ -364,6 +364,37 @@ public class SeaJobsTests
         Assert.True(kraken == null && dragon == null && serpent == null);
     }
 
+    // The kraken keeps to its waters at the first sea's southern edge (loc_Fight_105, where the map loader lays them):
+    // the ship that sails in is struck, and may kill it
+    [Fact]
+    public void TheKrakenInItsWatersAtTheSeasEdgeStrikesTheShipThatSailsInAndIsFought()
+    {
+        OnTheMap();
+        Vector3 waters = new Vector3(NewGlobalMap.GridToWrldX(63), 0f, NewGlobalMap.GridToWrldY(0));
+        Assert.Equal("loc_Fight_105", NewGlobalMap.prefLocation[63, 0]);
+        Vector3 tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(waters);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - waters).magnitude > 0.02f; i++) Act("wait 10");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
+        Ship me = T_Core.MyShip, kraken = Ship.ShipsArray.Single(s => s.Sys_config == "SYS_kraken");
+        Func<int> health = () => me.case_HP.Get() + me.parus_HP.Get() + me.team_HP.Get();
+        int was = health();
+        Act("key W", "key W");
+        for (int i = 0; i < 600 && health() == was; i++)
+        {
+            // the helm turns the bow (-z) to the kraken; alongside, the sails come down
+            Vector3 bow = -me.transform.forward, to = kraken.transform.position - me.transform.position;
+            if (to.magnitude < 3f && me.Ship_TargetSpeed > 0f) Act("key S");
+            Act(to.magnitude < 3f || Vector3.Dot(bow, to.normalized) > 0.95f ? "wait 5" : Vector3.Cross(bow, to).y > 0f ? "hold D 5" : "hold A 5");
+        }
+        Assert.Equal(me, kraken.NearestEnemyShip);
+        Assert.True(health() < was);
+
+        int killed = SavesManager.Statictics.monstersKilled;
+        kraken.DamageShip(kraken.case_HP.Get() + 100, 0, 0, 0f, false, true);
+        Assert.Equal(killed + 1, (int)SavesManager.Statictics.monstersKilled);
+    }
+
     [Fact]
     public void ASunkShipPaysTheDeathPenaltyAndComesBackAtTheRespawnPointOnTheMap()
     {
