@@ -28,7 +28,9 @@ public class LandingJobsTests
             SavesManager.Profile.AddTovarUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Pistol01")._SysIndex, 1);
         }
         Vector3 at = T_Core.MyShip.transform.TransformPoint(0.9f, 0f, 0f);
-        ShipParams pirate = ShipListLoader.SingletoneEnemy.ShipParams.First(s => s.ID == "Пират_2");
+        // the brigantine of the map's first fight
+        string brigantine = Events.Singletone.NewEventsList.First(e => e.ID == "Fight_1").SCR[0].param_ship_ids[1];
+        ShipParams pirate = ShipListLoader.SingletoneEnemy.ShipParams.First(s => s.ID == brigantine);
         Ship enemy = T_Core.MySelf.InitShipAsPlayer(pirate, 0, 100, at.x, at.z, T_Core.MyShip.Ship_RotationCurr360, false, true, 0f, false);
         enemy.parus_HP.Set(enemy.Max_HP_parus.Get() / 10);
         for (int i = 0; i < 200 && !Explore.AbordageMode; i++) Act("wait 5");
@@ -129,6 +131,7 @@ public class LandingJobsTests
         int ships = SavesManager.Profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.SHIP);
         Act("click NewControlling/BoardingResult/Trophy_btn");
         Assert.Equal(ships + 1, SavesManager.Profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.SHIP));
+        Assert.Equal(1, SavesManager.Profile.GetTowarCountUNIVERSAL("ShipBrigantine", 0));
         Vector3 exit = Explore.Singletone.ExitAreaInited.transform.position;
         WalkTo(exit.x, exit.z);
         Act("wait 60");
@@ -257,6 +260,13 @@ public class LandingJobsTests
         }
         Assert.Equal(140, SavesManager.Profile.totemBuffs[Explore.Singletone.AwaitTotEnergy].Get());
         Assert.True(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+        // back at the boats, the totem's window tells of its power
+        Vector3 boats = GameObject.Find("EscapeLand").transform.position;
+        WalkTo(boats.x, boats.z);
+        Act("wait 100");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal("The totem's power", M_Event_ResultWin.singletone.EventTitle.text);
+        Assert.StartsWith("The totem accepts your offering.", M_Event_ResultWin.singletone.mainText.text);
     }
 
     [Fact]
@@ -333,6 +343,28 @@ public class LandingJobsTests
         Assert.False(Explore.ExploreMode);
         Assert.Equal(4, quest.EXE.Get());
         Assert.Equal(7, (int)landing.param_int_save);
+    }
+
+    // with the town DLC bought (the store's answer set here), the arena is offered in a town the ship sails into: its
+    // letter takes the captain there
+    [Fact]
+    public void TheArenaIsOfferedInATownAndItsLetterTakesTheCaptainThere()
+    {
+        string data = Directory.CreateTempSubdirectory().FullName;
+        SeaJobsTests.OnTheMap(data);
+        SavesManager.Profile.dlcTown = true;
+        H_Core.GLOBAL_SAVE();
+        SeaJobsTests.OnTheMap(data);
+        CMD town = Events.Singletone.NewEventsList.First(e => e.ID == "Mothers_CAP").SCR[0];
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(town.param_flo[0], 0f, town.param_flo[1]));
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0");
+        for (int i = 0; i < 300 && !Events.InTown; i++) Act("wait 10");
+        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+        Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf);
+
+        Act("click ConfigPanel/Twn_Btn_MAIL", "wait 80");
+        Assert.True(Explore.ExploreMode);
+        Assert.Equal(1, Events.Singletone.NewEventsList.First(e => e.ID == "DLC_Town_Arena").EXE.Get());
     }
 
     [Fact]

@@ -181,6 +181,29 @@ public class SeaJobsTests
         Assert.True(T_Core.MyShip.case_HP.Get() >= T_Core.MyShip.Max_HP_case.Get() * 0.12f - 1);
     }
 
+    // The raiders' fight has no point on the map: sailing through their waters brings up its bar, and its Auto button
+    // settles it by the hold's balls
+    [Fact]
+    public void AFightWithoutAMapPointComesAsABarInItsWatersAndAutoSettlesIt()
+    {
+        OnTheMap();
+        NewEvent raiders = Events.Singletone.NewEventsList.Find(e => e.ID == "Fight_2");
+        Vector3 waters = raiders.SCR[0].param_vec3[0], beyond = new Vector3(waters.x + 0.1f, 0f, waters.y - 0.1f);
+        Vector3 tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(beyond);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        Events events = Events.Singletone;
+        for (int i = 0; i < 400 && !events.FightBAR[0].activeSelf; i++) Act("wait 10");
+        Assert.Equal(raiders, events.FightBar_event[0]);
+        Assert.Equal("Pirate raiders", events.FightBAR_title[0].text);
+        Assert.True(events.FightBAR_auto[0].activeSelf);
+
+        int kills = SavesManager.Statictics.kills;
+        Act("click Events/FightBAR0/FightBAR_auto0", "wait 100");
+        Assert.Equal(kills + 2, (int)SavesManager.Statictics.kills);
+        Assert.False(events.FightBAR[0].activeSelf);
+        Assert.Equal(AWE_global.CommandTypes.WaitHours, raiders.SCR[raiders.EXE.Get()].type);
+    }
+
     [Fact]
     public void TheChosenShotGainsPrecisionHitsTheTargetsSailsTheReloadHoldsTheNextAndTheChasersFireByThemselves()
     {
@@ -298,6 +321,38 @@ public class SeaJobsTests
         Assert.True(strike == null);
     }
 
+    // Spain's fort, for a captain at war with Spain: its towers turn on him, and each one he brings down counts, the
+    // fort for the quest that asks for one
+    [Fact]
+    public void AFortTurnsOnACaptainOutOfFavourAndItsDestroyedTowersCount()
+    {
+        OnTheMap();
+        SavesManager.Fractions.ChangeFrac2Player(2, -200);
+        NewEvent quest = Events.Singletone.NewEventsList.Find(e => e.ID == "DLC_Town_Quest_7");
+        Events.Singletone.EnableQuest(quest.ID); // as the town's board gives it
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Assert.Equal(AWE_global.CommandTypes.IfDestroyedForts, quest.SCR[quest.EXE.Get()].type);
+
+        CMD fort = Events.Singletone.NewEventsList.Find(e => e.ID == "Fort_2").SCR[0];
+        Vector3 off = new Vector3(fort.param_flo[0] - 0.07f, 0f, fort.param_flo[1]), tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(off);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - off).magnitude > 0.02f; i++) Act("wait 10");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
+        Ship[] towers = Ship.ShipsArray.Where(s => s.IsTower).ToArray();
+        Assert.Equal(3, towers.Length);
+        Assert.All(towers, t => Assert.Equal(102, t.FracIndex));
+
+        int destroyed = SavesManager.Statictics.towersDestroyed;
+        foreach (Ship tower in towers)
+        {
+            tower.lastHitedBy = T_Core.MyShip;
+            tower.DamageShip(tower.case_HP.Get() + 100, 0, 0, 0f, false, true);
+        }
+        Act("wait 100");
+        Assert.Equal(destroyed + 3, (int)SavesManager.Statictics.towersDestroyed);
+        Assert.Equal(1, quest.SCR[2].param_int_save.Get());
+    }
+
     [Fact]
     public void SeaMonstersFindTheNearestShipStrikeItAndDie()
     {
@@ -326,6 +381,37 @@ public class SeaJobsTests
         Assert.Equal(killed + 3, (int)SavesManager.Statictics.monstersKilled);
         Act("wait 400");
         Assert.True(kraken == null && dragon == null && serpent == null);
+    }
+
+    // The kraken keeps to its waters at the first sea's southern edge (loc_Fight_105, where the map loader lays them):
+    // the ship that sails in is struck, and may kill it
+    [Fact]
+    public void TheKrakenInItsWatersAtTheSeasEdgeStrikesTheShipThatSailsInAndIsFought()
+    {
+        OnTheMap();
+        Vector3 waters = new Vector3(NewGlobalMap.GridToWrldX(63), 0f, NewGlobalMap.GridToWrldY(0));
+        Assert.Equal("loc_Fight_105", NewGlobalMap.prefLocation[63, 0]);
+        Vector3 tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(waters);
+        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
+        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - waters).magnitude > 0.02f; i++) Act("wait 10");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
+        Ship me = T_Core.MyShip, kraken = Ship.ShipsArray.Single(s => s.Sys_config == "SYS_kraken");
+        Func<int> health = () => me.case_HP.Get() + me.parus_HP.Get() + me.team_HP.Get();
+        int was = health();
+        Act("key W", "key W");
+        for (int i = 0; i < 600 && health() == was; i++)
+        {
+            // the helm turns the bow (-z) to the kraken; alongside, the sails come down
+            Vector3 bow = -me.transform.forward, to = kraken.transform.position - me.transform.position;
+            if (to.magnitude < 3f && me.Ship_TargetSpeed > 0f) Act("key S");
+            Act(to.magnitude < 3f || Vector3.Dot(bow, to.normalized) > 0.95f ? "wait 5" : Vector3.Cross(bow, to).y > 0f ? "hold D 5" : "hold A 5");
+        }
+        Assert.Equal(me, kraken.NearestEnemyShip);
+        Assert.True(health() < was);
+
+        int killed = SavesManager.Statictics.monstersKilled;
+        kraken.DamageShip(kraken.case_HP.Get() + 100, 0, 0, 0f, false, true);
+        Assert.Equal(killed + 1, (int)SavesManager.Statictics.monstersKilled);
     }
 
     [Fact]
