@@ -107,7 +107,8 @@ public class SeaJobsTests
     [Fact]
     public void AFightEventPutsEnemyShipsAroundThePlayerAwayFromLandAndTheyComeForHim()
     {
-        AtSea();
+        string data = Directory.CreateTempSubdirectory().FullName;
+        AtSea(data);
         Vector3 me = T_Core.MyShip.transform.position;
         EventShipSpawner.SpawnEnemyShip(Fight, 0, false);
         // the ships wait their turn at sea points 20-32 away, no land under them
@@ -136,6 +137,13 @@ public class SeaJobsTests
         int hull = T_Core.MyShip.case_HP.Get() + T_Core.MyShip.parus_HP.Get() + T_Core.MyShip.team_HP.Get();
         Act("wait 800");
         Assert.True(T_Core.MyShip.case_HP.Get() + T_Core.MyShip.parus_HP.Get() + T_Core.MyShip.team_HP.Get() < hull);
+
+        // the menu saves the game: the next start has the hull and sails the fight left
+        int caseHP = T_Core.MyShip.case_HP.Get(), sailsHP = T_Core.MyShip.parus_HP.Get(), index = T_Core.MyShip.CaseIndex - 1;
+        Act("click NEW_UI_aditional/PauseBt");
+        Program.Start(new Options { DataFolder = data, Seed = 1 });
+        Assert.Equal(caseHP, SavesManager.Profile.shipCaseHP[index].Get());
+        Assert.Equal(sailsHP, SavesManager.Profile.shipSailsHP[index].Get());
     }
 
     [Fact]

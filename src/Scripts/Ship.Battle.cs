@@ -91,14 +91,14 @@ public partial class Ship : MonoBehaviour
 			p = new ShipParams();
 		ParamsLink = p;
 
-		if (Max_HP_case.Get() <= 0)
+		if (Max_HP_case == null || Max_HP_case.Get() <= 0)
 		{
-			Max_HP_case.Set(p.Base_MaxHP_Case);
-			Max_HP_parus.Set(p.Base_MaxHP_Paru);
-			Max_HP_team.Set(p.Base_MaxHP_Team);
-			case_HP.Set(p.Base_MaxHP_Case);
-			parus_HP.Set(p.Base_MaxHP_Paru);
-			team_HP.Set(p.Base_MaxHP_Team);
+			Max_HP_case = p.Base_MaxHP_Case;
+			Max_HP_parus = p.Base_MaxHP_Paru;
+			Max_HP_team = p.Base_MaxHP_Team;
+			case_HP = p.Base_MaxHP_Case;
+			parus_HP = p.Base_MaxHP_Paru;
+			team_HP = p.Base_MaxHP_Team;
 			DefenceCase = p.Base_DefCase;
 			DefenceTeam = p.Base_DefTeam;
 			DefenceParus = p.Base_DefParu;

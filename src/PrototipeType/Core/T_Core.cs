@@ -208,12 +208,12 @@ public class T_Core : MonoBehaviour
 	{
 		ShipParams p = s.ParamsLink;
 
-		s.Max_HP_case.Set(p.Base_MaxHP_Case);
-		s.Max_HP_parus.Set(p.Base_MaxHP_Paru);
-		s.Max_HP_team.Set(p.Base_MaxHP_Team);
-		s.case_HP.Set(p.Base_MaxHP_Case);
-		s.parus_HP.Set(p.Base_MaxHP_Paru);
-		s.team_HP.Set(p.Base_MaxHP_Team);
+		s.Max_HP_case = p.Base_MaxHP_Case;
+		s.Max_HP_parus = p.Base_MaxHP_Paru;
+		s.Max_HP_team = p.Base_MaxHP_Team;
+		s.case_HP = p.Base_MaxHP_Case;
+		s.parus_HP = p.Base_MaxHP_Paru;
+		s.team_HP = p.Base_MaxHP_Team;
 
 		s.LootLink = loot != null ? loot : p.ShipLoot;
 		s.Ship_TargetSpeed = s.Ship_CurrentSpeed = StartSpeed;

@@ -4,15 +4,20 @@ using System.IO;
 
 // Protected int: in memory the value is kept XOR-ed with its own random key
 [Serializable]
-public struct int_z
+public class int_z
 {
 	private static readonly Random keys = new Random();
 
-	public static readonly int_z ZERO = new int_z(0);
-	public static readonly int_z ONE = new int_z(1);
+	// a new counter each time: a reference type is shared by whoever holds it
+	public static int_z ZERO { get { return new int_z(0); } }
+	public static int_z ONE { get { return new int_z(1); } }
 
 	private int key;
 	private int masked;
+
+	public int_z()
+	{
+	}
 
 	public int_z(int value)
 	{
@@ -46,7 +51,7 @@ public struct int_z
 	public int_z LoadOldSave(StreamReader reader)
 	{
 		Set(int.Parse(reader.ReadLine()));
-		return this;
+		return new int_z(Get());
 	}
 
 	// reads lines[index] and moves index on; no line left - 0
@@ -61,7 +66,7 @@ public struct int_z
 		{
 			Set(0);
 		}
-		return this;
+		return new int_z(Get());
 	}
 
 	public override string ToString()
@@ -99,14 +104,16 @@ public struct int_z
 		return new int_z(a.Get() - 1);
 	}
 
+	// null only equals null (TerrianIniter gives an unset counter its first value)
 	public static bool operator ==(int_z a, int_z b)
 	{
+		if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return ReferenceEquals(a, b);
 		return a.Get() == b.Get();
 	}
 
 	public static bool operator !=(int_z a, int_z b)
 	{
-		return a.Get() != b.Get();
+		return !(a == b);
 	}
 
 	public static bool operator <(int_z a, int_z b)

@@ -9,7 +9,7 @@ public class SaveDataAchievements : SaveDataBase
 	// last slot: bit per land level type (Explore.Level_Type) the player has come back from
 	private const int landGameplayIndex = 29;
 
-	public int_z[] achievementValues = new int_z[achievementsCount];
+	public int_z[] achievementValues;
 
 	public override void CheckValues()
 	{

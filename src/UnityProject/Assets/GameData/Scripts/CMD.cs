@@ -63,11 +63,11 @@ public class CMD
 
 	// counters kept in the save (-1 - never reset)
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z param_int_save;
+	public int_z param_int_save = 0;
 
 	// date the step's window was read (-1 - not noted)
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z param_journ_save;
+	public int_z param_journ_save = 0;
 
 	public List<OptionsForTask> multiChoice = new List<OptionsForTask>();
 

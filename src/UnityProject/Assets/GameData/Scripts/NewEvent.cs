@@ -19,11 +19,11 @@ public class NewEvent
 	public string NAME;
 
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z ENABLE;
+	public int_z ENABLE = 0;
 
 	// current step in SCR
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z EXE;
+	public int_z EXE = 0;
 
 	// EXE as a plain int, for the inspector
 	public int debug_EXE;
@@ -32,10 +32,10 @@ public class NewEvent
 	public int SET_EXE = -1;
 
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z DaysTo_Block;
+	public int_z DaysTo_Block = 0;
 
 	[JsonConverter(typeof(IntZConverter))]
-	public int_z DaysTo_Unblock;
+	public int_z DaysTo_Unblock = 0;
 
 	// town warehouse: SaveDataProfile.itemWhere of its goods (-1 - no warehouse)
 	public int SaveIndex = -1;
