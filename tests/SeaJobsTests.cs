@@ -209,6 +209,19 @@ public class SeaJobsTests
     }
 
     [Fact]
+    public void WithAutoshootSetTheBroadsideFiresByItselfOnceTheAimIsFull()
+    {
+        AtSea();
+        Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/Settings_btn", "click H_Settings/SettingsWindow/Autoshoot",
+            "click H_Settings/SettingsWindow/Close_btn", "click H_Menu/Menu/Resume_btn");
+        Telegraph left = T_Core.MyShip.Telegraph_LEFT;
+        PirateAt(left.transform.position + left.transform.forward * 2f);
+        int shot = SavesManager.Statictics.canonballsShoot;
+        Act("wait 200");
+        Assert.True(SavesManager.Statictics.canonballsShoot > shot);
+    }
+
+    [Fact]
     public void EachArtefactKindWorksForItsEnergyAndTheShipCarriesNoMoreThanItsSlots()
     {
         AtSea();

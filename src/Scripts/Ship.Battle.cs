@@ -560,6 +560,12 @@ public partial class Ship : MonoBehaviour
 
 		AimSide(true);
 		AimSide(false);
+
+		// Autoshoot (настройки): залп сам, как только прицел по цели в телеграфе сведён
+		float fullAim = Mathf.Max(0.1f, NewControlling.PrecissionShootTime);
+		if (SingletonMonoBehaviour<SavesManager>.Instance.Settings.autoshoot
+			&& ((Telegraph_LEFT.GetVisiblity && PrecissionTime_LEFT >= fullAim) || (Telegraph_RIGHT.GetVisiblity && PrecissionTime_RIGHT >= fullAim)))
+			NewControlling.singletone.Manual_Shoot();
 	}
 
 	void AimSide(bool left)
