@@ -88,7 +88,7 @@ public class TradeTests
     [Fact]
     public void HoldWindowListsACategoryAndShowsTheChosenItemBy1And50()
     {
-        InTown();
+        InTown(150);
         Act("click NEW_UI_aditional/UI_conf/Trade");
         OpenHold("");
         Act("click " + Hold + "Goods");
@@ -103,7 +103,7 @@ public class TradeTests
         Assert.EndsWith(" 10", UI_Hold.singletne.SellOneTitle.text);
         Act("click " + Hold + "SellWindow/AmountRightBTN");
         Assert.EndsWith(" 50", UI_Hold.singletne.SellOneTitle.text);
-        Assert.Equal("+" + 50 * Item("AmmoB01")._Price_SELL.Get(), UI_Hold.singletne.SellOneTXT.text);
+        Assert.Equal("+" + 50 * Mathf.RoundToInt(Item("AmmoB01")._Price_SELL.Get() * 1.5f), UI_Hold.singletne.SellOneTXT.text);
     }
 
     [Fact]
@@ -112,12 +112,12 @@ public class TradeTests
         InTown(120);
         Act("click NEW_UI_aditional/UI_conf/Trade");
         OpenHold("/Market");
-        Select("Sugar");
+        Select("Cotton");
         Act("click " + Hold + "SellWindow/AmountCenterBTN");
         Act("click " + Hold + "SellWindow/SellOnePanel/SellOneBTN");
 
-        Assert.Equal(700 - 300, Profile.piastresAmount.Get());
-        Assert.Equal(10, Count(Item("Sugar")));
+        Assert.Equal(700 - 240, Profile.piastresAmount.Get());
+        Assert.Equal(10, Count(Item("Cotton")));
         Assert.Equal(3050 + 1000, ConfigPanel.__Mass);
 
         Act("click " + Hold + "SellWindow/AmountRightBTN");
@@ -125,7 +125,8 @@ public class TradeTests
         Assert.True(Says("warn_buy_overload"));
         Act("click " + MessageYes);
         Assert.True(Says("no_gold"));
-        Assert.Equal(10, Count(Item("Sugar")));
+        Assert.Equal(10, Count(Item("Cotton")));
+        Assert.Equal("10", UI_Hold.singletne.ItemAmountParam.text);
     }
 
     [Fact]

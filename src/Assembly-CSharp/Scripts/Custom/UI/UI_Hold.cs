@@ -122,7 +122,7 @@ public class UI_Hold : MonoBehaviour
         }
         else
         {
-            SellOneTXT.text = "+" + (seletdedItem.t_curr._Price_SELL.Get() * currentAmountValue).ToString();
+            SellOneTXT.text = "+" + (Mathf.RoundToInt(seletdedItem.t_curr._Price_SELL.Get() * Events.InTown_serv_OFFER) * currentAmountValue).ToString();
         }
 
         SellTenTXT.text = "-" + Math.Round((seletdedItem.t_curr._Mass / 100f) * currentAmountValue, 2);
@@ -226,7 +226,7 @@ public class UI_Hold : MonoBehaviour
             // У нас есть этот предмет в трюме
             if (count != 0)
             {
-                singletne.ItemAmountParam.text = (System.Convert.ToInt32(singletne.ItemAmountParam.text) + currentAmountValue).ToString();
+                singletne.ItemAmountParam.text = count.ToString();
                 if (singletne.seletdedItem.t_curr._SysIndex == 353 && SavesManager.Profile.map.currentMapNumber != 3)
                 {
                     singletne.ItemPriceParam.text = (120 * count).ToString();
