@@ -118,6 +118,10 @@ public class MenusTests
         Act("click H_Settings/SettingsWindow/Controls/Key41", "key Escape");
         Assert.Equal("B", Label("H_Settings/SettingsWindow/Controls/Key41/Text").text);
         Assert.Equal((int)KeyCode.B, SavesManager.Instance.Settings.keys[41]);
+        // an arrow and a joystick's button are taken too
+        Act("click H_Settings/SettingsWindow/Controls/Key42", "key UpArrow", "click H_Settings/SettingsWindow/Controls/Key43", "key Joystick1Button2");
+        Assert.Equal("UpArrow", Label("H_Settings/SettingsWindow/Controls/Key42/Text").text);
+        Assert.Equal((int)KeyCode.Joystick1Button2, SavesManager.Instance.Settings.keys[43]);
 
         Act("click H_Settings/SettingsWindow/Controls/Pad3", "key JoystickButton5");
         Assert.Equal(5, SavesManager.Instance.Settings.gamepadMap[3]);
