@@ -45,6 +45,7 @@ public class TutorialQuest7 : AbstractQuest
     private IEnumerator OpenSea()
     {
         SetTimeToDay(out savedTime);
+        NewGlobalMap.singletone.ClearOpenWorld();
         NEW_UI_aditional.singletne.Ship_Map_TimeGoStop(() =>
         {
             state = States.SpawnEnemy;

@@ -41,17 +41,14 @@ public class TutorialTests
 
     static int Count(int tovar) { return Profile.GetTowarCountUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars[tovar]._SysIndex, 0); }
 
-    // A new captain at sea, the ship put at Mother's Cape's town detector: the academy takes her in.
+    // A new captain sails the map into Mother's Cape: the academy takes her in.
     void InTheAcademy()
     {
         Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
         player = new Player(screen);
         Profile.tutorialAsked = true;
-        Act("set H_Menu/Profile/PlayerName Tester", "click H_Menu/Profile/Ok_btn", "click H_Menu/Menu/Play_btn", "wait 100",
-            "click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
-        T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
-        Act("wait 60");
-        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+        Act("set H_Menu/Profile/PlayerName Tester", "click H_Menu/Profile/Ok_btn", "click H_Menu/Menu/Play_btn", "wait 100");
+        SailTo("Mothers_CAP");
     }
 
     // The board's lesson n, the earlier lessons' rewards taken (each opens the next).
@@ -236,6 +233,7 @@ public class TutorialTests
         Act("wait 100");
         Assert.Contains("kills the enemy's crew. Pick it in the ammunition list.", Screen());
         Ship enemy = Ship.ShipsArray.Single(s => !s.is_Me);
+        Assert.Null(Object.FindObjectOfType<TownDetector>()); // the town the captain sailed into is not in the lesson's sea
         Act("click " + Window + "Accept", "wait 100", "click NewControlling/Ammunition", "wait 2");
         Assert.Equal("AmmoS02", AmmunitionIn(0));
         Act("click NewControlling/AmunList_group/Ammo0", "wait 2", "click " + Window + "Accept", "wait 2");

@@ -288,6 +288,7 @@ public class TutorialQuest4 : AbstractQuest
     private IEnumerator OpenSea()
     {
         SetTimeToDay(out savedTime);
+        NewGlobalMap.singletone.ClearOpenWorld();
         NEW_UI_aditional.singletne.Ship_Map_TimeGoStop(() => { state = States.SpawnEnemy; });
         yield return SceneManager.LoadSceneAsync(additionalScene, LoadSceneMode.Additive);
         H_blackScreen.HideBlackScreen();
