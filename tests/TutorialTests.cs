@@ -25,13 +25,11 @@ public class TutorialTests
 
     static int Count(int tovar) { return Profile.GetTowarCountUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars[tovar]._SysIndex, 0); }
 
-    // A new captain at sea, the ship put at Mother's Cape's town detector: the academy takes her in.
+    // A new captain sails the map into Mother's Cape: the academy takes her in.
     void InTheAcademy()
     {
-        AtSea();
-        T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
-        Act("wait 60");
-        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+        OnTheMap();
+        SailTo("Mothers_CAP");
     }
 
     // The board's lesson n, the earlier lessons' rewards taken (each opens the next).
@@ -203,6 +201,7 @@ public class TutorialTests
         Act("wait 100");
         Assert.Contains("kills the enemy's crew. Pick it in the ammunition list.", Screen());
         Ship enemy = Ship.ShipsArray.Single(s => !s.is_Me);
+        Assert.Null(Object.FindObjectOfType<TownDetector>()); // the town the captain sailed into is not in the lesson's sea
         Act("click " + Window + "Accept", "wait 100", "click NewControlling/Ammunition", "wait 2");
         Assert.Equal("AmmoS02", AmmunitionIn(0));
         Act("click NewControlling/AmunList_group/Ammo0", "wait 2", "click " + Window + "Accept", "wait 2");
