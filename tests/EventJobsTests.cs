@@ -17,19 +17,11 @@ public class EventJobsTests
         return Events.Singletone.NewEventsList.Single(e => e.ID == id);
     }
 
-    void SailTo(float x, float z, int frames)
-    {
-        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(x, 0f, z));
-        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait " + frames);
-    }
-
     // A new captain, the tutorial already asked, sails the map into Black Cove.
     void InBlackCove()
     {
         OnTheMap(data);
-        CMD town = Event("Black_Cove").SCR[0];
-        SailTo(town.param_flo[0], town.param_flo[1], 2500);
-        Assert.True(Events.InTown);
+        SailInto("Black_Cove");
     }
 
     const string Board = "NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/";
@@ -74,9 +66,9 @@ public class EventJobsTests
         // a day's sail out and back into the town: its letter waits at the mail
         int piastres = SavesManager.Profile.piastresAmount.Get();
         Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
-        SailTo(2.0f, 0.9f, 1500);
-        CMD town = Event("Black_Cove").SCR[0];
-        SailTo(town.param_flo[0], town.param_flo[1], 2500);
+        TapOnTheMap(2.0f, 0.9f);
+        Act("wait 1500");
+        SailInto("Black_Cove");
         Act("click ConfigPanel/Twn_Btn_MAIL");
         Assert.Contains("Reward0/button/countText: +800", Screen());
         Act("click NEW_UI_aditional/UI_evnt_revard/Accept");

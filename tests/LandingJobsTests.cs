@@ -59,9 +59,8 @@ public class LandingJobsTests
         OnTheMap();
         MapLoader.singletone.LOAD_MAP(3);
         Act("wait 5");
-        Vector3 point = new Vector3(NewGlobalMap.GridToWrldX(x), 0f, NewGlobalMap.GridToWrldY(y));
-        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(point);
-        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0", "wait 50");
+        TapOnTheMap(NewGlobalMap.GridToWrldX(x), NewGlobalMap.GridToWrldY(y));
+        Act("wait 50");
         for (int i = 0; i < 100 && NewGlobalMap.singletone.WayPoints[0].gameObject.activeSelf; i++) Act("wait 50");
         Act("click NEW_UI_aditional/UI_SwitchToWorld");
         for (int i = 0; i < 400 && !Explore.ExploreMode; i++) Act("wait 1");
@@ -355,11 +354,7 @@ public class LandingJobsTests
         SavesManager.Profile.dlcTown = true;
         H_Core.GLOBAL_SAVE();
         SeaJobsTests.OnTheMap(data);
-        CMD town = Events.Singletone.NewEventsList.First(e => e.ID == "Mothers_CAP").SCR[0];
-        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(town.param_flo[0], 0f, town.param_flo[1]));
-        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0");
-        for (int i = 0; i < 300 && !Events.InTown; i++) Act("wait 10");
-        Assert.Equal("Mothers_CAP", Events.Town_Event.ID);
+        SailInto("Mothers_CAP");
         Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf);
 
         Act("click ConfigPanel/Twn_Btn_MAIL", "wait 80");

@@ -10,13 +10,6 @@ using static SeaJobsTests;
 public class MapJobsTests
 {
     // A tap on the map where a point (map units) shows under the map camera.
-    void TapOnTheMap(float x, float z)
-    {
-        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(x, 0f, z));
-        Act("mouse " + (int)at.x + " " + (int)at.y);
-        Act("press 0");
-    }
-
     static NewEvent Event(string id)
     {
         return Events.Singletone.NewEventsList.Single(e => e.ID == id);

@@ -28,6 +28,32 @@ public class SeaJobsTests
         return screen.ToString();
     }
 
+    // A tap where this point of the map shows: a course to it.
+    internal static void TapOnTheMap(float x, float z)
+    {
+        Vector3 at = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(x, 0f, z));
+        Act("mouse " + (int)at.x + " " + (int)at.y, "press 0");
+    }
+
+    // On the map, the ship sails to the point tapped until it is there.
+    internal static void SailOnTheMap(Vector3 to)
+    {
+        TapOnTheMap(to.x, to.z);
+        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - to).magnitude > 0.02f; i++) Act("wait 10");
+    }
+
+    // On the map, the ship sails into the town tapped.
+    internal static void SailInto(string town)
+    {
+        CMD at = Events.Singletone.NewEventsList.Single(e => e.ID == town).SCR[0];
+        for (int i = 0; i < 3 && !(Events.InTown && Events.Town_Event.ID == town); i++)
+        {
+            TapOnTheMap(at.param_flo[0], at.param_flo[1]);
+            Act("wait 1500");
+        }
+        Assert.Equal(town, Events.Town_Event.ID);
+    }
+
     // The game started on its data folder, a new one unless one is given; a new profile's captain gives his name.
     internal static string Start(string data = null)
     {
@@ -355,9 +381,7 @@ public class SeaJobsTests
         Assert.Equal(AWE_global.CommandTypes.IfDestroyedForts, quest.SCR[quest.EXE.Get()].type);
 
         CMD fort = Events.Singletone.NewEventsList.Find(e => e.ID == "Fort_2").SCR[0];
-        Vector3 off = new Vector3(fort.param_flo[0] - 0.07f, 0f, fort.param_flo[1]), tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(off);
-        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
-        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - off).magnitude > 0.02f; i++) Act("wait 10");
+        SailOnTheMap(new Vector3(fort.param_flo[0] - 0.07f, 0f, fort.param_flo[1]));
         Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
         Ship[] towers = Ship.ShipsArray.Where(s => s.IsTower).ToArray();
         Assert.Equal(3, towers.Length);
@@ -412,9 +436,7 @@ public class SeaJobsTests
         OnTheMap();
         Vector3 waters = new Vector3(NewGlobalMap.GridToWrldX(63), 0f, NewGlobalMap.GridToWrldY(0));
         Assert.Equal("loc_Fight_105", NewGlobalMap.prefLocation[63, 0]);
-        Vector3 tap = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(waters);
-        Act("mouse " + (int)tap.x + " " + (int)tap.y, "press 0");
-        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - waters).magnitude > 0.02f; i++) Act("wait 10");
+        SailOnTheMap(waters);
         Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 100");
         Ship me = T_Core.MyShip, kraken = Ship.ShipsArray.Single(s => s.Sys_config == "SYS_kraken");
         Func<int> health = () => me.case_HP.Get() + me.parus_HP.Get() + me.team_HP.Get();

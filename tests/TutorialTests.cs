@@ -29,7 +29,7 @@ public class TutorialTests
     void InTheAcademy()
     {
         OnTheMap();
-        SailTo("Mothers_CAP");
+        SailInto("Mothers_CAP");
     }
 
     // The board's lesson n, the earlier lessons' rewards taken (each opens the next).
@@ -295,7 +295,7 @@ public class TutorialTests
         Act("wait 30");
         Assert.Empty(Object.FindObjectsOfType<AbstractQuest>()); // the academy's board has no faction favours
         Act("click ConfigPanel/BackBtn/BackBtn0", "wait 2", "click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
-        SailTo("Black_Cove");
+        SailInto("Black_Cove");
         Act("wait 5", "click NEW_UI_aditional/UI_conf/Quests", "wait 2");
         Assert.Contains("Fraction_spec_panel/Service0/Text: Favour", Screen()); // the pirates' favour, and only it
         Act("click NEW_UI_aditional/UI_conf/UI_conf_qwest/QWEST_window/Fraction_spec_panel/Service0", "wait 5");
@@ -350,17 +350,6 @@ public class TutorialTests
     }
 
     // The ship sails the map into that town (the captain clicks it again while the map still moves).
-    void SailTo(string town)
-    {
-        CMD at = Events.Singletone.NewEventsList.Single(e => e.ID == town).SCR[0];
-        for (int i = 0; i < 3 && !(Events.InTown && Events.Town_Event.ID == town); i++)
-        {
-            Vector3 point = H_camera.CurCamera.CameraComponent.WorldToScreenPoint(new Vector3(at.param_flo[0], 0f, at.param_flo[1]));
-            Act("mouse " + (int)point.x + " " + (int)point.y, "press 0", "wait 1500");
-        }
-        Assert.Equal(town, Events.Town_Event.ID);
-    }
-
     // In the item list, the n-th entry: the lesson's goods.
     void ClickTheLessonsGoods(int n)
     {
@@ -377,14 +366,14 @@ public class TutorialTests
         Act("wait 100");
         Assert.Contains("sells goods <color=#FF4400>cheap</color>", Screen());
         Act("click " + Window + "Accept", "wait 30");
-        SailTo("Black_Cove"); // 10% under the price
+        SailInto("Black_Cove"); // 10% under the price
         Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Market/Market0", "wait 3");
         ClickTheLessonsGoods(6);
         Act("click NEW_UI_aditional/FF_PANEL/FF_BuySimple", "wait 100");
         Assert.Contains("pays <color=#FF4400>well</color> for those goods.", Screen());
 
         Act("click " + Window + "Accept", "wait 200");
-        SailTo("Sandy_Bay"); // 15% over
+        SailInto("Sandy_Bay"); // 15% over
         for (int i = 0; i < 2 && !Trum_managment_new.singletone.gameObject.activeInHierarchy; i++) Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2");
         Act("click NEW_UI_aditional/Trum_managment_new/Hold0", "wait 3");
         ClickTheLessonsGoods(4);
