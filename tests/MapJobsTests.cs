@@ -363,4 +363,64 @@ public class MapJobsTests
         Assert.Equal(details.AllIslLocationComplex.Length * 5, progress.Length);
         Assert.Equal(new[] { "True", "False", "0", "0", "0" }, progress.Take(5)); // the camp beside the landing was seen
     }
+
+    // A quest's place on the open sea (IfVisitLocationInOpenWorld): a tap on its marker sails the ship there on the map,
+    // then at sea the ship steers up to it until the next step runs.
+    void SailToTheMarker(NewEvent quest, System.Func<bool> reached)
+    {
+        CMD place = quest.SCR[quest.EXE.Get()];
+        Vector3 marker = new Vector3(place.param_flo[0], 0f, place.param_flo[1]) / NewGlobalMap.SCALE_COORD;
+        TapOnTheMap(marker.x, marker.z);
+        for (int i = 0; i < 30 && (NewGlobalMap.singletone.ShipPoint.position - marker).magnitude > 0.01f; i++) Act("wait 200");
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 30");
+        SeaJobsTests.SteerTo(place.microLocation.transform.position, reached);
+    }
+
+    // The passages between the seas: at a marker by the sea's edge the ship leaves for the next sea (LoadMap), and the
+    // marker there brings it back; the prince's legend, bought with the China DLC, takes it to the DLC's sea.
+    [Fact]
+    public void PassagesTakeTheShipToAnotherSeaAndBackAndThePrincesLegendToTheEasternSeas()
+    {
+        OnTheMap();
+        foreach ((string passage, int sea) in new[] { ("Passage_0_1", 1), ("Passage_1_0", 0) })
+        {
+            SailToTheMarker(Event(passage), () => M_Event_ResultWin.singletone.MySelf.activeSelf);
+            Assert.Contains("UI_evnt_revard/EventTitle: " + H_Localization.GetTextLang("mapname_" + sea), Screen());
+            Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+            Act("wait 60");
+            Assert.Equal(sea, SavesManager.Profile.map.currentMapNumber);
+            Assert.True(NewGlobalMap.MapShowed);
+            Assert.Contains("Map_title_text: " + H_Localization.GetTextLang("mapname_" + sea), Screen());
+        }
+        Assert.True((NewGlobalMap.singletone.ShipPointVirtual - new Vector3(1.94f, 0f, 0.03f)).magnitude < 0.05f); // where it left the first sea
+
+        // the DLC bought (the store answers paid for this test only): the legend's letter, then its way west
+        Services.Billing.AnswerPaid = true;
+        Act("click NEW_UI_aditional/UI_SwitchToWorld");
+        Act("wait 30");
+        Act("click ConfigPanel/MoneyPlusIcon");
+        BundleWindow dlc = Object.FindObjectsOfType<BundleWindow>().Single(b => b.Info.Id == Purchaser.MobileDLC1SaveId);
+        UserActions.Click(dlc.transform.Find("buy_button").gameObject);
+        Services.Billing.AnswerPaid = false;
+        Act("click NEW_UI_aditional/ShopDialogNew/Close");
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map");
+        Act("wait 60");
+        Assert.Contains("EventTitle: The exiled prince", Screen());
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+        NewEvent legend = Event("LegPrinc");
+        SailToTheMarker(legend, () => M_Event_ResultWin.singletone.MySelf.activeSelf);
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Act("wait 60");
+        Assert.Equal(3, SavesManager.Profile.map.currentMapNumber);
+        Assert.Contains("Map_title_text: The Eastern Seas", Screen());
+        Assert.Equal(0, legend.ENABLE.Get());
+        Assert.Equal(1, (int)SavesManager.Statictics.legendsDone);
+        Assert.Equal(1, Event("Passage_0_3").ENABLE.Get()); // the way east stays open
+
+        SailToTheMarker(Event("Passage_3_0"), () => M_Event_ResultWin.singletone.MySelf.activeSelf);
+        Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Act("wait 60");
+        Assert.Equal(0, SavesManager.Profile.map.currentMapNumber);
+    }
 }

@@ -36,6 +36,21 @@ public class SeaJobsTests
         Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
     }
 
+    // At sea, full sails and the helm (D to starboard, A to port) take the ship to a point until it is reached (the ship
+    // sails stern first to its Ship_RotationCurr360).
+    internal static void SteerTo(Vector3 at, Func<bool> reached)
+    {
+        Player helm = new Player(TextWriter.Null);
+        Ship ship = T_Core.MyShip;
+        helm.Act("key W");
+        helm.Act("key W");
+        for (int i = 0; i < 400 && !reached(); i++)
+        {
+            float turn = Mathf.DeltaAngle(ship.Ship_RotationCurr360 + 180f, (float)Math.Atan2(at.x - ship.transform.position.x, at.z - ship.transform.position.z) * Mathf.Rad2Deg);
+            helm.Act(Mathf.Abs(turn) < 10f ? "wait 5" : turn > 0f ? "hold D 5" : "hold A 5");
+        }
+    }
+
     static NewEvent Fight { get { return Events.Singletone.NewEventsList.Find(e => e.ID == "Fight_1"); } }
 
     static ShipParams Pirate { get { return ShipListLoader.SingletoneEnemy.ShipParams.Find(p => p.ID == "Пират_1"); } }
