@@ -234,4 +234,72 @@ public class EventJobsTests
         Assert.True(ui.UI_map.activeSelf);
         Assert.False(Events.InTown);
     }
+
+    // With the Brethren's trust every slot of Black Cove's board offers its quest; the second, the marooned
+    // quartermaster, lands on his islet where the landing runs the land tasks of its kind one by one, and pays on the
+    // return to the Cove.
+    [Fact]
+    public void EverySlotOfTheBoardOffersItsQuestAndTheQuartermastersLandingRunsItsTasksAndPays()
+    {
+        InBlackCove();
+        SavesManager.Fractions.ChangeFrac2Player(0, 800); // as the quests' ChangeFactionReputation steps
+        Act("click NEW_UI_aditional/UI_conf/Quests");
+        for (int k = 0; k < 10; k++)
+        {
+            string title = H_Localization.GetTextLang("Frac_0_" + (k + 1));
+            Assert.Contains("Quest" + k + "/Title: " + title + "\n", Screen());
+            Assert.Equal("Available", QWEST_window.singletone.qwests_available[k].text);
+            Act("click " + Board + "Quest" + k + "/Take");
+            Assert.Contains("UI_evnt_revard/EventTitle: " + title + "\n", Screen());
+            Act("click NEW_UI_aditional/UI_evnt_revard/Decline");
+        }
+
+        Act("click " + Board + "Quest1/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+        NewEvent quest = Event("Frac_0_2");
+        CMD islet = quest.SCR[2];
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        SailTo(islet.param_flo[0] / NewGlobalMap.SCALE_COORD, islet.param_flo[1] / NewGlobalMap.SCALE_COORD, 1500);
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 30");
+        SeaJobsTests.SteerTo(islet.microLocation.transform.position, () => Explore.ExploreMode);
+        Act("wait 80");
+        Assert.Equal("A signal fire smokes inland. The quartermaster must be by it.", H_Message.singletone.MessageText.text);
+        Act("key Return", "wait 5");
+
+        // the fire to visit, then the choice: rest there heals the captain
+        Transform fire = GameObject.Find("FireCamp").transform;
+        Assert.True(LandingJobsTests.WalkTo(fire.position.x, fire.position.z));
+        Act("wait 5");
+        Assert.StartsWith("The quartermaster is alive", H_Message.singletone.MessageText.text);
+        Explore.Singletone.DamagePlayer(30f, true);
+        Act("click H_Message/windowBody/Btns0", "wait 5");
+        Assert.Equal(100f, Explore.Singletone.UI_HP.value);
+
+        // the mutineers come back; three seconds later the boat's volley kills them
+        Skeleton[] mutineers = Explore.AllEnemOrAllay.Where(s => s != null && !s.Allay && s.HP > 0f).ToArray();
+        Assert.Equal(2, mutineers.Length);
+        Act("wait 100");
+        Assert.Equal(6, (int)quest.SCR[3].param_int_save); // still waiting
+        Act("wait 60");
+        Assert.Equal("Your boat's crew fires a volley from the beach!", H_Message.singletone.MessageText.text);
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Act("key Return", "wait 5");
+        Assert.All(mutineers, s => Assert.True(s.HP <= 0f));
+        // the branch for a captain the Brethren trust: the quartermaster's stash
+        Assert.Equal(piastres + 500, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal("The quartermaster leans on your shoulder. Back to the boat!", H_Message.singletone.MessageText.text);
+        Act("key Return", "wait 5");
+
+        Transform boat = GameObject.Find("EscapeLand").transform;
+        LandingJobsTests.WalkTo(boat.position.x, boat.position.z);
+        Act("wait 10");
+        Assert.False(Explore.ExploreMode);
+        Assert.Equal(4, quest.EXE.Get());
+
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        CMD town = Event("Black_Cove").SCR[0];
+        SailTo(town.param_flo[0], town.param_flo[1], 1500);
+        Act("click ConfigPanel/Twn_Btn_MAIL", "click NEW_UI_aditional/UI_evnt_revard/Accept");
+        Assert.Equal(piastres + 500 + 900, SavesManager.Profile.piastresAmount.Get());
+        Assert.Equal(0, quest.ENABLE.Get());
+    }
 }

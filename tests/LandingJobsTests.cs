@@ -64,7 +64,7 @@ public class LandingJobsTests
     // the captain turns to a place with the mouse and runs there
     static float mouseX;
 
-    static bool WalkTo(float x, float z)
+    internal static bool WalkTo(float x, float z)
     {
         Transform me = Explore.Singletone.Personague;
         for (int i = 0; i < 1500 && Explore.ExploreMode; i++)
