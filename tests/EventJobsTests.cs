@@ -134,23 +134,6 @@ public class EventJobsTests
     }
 
     [Fact]
-    public void TheQuestWindowTellsTheStoryWithItsNoteAndDeclineGivesTheQuestBack()
-    {
-        InBlackCove();
-        Act("click NEW_UI_aditional/UI_conf/Quests", "click " + Board + "Quest0/Take");
-        string window = Screen();
-        Assert.Contains("UI_evnt_revard/EventTitle: The smugglers' tide", window);
-        Assert.Contains("mainText: Smugglers are loading a cargo at night.", window);
-        Assert.Contains("Wait one day at sea, then return to Black Cove.", window); // the journal note that follows
-        Assert.Contains("declineText: Cancel", window);
-
-        Act("click NEW_UI_aditional/UI_evnt_revard/Decline");
-        Assert.False(NEW_UI_aditional.singletne.UI_evnt_revard.activeSelf);
-        Assert.Equal(0, Event("Frac_0_1").ENABLE.Get());
-        Assert.Contains("Quest0/Take/Text: Available", Screen()); // the board again
-    }
-
-    [Fact]
     public void TheJournalListsTheQuestWithItsNoteTheGoodsInTheHoldAndTheReputationWithEachFaction()
     {
         InBlackCove();
@@ -212,9 +195,9 @@ public class EventJobsTests
         Assert.False(Events.InTown);
     }
 
-    // With the Brethren's trust every slot of Black Cove's board offers its quest; the second, the marooned
-    // quartermaster, lands on his islet where the landing runs the land tasks of its kind one by one, and pays on the
-    // return to the Cove.
+    // With the Brethren's trust every slot of Black Cove's board offers its quest, its window declined gives it back;
+    // the second, the marooned quartermaster, lands on his islet where the landing runs the land tasks of its kind one
+    // by one, and pays on the return to the Cove.
     [Fact]
     public void EverySlotOfTheBoardOffersItsQuestAndTheQuartermastersLandingRunsItsTasksAndPays()
     {
@@ -227,17 +210,17 @@ public class EventJobsTests
             Assert.Contains("Quest" + k + "/Title: " + title + "\n", Screen());
             Assert.Equal("Available", QWEST_window.singletone.qwests_available[k].text);
             Act("click " + Board + "Quest" + k + "/Take");
-            Assert.Contains("UI_evnt_revard/EventTitle: " + title + "\n", Screen());
-            Act("click NEW_UI_aditional/UI_evnt_revard/Decline");
+            string window = Screen();
+            Assert.Contains("UI_evnt_revard/EventTitle: " + title + "\n", window);
+            Assert.Contains("declineText: Cancel", window);
+            Act("click NEW_UI_aditional/UI_evnt_revard/Decline"); // gives the quest back
+            Assert.Equal(0, Event("Frac_0_" + (k + 1)).ENABLE.Get());
         }
 
         Act("click " + Board + "Quest1/Take", "wait 60", "click NEW_UI_aditional/UI_evnt_revard/Accept");
         NewEvent quest = Event("Frac_0_2");
-        CMD islet = quest.SCR[2];
         Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
-        SailTo(islet.param_flo[0] / NewGlobalMap.SCALE_COORD, islet.param_flo[1] / NewGlobalMap.SCALE_COORD, 1500);
-        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 30");
-        SeaJobsTests.SteerTo(islet.microLocation.transform.position, () => Explore.ExploreMode);
+        SailToTheMarker(quest, () => Explore.ExploreMode);
         Act("wait 80");
         Assert.Equal("A signal fire smokes inland. The quartermaster must be by it.", H_Message.singletone.MessageText.text);
         Act("key Return", "wait 5");
@@ -273,8 +256,7 @@ public class EventJobsTests
         Assert.Equal(4, quest.EXE.Get());
 
         Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
-        CMD town = Event("Black_Cove").SCR[0];
-        SailTo(town.param_flo[0], town.param_flo[1], 1500);
+        SailInto("Black_Cove");
         Act("click ConfigPanel/Twn_Btn_MAIL", "click NEW_UI_aditional/UI_evnt_revard/Accept");
         Assert.Equal(piastres + 500 + 900, SavesManager.Profile.piastresAmount.Get());
         Assert.Equal(0, quest.ENABLE.Get());

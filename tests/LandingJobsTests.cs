@@ -345,31 +345,21 @@ public class LandingJobsTests
     }
 
     // with the town DLC bought (the store's answer set here), the arena is offered in a town the ship sails into: its
-    // letter takes the captain there
+    // letter takes the captain there, where each wave buys its fighters, pays for them, and the reward goes to the
+    // leaderboard, shown afterward
     [Fact]
-    public void TheArenaIsOfferedInATownAndItsLetterTakesTheCaptainThere()
+    public void TheArenaOfferedInATownBuysItsWavesPaysForThemAndTheRewardGoesToTheLeaderboardShownAfterward()
     {
         string data = Directory.CreateTempSubdirectory().FullName;
-        SeaJobsTests.OnTheMap(data);
+        OnTheMap(data);
         SavesManager.Profile.dlcTown = true;
         H_Core.GLOBAL_SAVE();
-        SeaJobsTests.OnTheMap(data);
+        OnTheMap(data);
         SailInto("Mothers_CAP");
         Assert.True(ConfigPanel.Singleton.Twn_Btn_MAIL.activeSelf);
 
-        Act("click ConfigPanel/Twn_Btn_MAIL", "wait 80");
-        Assert.True(Explore.ExploreMode);
+        Act("click ConfigPanel/Twn_Btn_MAIL");
         Assert.Equal(1, Events.Singletone.NewEventsList.First(e => e.ID == "DLC_Town_Arena").EXE.Get());
-    }
-
-    [Fact]
-    public void TheArenaBuysItsWavesPaysForThemAndTheRewardGoesToTheLeaderboardShownAfterward()
-    {
-        AtSea();
-        NewEvent arena = Events.Singletone.NewEventsList.First(e => e.ID == "DLC_Town_Arena");
-        arena.ENABLE.Set(1);
-        arena.EXE.Set(1);
-        Events.Singletone.NEW_DisablingEnablingEventsPoint(arena, true);
         Act("wait 80", "key Return", "wait 5");
         Assert.True(Explore.ExploreMode);
         Assert.Equal("1", Explore.Singletone.ArenaTimeLeftText.text);

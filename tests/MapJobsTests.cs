@@ -349,19 +349,6 @@ public class MapJobsTests
         Assert.Equal(opened, FogOfWarSystem.Instance.CalculateOpennedPercentage());
     }
 
-    // A quest's place on the open sea (IfVisitLocationInOpenWorld): a tap on its marker sails the ship there on the map,
-    // then at sea the ship steers up to it until the next step runs.
-    void SailToTheMarker(NewEvent quest, System.Func<bool> reached)
-    {
-        CMD place = quest.SCR[quest.EXE.Get()];
-        Vector3 marker = new Vector3(place.param_flo[0], 0f, place.param_flo[1]) / NewGlobalMap.SCALE_COORD;
-        TapOnTheMap(marker.x, marker.z);
-        for (int i = 0; i < 30 && (NewGlobalMap.singletone.ShipPoint.position - marker).magnitude > 0.01f; i++) Act("wait 200");
-        Act("click NEW_UI_aditional/UI_SwitchToWorld");
-        Act("wait 30");
-        SeaJobsTests.SteerTo(place.microLocation.transform.position, reached);
-    }
-
     // The passages between the seas: at a marker by the sea's edge the ship leaves for the next sea (LoadMap), and the
     // marker there brings it back; the prince's legend, bought with the China DLC, takes it to the DLC's sea.
     [Fact]

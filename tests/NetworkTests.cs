@@ -10,13 +10,12 @@ public class NetworkTests
 {
     static H_Network OpenGame()
     {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
+        SeaJobsTests.Start(user: "Tester");
         return H_Network.singletone;
     }
 
-
     // Photon's rooms and connection outlive Engine.Reset(); H_Network reconnects while a connection is asked for.
-    static void Disconnect(H_Network network)
+    internal static void Disconnect(H_Network network)
     {
         network.LeaveRoom();
         PhotonNetwork.Disconnect();
@@ -86,10 +85,12 @@ public class NetworkTests
         finally { Disconnect(network); }
     }
 
-    // In a room: a quick chat phrase is said with the player's name and goes to the others by its key; the room sends
-    // at the scene's frequencies (the tornadoes each second, the ship's HP and place twice a second).
+    // Any game with no open room creates a public one, its creator the master; in it a quick chat phrase is said with
+    // the player's name and goes to the others by its key; Return opens the chat line, the typed text goes out on the
+    // second Return with the name and through the word filter, and the chat hides after its time; the room sends at
+    // the scene's frequencies (the tornadoes each second, the ship's HP and place twice a second).
     [Fact]
-    public void QuickPhraseIsSaidAndTheRoomSendsAtItsFrequencies()
+    public void AnyGameCreatesAPublicRoomWhereTheChatIsSaidAndTheRoomSendsAtItsFrequencies()
     {
         H_Network network = OpenGame();
         Player player = new Player(TextWriter.Null);
@@ -98,6 +99,9 @@ public class NetworkTests
             player.Act("click H_Network/MAIN_button");
             player.Act("click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn");
             player.Act("wait 10");
+            Assert.True(H_Network.InRoom && PhotonNetwork.room.IsVisible && PhotonNetwork.isMasterClient);
+            Assert.False(network.OpenPublicBtn.activeSelf);
+            Assert.EndsWith(H_Localization.GetTextLang("Radnom"), network.JoinedTo.text);
             PhotonNetwork.SentRpcs.Clear();
             player.Act("click NEW_UI_aditional/UI_chat_btn");
             player.Act("click NEW_UI_aditional/UI_chat_list/chat_help");
@@ -105,29 +109,20 @@ public class NetworkTests
             Assert.EndsWith("[" + H_profile.SENDPlayerName + "]</color> Help!", network.NewChatText.text);
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "NewChat"
                 && ((string)r.parameters[0]).EndsWith("<localization>chat_help</localization>"));
+            player.Act("key Return");
+            player.Act("set H_Network/NewChatInput ahoy shit");
+            player.Act("key Return");
+            Assert.False(network.NewChatInput.gameObject.activeSelf);
+            string line = network.NewChatText.text.Substring(network.NewChatText.text.LastIndexOf('\n') + 1);
+            Assert.Equal("<color=#00BFFFFF>[" + H_profile.SENDPlayerName + "]</color> ahoy ****", line);
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "NewChat" && (string)r.parameters[0] == line);
 
             PhotonNetwork.SentRpcs.Clear();
             player.Act("wait 250");
             Assert.InRange(PhotonNetwork.SentRpcs.Count(r => r.methodName == "Torn1"), 4, 5);
             Assert.InRange(PhotonNetwork.SentRpcs.Count(r => r.methodName == "ShpHPcrd" && (int)r.parameters[0] == T_Core.MyShip.UniqueID), 9, 10);
-        }
-        finally { Disconnect(network); }
-    }
-
-    [Fact]
-    public void RandomJoinWithNoOpenRoomCreatesAPublicOne()
-    {
-        H_Network network = OpenGame();
-        try
-        {
-            network.BTN_JoinRandomGme();
-            SeaBattleTests.Frames(10);
-
-            Assert.True(H_Network.InRoom);
-            Assert.True(PhotonNetwork.room.IsVisible);
-            Assert.True(PhotonNetwork.isMasterClient);
-            Assert.False(network.OpenPublicBtn.activeSelf);
-            Assert.EndsWith(H_Localization.GetTextLang("Radnom"), network.JoinedTo.text);
+            player.Act("wait 350");
+            Assert.False(network.NewChatText.gameObject.activeSelf);
         }
         finally { Disconnect(network); }
     }
@@ -161,12 +156,10 @@ public class NetworkTests
     [Fact]
     public void TournamentSavesHidesTheQuestsReconnectsAndLeavingLoadsTheSavedGame()
     {
-        H_Network network = OpenGame();
+        SeaJobsTests.AtSea(user: "Tester");
+        H_Network network = H_Network.singletone;
         Player player = new Player(TextWriter.Null);
-        SavesManager.Profile.tutorialAsked = true;
-        H_Menu.singletone.MM_Play();
-        foreach (string action in new[] { "wait 100", "click NEW_UI_aditional/UI_SwitchToWorld", "wait 100",
-            "click H_Network/MAIN_button", "click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn", "wait 10" })
+        foreach (string action in new[] { "click H_Network/MAIN_button", "click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn", "wait 10" })
             player.Act(action);
         try
         {

@@ -12,18 +12,6 @@ public class SeaBattleTests
         for (int i = 0; i < n; i++) Engine.Frame();
     }
 
-    // A signed-in captain with a name, past the tutorial question, on the world map after Play; his game in a new data
-    // folder unless one is given.
-    internal static void Play(string data = null)
-    {
-        Program.Start(new Options { DataFolder = data ?? Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        SavesManager.Profile.tutorialAsked = true;
-        UserActions.Set(H_profile.singletone.PlayerName.gameObject, "Tester"); // a new captain names himself
-        UserActions.Click(H_Menu.singletone.Profile.transform.Find("Ok_btn").gameObject);
-        UserActions.Click(H_Menu.singletone.Play_btn);
-        Frames(100);
-    }
-
     static ShipParams Brig { get { return ShipListLoader.SingletoneEnemy.ShipParams.Find(p => p.ID == "Бриг_2"); } }
 
     // An enemy brig as EventShipSpawner puts one: an AI ship whose fraction turns hostile to the player's.
@@ -35,7 +23,7 @@ public class SeaBattleTests
     [Fact]
     public void ShipAtZeroHullSinksAndTheKillIsCountedOnce()
     {
-        Play();
+        SeaJobsTests.OnTheMap();
         Ship enemy = Enemy(T_Core.MyShip.transform.position + new Vector3(60f, 0f, 0f));
         int kills = SavesManager.Statictics.kills;
 

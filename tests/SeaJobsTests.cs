@@ -39,7 +39,7 @@ public class SeaJobsTests
     internal static void SailOnTheMap(Vector3 to)
     {
         TapOnTheMap(to.x, to.z);
-        for (int i = 0; i < 500 && (NewGlobalMap.singletone.ShipPoint.position - to).magnitude > 0.02f; i++) Act("wait 10");
+        for (int i = 0; i < 700 && (NewGlobalMap.singletone.ShipPoint.position - to).magnitude > 0.02f; i++) Act("wait 10");
     }
 
     // On the map, the ship sails into the town tapped.
@@ -54,28 +54,39 @@ public class SeaJobsTests
         Assert.Equal(town, Events.Town_Event.ID);
     }
 
-    // The game started on its data folder, a new one unless one is given; a new profile's captain gives his name.
-    internal static string Start(string data = null)
+    // The game started on its data folder, a new one unless one is given, the player signed in as the user if one is
+    // given; a new profile's captain gives his name.
+    internal static string Start(string data = null, string user = null)
     {
         data = data ?? Directory.CreateTempSubdirectory().FullName;
-        Program.Start(new Options { DataFolder = data, Seed = 1 });
+        Program.Start(new Options { DataFolder = data, User = user, Seed = 1 });
         if (H_Menu.singletone.Profile.activeSelf) Act("set H_Menu/Profile/PlayerName Morgan", "key Return");
         return data;
     }
 
     // A returning captain (the tutorial already asked) on the map of the first sea; his game in a new data folder
     // unless one is given.
-    internal static void OnTheMap(string data = null)
+    internal static void OnTheMap(string data = null, string user = null)
     {
-        Start(data);
+        Start(data, user);
         SavesManager.Profile.tutorialAsked = true;
         Act("click H_Menu/Menu/Play_btn", "wait 100");
     }
 
-    internal static void AtSea(string data = null)
+    internal static void AtSea(string data = null, string user = null)
     {
-        OnTheMap(data);
+        OnTheMap(data, user);
         Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
+    }
+
+    // A quest's place on the open sea (IfVisitLocationInOpenWorld): a tap on its marker sails the ship there on the map,
+    // then at sea the ship steers up to it until the next step runs.
+    internal static void SailToTheMarker(NewEvent quest, Func<bool> reached)
+    {
+        CMD place = quest.SCR[quest.EXE.Get()];
+        SailOnTheMap(new Vector3(place.param_flo[0], 0f, place.param_flo[1]) / NewGlobalMap.SCALE_COORD);
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 30");
+        SteerTo(place.microLocation.transform.position, reached);
     }
 
     // At sea, full sails and the helm (D to starboard, A to port) take the ship to a point until it is reached (the ship

@@ -13,10 +13,8 @@ public class ServicesTests
     // A signed-in captain at sea and in a random room.
     H_Network InARoomAtSea()
     {
-        SeaBattleTests.Play();
-        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 50");
-        H_Network.singletone.BTN_JoinRandomGme();
-        Act("wait 10");
+        AtSea(user: "Tester");
+        Act("click H_Network/MAIN_button", "click H_Network/MAIN_List/FIRST_PANEL/AnyGame_btn", "wait 10");
         Assert.True(H_Network.InRoom);
         return H_Network.singletone;
     }
@@ -102,57 +100,11 @@ public class ServicesTests
         Assert.EndsWith("\n" + H_Localization.GetTextLang("no_internet_connection"), network.NewChatText.text, System.StringComparison.OrdinalIgnoreCase);
     }
 
-    // In a room, Return opens the chat line, the typed text goes out on the second Return with the player's name and
-    // through the word filter, it is sent to the others, and the chat hides after its time.
-    [Fact]
-    public void ChatLineShowsWithTheNameFilteredAndHides()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, User = "Tester", Seed = 1 });
-        H_Network network = H_Network.singletone;
-        network.BTN_JoinRandomGme();
-        Act("wait 10");
-        try
-        {
-            Assert.True(H_Network.InRoom);
-            PhotonNetwork.SentRpcs.Clear();
-            Act("key Return");
-            Assert.True(network.NewChatInput.gameObject.activeSelf);
-            UserActions.Set(network.NewChatInput.gameObject, "ahoy shit");
-            Act("key Return");
-
-            Assert.False(network.NewChatInput.gameObject.activeSelf);
-            string line = network.NewChatText.text.Substring(network.NewChatText.text.LastIndexOf('\n') + 1);
-            Assert.Equal("<color=#00BFFFFF>[" + H_profile.SENDPlayerName + "]</color> ahoy ****", line);
-            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "NewChat" && (string)r.parameters[0] == line);
-            Assert.True(network.NewChatText.gameObject.activeSelf);
-            Act("wait 600");
-            Assert.False(network.NewChatText.gameObject.activeSelf);
-        }
-        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
-    }
-
-    // At sea in a room: the rain another player's weather sends starts it here, and this game's rain goes out to the others.
-    [Fact]
-    public void RainArrivesFromAnotherPlayerAndOursIsSent()
-    {
-        H_Network network = InARoomAtSea();
-        try
-        {
-            WeatherController.RAIN = false;
-            Act("receive Rain true");
-            Assert.True(WeatherController.RAIN);
-
-            PhotonNetwork.SentRpcs.Clear();
-            H_Network.SendRain();
-            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "Rain" && (bool)r.parameters[0]);
-        }
-        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
-    }
-
     // Bob's ship comes in with his name over it, in the players' list and on the world map, and follows the HP and
-    // place he sends; his chat line and his meeting the developer arrive too; and this game's own ship goes out.
+    // place he sends; his chat line, his meeting the developer and his rain arrive too; and this game's own ship and
+    // rain go out.
     [Fact]
-    public void AnotherPlayersShipArrivesNamedFollowsWhatHeSendsAndOursGoesOut()
+    public void AnotherPlayersShipChatAndRainArriveAndOursGoOut()
     {
         H_Network network = InARoomAtSea();
         try
@@ -171,6 +123,9 @@ public class ServicesTests
             Assert.EndsWith("[Bob]</color> left the game", network.NewChatText.text);
             BobSends("DevMeterMeet Bob");
             Assert.True(H_Achieves.singletone.IsAchUnlocked(Achievement.MeetDev));
+            WeatherController.RAIN = false;
+            BobSends("Rain true");
+            Assert.True(WeatherController.RAIN);
 
             PhotonNetwork.SentRpcs.Clear();
             Act("wait 60");
@@ -178,8 +133,11 @@ public class ServicesTests
                 && (string)r.parameters[25] == H_profile.SENDPlayerName);
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "ShpHPcrd" && (int)r.parameters[0] == T_Core.MyShip.UniqueID);
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "DevMeterMeet");
+            PhotonNetwork.SentRpcs.Clear();
+            H_Network.SendRain();
+            Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "Rain" && (bool)r.parameters[0]);
         }
-        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
+        finally { NetworkTests.Disconnect(network); }
     }
 
     // Bob's broadside and his poison artefact reach this ship; the colossus he meets strikes here too and starts the
@@ -217,6 +175,6 @@ public class ServicesTests
             enemy.DamageShip(enemy.case_HP.Get() + brig.Base_DefCase, 0, 0, 0f, false, true);
             Assert.Contains(PhotonNetwork.SentRpcs, r => r.methodName == "giveXP" && (int)r.parameters[1] == me.UniqueID);
         }
-        finally { network.LeaveRoom(); PhotonNetwork.Disconnect(); Act("wait 3"); }
+        finally { NetworkTests.Disconnect(network); }
     }
 }

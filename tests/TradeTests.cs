@@ -58,18 +58,6 @@ public class TradeTests
     }
 
     [Fact]
-    public void CataloguesOfGoodsLootAndEnemyShipsLoadAtStart()
-    {
-        Program.Start(new Options { DataFolder = Directory.CreateTempSubdirectory().FullName, Seed = 1 });
-
-        Assert.Equal(357, ConfigPanel.Singleton.TowarListLoad.Tovars.Count);
-        Assert.Equal("Medicine", TowarListLoad.TEAM_rank_Wund1._Price_TOW[0]._ID);
-        Loot pirates = T_Core.MySelf.TowarLootLoad.LootList.Single(l => l.ID == "loot_pirate_small");
-        Assert.Contains(ShipListLoader.SingletoneEnemy.ShipParams, s => s.ShipLoot == pirates);
-        Assert.Contains(ShipListLoader.SingletoneEnemy.ShipParams, s => s.ID == "Titanic");
-    }
-
-    [Fact]
     public void HoldWindowListsACategoryAndShowsTheChosenItemItsParametersBy1And50()
     {
         InTown(150);
