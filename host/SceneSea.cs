@@ -384,8 +384,6 @@ namespace Host
                 GameObject go = Object.Instantiate(hull);
                 Ship tower = go.GetComponent<Ship>();
                 tower.IsTower = tower.is_AI = true;
-                tower.Max_HP_case = tower.case_HP = 600;
-                tower.Max_HP_parus = tower.parus_HP = tower.Max_HP_team = tower.team_HP = 100;
                 return go;
             });
             return (GameObject)Resources.Load("Tower", typeof(GameObject));
