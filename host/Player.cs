@@ -1,5 +1,5 @@
 // The player's actions, one a line, as the start reads them: wait N, key NAME, hold NAME|PATH N, click PATH, set PATH VALUE,
-// mouse X Y, press 0|1, drag X1 Y1 X2 Y2, receive METHOD ARGS, screen, quit. A path or a text with spaces goes in double
+// mouse X Y, press 0|1, drag X1 Y1 X2 Y2, receive METHOD ARGS, remote KEY VALUE, screen, quit. A path or a text with spaces goes in double
 // quotes; NAME#N in a path is the N-th (from 1) of the siblings of that name.
 using System;
 using System.Globalization;
@@ -42,6 +42,7 @@ namespace Host
                 case "click": UserActions.Click(Find(Next(ref rest))); Frames(1); break;
                 case "set": UserActions.Set(Find(Next(ref rest)), rest.Trim()); Frames(1); break;
                 case "receive": Receive(Next(ref rest), rest); Frames(1); break;
+                case "remote": Remote(Next(ref rest), rest.Trim()); Frames(1); break;
                 case "screen": Screen(); break;
                 case "quit": Application.Quit(); break;
                 default: throw new ArgumentException("unknown action: " + line);
@@ -149,6 +150,13 @@ namespace Host
                     return;
                 }
             throw new ArgumentException("no view takes the call " + method);
+        }
+
+        // The remote settings service delivers a value: true or false as a flag, anything else as a text.
+        static void Remote(string key, string value)
+        {
+            if (string.IsNullOrEmpty(key)) throw new ArgumentException("no key");
+            RemoteSettings.SetRemoteValue(key, bool.TryParse(value, out bool flag) ? flag : (object)value);
         }
 
         static object Argument(Type type, ref string rest)

@@ -202,8 +202,20 @@ namespace Host
                 EventTrigger.Entry pick = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
                 pick.callback.AddListener(e => mobile.ResolutionItemOnPointerDown());
                 mobile.Resolution.gameObject.AddComponent<EventTrigger>().triggers.Add(pick);
+                // Unity makes a toggle on: opening the window on a saved sound leaves it as it is
+                mobile.MusToggle.isOn = mobile.SndToggle.isOn = true;
                 mobile.MusToggle.onValueChanged.AddListener(mobile.OnMusicChanged);
                 mobile.SndToggle.onValueChanged.AddListener(mobile.OnSoundChanged);
+                // the game's controls, joined to the settings' own setters as the PC window's are
+                H_Settings settings = scene["H_Settings"].GetComponent<H_Settings>();
+                mobile.CamCinemat.maxValue = 100f;
+                mobile.Wheel.onValueChanged.AddListener(settings.SetWheel);
+                mobile.Autoshoot.onValueChanged.AddListener(settings.SetAutoshoot);
+                mobile.ClickToSwim.onValueChanged.AddListener(settings.SetMouseSwim);
+                mobile.CamFallow.onValueChanged.AddListener(settings.SetCamFallow);
+                mobile.CamSens.onValueChanged.AddListener(settings.SetCamSens);
+                mobile.CamCinemat.onValueChanged.AddListener(settings.SetCamCinemat);
+                mobile.WaterQ.onValueChanged.AddListener(settings.SetWaterQ);
                 mobile.Close_btn.AddComponent<Button>().onClick.AddListener(mobile.Close);
                 Label(mobile.Close_btn, "Close");
 

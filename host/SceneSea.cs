@@ -384,6 +384,7 @@ namespace Host
                 GameObject go = Object.Instantiate(hull);
                 Ship tower = go.GetComponent<Ship>();
                 tower.IsTower = tower.is_AI = true;
+                tower.Sys_config = "SYS_tower"; // its hull, sails and crew from the enemies' list, as the monsters'
                 return go;
             });
             return (GameObject)Resources.Load("Tower", typeof(GameObject));

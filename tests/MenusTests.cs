@@ -145,11 +145,38 @@ public class MenusTests
         Assert.True(GameObject.Find("H_Achieves/windowBody/Tutor") != null);
         Act("click H_Achieves/windowBody/Close_btn", "click " + body + "Credits_btn");
         Assert.NotNull(GameObject.Find("Credits/windowBody"));
+        // the leaderboards' screen shows the arena's board
+        TextWriter console = Console.Out;
+        StringWriter shown = new StringWriter();
+        Console.SetOut(shown);
         Act("click Credits/windowBody/Close_btn", "click " + body + "Leaderboards_btn");
-        Assert.Equal("arena", Services.Leaderboards.Shown.Last());
+        Console.SetOut(console);
+        Assert.StartsWith("leaderboard arena:", shown.ToString());
         // opened again, the window lists each resolution once
         Act("click " + body + "Close_btn", "click H_Menu/Menu/SettingsMobile_btn");
         Assert.Equal(H_Settings.ResoultionCount, mobile.Resolution.options.Count);
+    }
+
+    // The mobile window's controls are the settings (kept by the next start); opening it leaves the sound as it was; the
+    // wheel switched on shows at sea
+    [Fact]
+    public void TheMobileSettingsControlTheGameAndTheWheelShowsAtSea()
+    {
+        string data = Directory.CreateTempSubdirectory().FullName;
+        SeaJobsTests.AtSea(data);
+        string body = "Settings_mobile/windowBody/";
+        Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/SettingsMobile_btn");
+        Assert.Equal(0.7f, SavesManager.Instance.Settings.soundVolume);
+        Act("click " + body + "Wheel", "click " + body + "Autoshoot", "click " + body + "ClickToSwim", "click " + body + "CamFallow",
+            "set " + body + "CamSens 0.3", "set " + body + "CamCinemat 20", "set " + body + "WaterQ 1", "click " + body + "Close_btn",
+            "click H_Menu/Menu/Resume_btn", "wait 5");
+        Assert.True(GameObject.Find("NEW_UI_aditional/UI_fight_controll/WheelInGame").activeInHierarchy);
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 100");
+
+        Start(data);
+        SaveDataSettings s = SavesManager.Instance.Settings;
+        Assert.Equal((true, true, true, false, 0.3f, 20f, 1), (s.wheelEnabled, s.autoshoot, s.clickToSwim, s.cameraFollow,
+            s.mainCameraSensitivity, s.cinematicCameraDuration, s.WaterQuality));
     }
 
     [Fact]

@@ -416,7 +416,11 @@ public class SeaJobsTests
         int destroyed = SavesManager.Statictics.towersDestroyed;
         foreach (Ship tower in towers)
         {
+            // a round shot leaves a tower standing, its hull's top where it was
             tower.lastHitedBy = T_Core.MyShip;
+            tower.DamageShip(100, 0, 0, 0f, false, true);
+            Assert.True(tower.case_HP.Get() > 0 && !tower.DEFEATED);
+            Assert.Equal(600, tower.Max_HP_case.Get());
             tower.DamageShip(tower.case_HP.Get() + 100, 0, 0, 0f, false, true);
         }
         Act("wait 100");

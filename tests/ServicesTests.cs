@@ -44,13 +44,13 @@ public class ServicesTests
     public void RemoteHalloweenFlagPutsTheHerbsInTheTownShop()
     {
         AtSea();
-        RemoteSettings.SetRemoteValue("halloweenSellHerbs", false);
+        Act("remote halloweenSellHerbs false");
         T_Core.MyShip.transform.position = Object.FindObjectOfType<TownDetector>().transform.position;
         Act("wait 60");
         Assert.True(Events.InTown);
         Assert.DoesNotContain(Events.InTown_sale_list, t => t._ID == "HalloweenHerb1");
 
-        RemoteSettings.SetRemoteValue("halloweenIsActive", true);
+        Act("remote halloweenIsActive true");
         TownDetector.SysEnterTown(Events.Town_Event, Events.Town_EXE);
         Assert.Contains(Events.InTown_sale_list, t => t._ID == "HalloweenHerb1");
     }

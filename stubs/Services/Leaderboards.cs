@@ -1,6 +1,8 @@
-// Stand-in for the platform leaderboards (Google Play Games, Game Center): keeps the scores it is sent and records each time its leaderboard screen is asked for.
+// Stand-in for the platform leaderboards (Google Play Games, Game Center): keeps the scores it is sent and records each time its leaderboard screen is asked for;
+// the screen asked for is printed, the board's scores from the highest, as the start's `screen` prints.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Services
 {
@@ -19,6 +21,13 @@ namespace Services
         public static void ShowLeaderboardUI(string board)
         {
             Shown.Add(board);
+            Console.WriteLine("leaderboard " + board + ":");
+            List<long> scores;
+            if (Scores.TryGetValue(board, out scores))
+            {
+                int rank = 1;
+                foreach (long score in scores.OrderByDescending(s => s)) Console.WriteLine("  " + rank++ + ". " + score);
+            }
         }
     }
 }
