@@ -136,13 +136,15 @@ public class TutorialTests
         Assert.Contains("mainText: A ship needs a crew. Swipe to the <color=#FF4400FF>tavern</color> to hire sailors.", Screen());
         Act("click " + Window + "Accept", "wait 2");
         Assert.Contains(": Swipe to the tavern\n", Screen());
-        Act("drag 600 300 200 300"); // to the tavern
-        Act("wait 60", "click " + Window + "Accept", "wait 2");
+        Act("drag 600 300 200 300", "wait 60"); // to the tavern
+        Assert.Contains("mainText: Hire sailors in the tavern: <color=#EA8E3BFF>", Screen());
+        Act("click " + Window + "Accept", "wait 2");
         for (int i = 0; i < 20 && !M_Event_ResultWin.singletone.MySelf.activeSelf; i++) Act("click " + Team + "TabernBG/hire_salag", "wait 2");
         Assert.Equal(ConfigPanel.__TeamMAX, Team_managment_new.cnt_summ);
         Act("click " + Window + "Accept", "wait 2");
-        Act("drag 200 300 600 300"); // back to the ship
-        Act("wait 60", "click " + Window + "Accept", "wait 2");
+        Act("drag 200 300 600 300", "wait 60"); // back to the ship
+        Assert.Contains("\nPut <color=#EA8E3BFF>", Screen());
+        Act("click " + Window + "Accept", "wait 2");
         Act("click " + Team + "Boarding1_next", "click " + Team + "Boarding1_next", "wait 2");
         Assert.True(M_Event_ResultWin.singletone.MySelf.activeSelf); // the gun deck's note
         Act("click " + Window + "Accept", "wait 2", "click " + Team + "Boarding1_prev", "click " + Team + "Boarding1_prev", "wait 2");

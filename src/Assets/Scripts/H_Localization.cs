@@ -50,9 +50,10 @@ public static class H_Localization
 		if (LanguageChanged != null) LanguageChanged();
 	}
 
-	// нет перевода - fallback, а без него сам ключ
+	// нет перевода - fallback, а без него сам ключ; уже готовый текст (с пробелом или переносом, в ключах их нет) - он сам
 	public static string GetTextLang(string key, string fallback = null)
 	{
+		if (key != null && key.IndexOfAny(new[] { ' ', '\n' }) >= 0) return key;
 		LoadLanguages(false);
 		string[] row;
 		if (key != null && texts.TryGetValue(key, out row))
