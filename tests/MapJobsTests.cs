@@ -394,5 +394,8 @@ public class MapJobsTests
         Act("click NEW_UI_aditional/UI_evnt_revard/Accept");
         Act("wait 60");
         Assert.Equal(0, SavesManager.Profile.map.currentMapNumber);
+        Engine.Quit(); // the end of input: the next start is on the sea the passage saved
+        OnTheMap(Application.persistentDataPath);
+        Assert.Equal(0, SavesManager.Profile.map.currentMapNumber);
     }
 }

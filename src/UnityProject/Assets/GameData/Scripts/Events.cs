@@ -1661,6 +1661,7 @@ public class Events : MonoBehaviour
 					NewGlobalMap.singletone.ClearOpenWorld();
 					H_Core.GLOBAL_SAVE(false, false, true, false);
 					MapLoader.singletone.LOAD_MAP(passLmapIndex);
+					H_Core.save_culldown_1sec = 0f;
 					H_Core.GLOBAL_SAVE(true, true, true, true);
 					NEW_UI_aditional.singletne.UI_map.SetActive(true);
 					NEW_UI_aditional.singletne.UI_journBtn.SetActive(true);
