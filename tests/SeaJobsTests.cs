@@ -487,6 +487,24 @@ public class SeaJobsTests
         Assert.Equal(killed + 1, (int)SavesManager.Statictics.monstersKilled);
     }
 
+    // The dragon keeps to its waters at the same edge (loc_Fight_104): it turns to the ship that sails in, comes at it
+    // and breathes fire on it
+    [Fact]
+    public void TheDragonInItsWatersTurnsToTheShipComesAtItAndStrikes()
+    {
+        OnTheMap();
+        Assert.Equal("loc_Fight_104", NewGlobalMap.prefLocation[56, 0]);
+        SailOnTheMap(new Vector3(NewGlobalMap.GridToWrldX(56), 0f, NewGlobalMap.GridToWrldY(0)));
+        Act("click NEW_UI_aditional/UI_SwitchToWorld", "wait 30");
+        Ship me = T_Core.MyShip, dragon = Ship.ShipsArray.Single(s => s.Sys_config == "SYS_dragon");
+        int hull = me.case_HP.Get();
+        float far = (me.transform.position - dragon.transform.position).magnitude;
+        Act("wait 1500");
+        Vector3 to = me.transform.position - dragon.transform.position;
+        Assert.True(Vector3.Dot(dragon.transform.forward, to.normalized) > 0.95f && to.magnitude < far);
+        Assert.True(me.case_HP.Get() < hull);
+    }
+
     [Fact]
     public void ASunkShipPaysTheDeathPenaltyAndComesBackAtTheRespawnPointOnTheMap()
     {

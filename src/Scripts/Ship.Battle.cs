@@ -257,7 +257,9 @@ public partial class Ship : MonoBehaviour
 		if (IsTower) v = 0f;
 		Speed = v;
 
-		// поворот
+		// поворот; чудище без игрока и ИИ (Dragon_AI) поворачивает себя само - его поворот остаётся
+		if (!is_Me && !is_AI)
+			Ship_RotationCurr360 = transform.rotation.eulerAngles.y;
 		float rudder = Mathf.Clamp(Ship_RotationChange, -1f, 1f);
 		float turn = rudder * (maneur * 0.5f + 5f) * 2.2f * (0.3f + 0.7f * Mathf.Clamp01(Ship_CurrentSpeed));
 		if (debuf_P_freez || IsTower) turn = 0f;
