@@ -369,8 +369,8 @@ namespace Host
             });
             GameObject prefab = (GameObject)Resources.Load("BLACK_DRAGON_PBR", typeof(GameObject));
             Dragon_AI ai = prefab.GetComponent<Dragon_AI>();
-            // the claw comes down in front of the dragon
-            ai.Attack = SeaBlow(prefab, "Attack", new Vector3(0f, 0f, -2f), 1.5f, 80, 40, 30);
+            // the claw comes down in front of the dragon (its head is +z: it swims along transform.forward)
+            ai.Attack = SeaBlow(prefab, "Attack", new Vector3(0f, 0f, 2f), 1.5f, 80, 40, 30);
             ai.SplashHit = ai.Attack.transform;
             return prefab;
         }

@@ -487,8 +487,8 @@ public class SeaJobsTests
         Assert.Equal(killed + 1, (int)SavesManager.Statictics.monstersKilled);
     }
 
-    // The dragon keeps to its waters at the same edge (loc_Fight_104): it turns to the ship that sails in, comes at it
-    // and breathes fire on it
+    // The dragon keeps to its waters at the same edge (loc_Fight_104): it turns to the ship that sails in, comes at it,
+    // breathes fire and brings its claw down on it
     [Fact]
     public void TheDragonInItsWatersTurnsToTheShipComesAtItAndStrikes()
     {
@@ -503,6 +503,7 @@ public class SeaJobsTests
         Vector3 to = me.transform.position - dragon.transform.position;
         Assert.True(Vector3.Dot(dragon.transform.forward, to.normalized) > 0.95f && to.magnitude < far);
         Assert.True(me.case_HP.Get() < hull);
+        Assert.True((dragon.GetComponent<Dragon_AI>().Attack.transform.position - me.transform.position).magnitude < 1.5f);
     }
 
     [Fact]
