@@ -335,7 +335,10 @@ public class TutorialTests
     [Fact]
     public void TheArtefactSinksOneEnemyAndAfterItsRechargeTheTwoMore()
     {
-        InTheAcademy();
+        OnTheMap(); // hours of sailing before the lesson, as between the lessons before it
+        SailInto("Black_Cove");
+        Act("click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        SailInto("Mothers_CAP");
         int artefacts = Count(35);
         Take(8);
         Act("wait 100");
