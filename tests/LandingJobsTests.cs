@@ -38,10 +38,10 @@ public class LandingJobsTests
     }
 
     // the treasure event's landing (Treasure_1, its location reached as MicroEvent reports it), on the mission the
-    // seed picks when the landing logic starts
-    static NewEvent LandForTreasure(int seed, bool pistol = false)
+    // seed picks when the landing logic starts; from a new game at sea unless the ship is already there
+    static NewEvent LandForTreasure(int seed, bool pistol = false, bool alreadyAtSea = false)
     {
-        AtSea();
+        if (!alreadyAtSea) AtSea();
         if (pistol) SavesManager.Profile.AddTovarUNIVERSAL(ConfigPanel.Singleton.TowarListLoad.Tovars.Find(t => t._ID == "Pistol01")._SysIndex, 1);
         NewEvent treasure = Events.Singletone.NewEventsList.First(e => e.ID == "Treasure_1");
         treasure.Answer_FORVARD = true;
@@ -159,6 +159,26 @@ public class LandingJobsTests
         Assert.True(Explore.Singletone.UI_Shoot.gameObject.activeSelf);
         Assert.True(Explore.Singletone.PersWoman.gameObject.activeSelf);
         Assert.False(Explore.Singletone.PersMen.gameObject.activeSelf);
+    }
+
+    // Mother's Cape's market sells the second captain: the captain who buys her there is offered her on his next landing
+    [Fact]
+    public void TheSecondCaptainBoughtInMothersCapeIsOfferedOnTheNextLandingAndTakesOver()
+    {
+        OnTheMap();
+        SailInto("Mothers_CAP");
+        Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Market", "wait 2");
+        TradeTests.Select("Second_captain");
+        int piastres = SavesManager.Profile.piastresAmount.Get();
+        Act("click NEW_UI_aditional/UI_Hold/SellWindow/SellOnePanel/SellOneBTN", "click NEW_UI_aditional/UI_Hold/Close");
+        Assert.Equal(1, SavesManager.Profile.GetTowarCountUNIVERSAL(356));
+        Assert.Equal(piastres - 500, SavesManager.Profile.piastresAmount.Get());
+
+        LandForTreasure(4, alreadyAtSea: true);
+        Act("click Explore/UI_Land/SwitchPers/Woman_btn", "wait 2");
+        Assert.True(Explore.Singletone.WOMAN_PERS);
+        Assert.True(Explore.Singletone.PersWoman.gameObject.activeSelf);
+        Assert.False(H_Core.Pause);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class TradeTests
         Act("wait 2");
     }
 
-    void Select(string id)
+    internal static void Select(string id)
     {
         Transform item = UI_Hold.singletne.ItemList.transform.Cast<Transform>()
             .First(t => t.gameObject.activeSelf && t.GetComponent<Hold_Item>().t_curr != null && t.GetComponent<Hold_Item>().t_curr._ID == id);
