@@ -80,7 +80,7 @@ public class TradeTests
     }
 
     [Fact]
-    public void MarketSellsByTheTownsOfferWarnsOfOverloadAndOfMissingPiastres()
+    public void MarketSellsByTheTownsOfferWarnsOfOverloadAndOfMissingPiastresAndNamesEachTownsGoods()
     {
         InTown(120);
         Act("click NEW_UI_aditional/UI_conf/Trade");
@@ -100,6 +100,14 @@ public class TradeTests
         Assert.True(Says("no_gold"));
         Assert.Equal(10, Count(Item("Cotton")));
         Assert.Equal("10", UI_Hold.singletne.ItemAmountParam.text);
+
+        // Sandy Bay's market sells goods that Mother's Cape doesn't, each under its name
+        Act("click " + MessageYes, "click " + Hold + "Close", "click ConfigPanel/BackBtn/BackBtn0", "wait 2", "click NEW_UI_aditional/UI_SwitchToMap/Map", "wait 60");
+        SailInto("Sandy_Bay");
+        Act("click NEW_UI_aditional/UI_conf/Trade");
+        OpenHold("/Market");
+        Select("Case02");
+        Assert.Equal("Double planking", UI_Hold.singletne.ItemName.text);
     }
 
     // Mother's Cape's oak planking is made to order from timber: without it in the hold the market asks for it, with
