@@ -190,6 +190,12 @@ namespace Host
                 journal.Status_Flags[i] = Kid(journal.Status, "Flag" + i).AddComponent<Image>();
                 Kid(journal.Status_Flags[i].gameObject, "Reputation").AddComponent<Text>();
             }
+            // the goods tab shows the hold or the town warehouses, these a line for each item stored (under Lines)
+            MenuButton(journal.Goods, Kid(journal.Goods, "Hold_btn"), "Hold", () => journal.Goods_Show(0));
+            MenuButton(journal.Goods, Kid(journal.Goods, "Warehouses_btn"), "Warehouses", () => journal.Goods_Show(1));
+            journal.Goods_Line = Kid(Kid(journal.Goods, "Lines"), "Line").AddComponent<Button>();
+            Kid(journal.Goods_Line.gameObject, "Text").AddComponent<Text>();
+            journal.Goods_Line.gameObject.SetActive(false);
             MenuButton(window, Kid(window, "Close"), "Close", journal.Close_Journal);
         }
 

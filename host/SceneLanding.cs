@@ -150,9 +150,14 @@ namespace Host
             for (int k = 0; k < 3; k++)
                 for (int c = 0; c < 2; c++)
                     SceneManager.Register("DLC_Camp_" + k + "_" + c, LandCamp);
-            // the HUD's icons of the totems' powers (up to six), each with its time left
+            // the HUD's icons of the totems' powers (up to six), each with its time left; a tap tells what the power does
             ConfigPanel config = scene["ConfigPanel"].GetComponent<ConfigPanel>();
             config.TotBufsBtns = Enumerable.Range(0, 6).Select(i => LandOff(config.gameObject, "TotBuf" + i).AddComponent<Image>()).ToArray();
+            for (int i = 0; i < config.TotBufsBtns.Length; i++)
+            {
+                int icon = i;
+                config.TotBufsBtns[i].gameObject.AddComponent<Button>().onClick.AddListener(() => config.ClickBuf(icon));
+            }
             config.TotBufsTimers = config.TotBufsBtns.Select(icon => Kid(icon.gameObject, "Timer").AddComponent<Image>()).ToArray();
             // the DLC minimap's marks of the places seen (the quest mark is child 3) and visited (child 2)
             explore.MMap_loca = Enumerable.Range(0, 12).Select(i => LandMark(explore.MiniMapDLC, "Place" + i, 4)).ToArray();

@@ -76,6 +76,8 @@ namespace Host
             controlling.Morale.gameObject.AddComponent<Button>().onClick.AddListener(controlling.HintMorale);
             controlling.MoraleDrink.AddComponent<Button>().onClick.AddListener(controlling.DringRum);
             controlling.MoraleViolin.AddComponent<Button>().onClick.AddListener(controlling.PlayViolin);
+            // the ship's HP in the ship's info panel: its hint
+            scene["ConfigPanel"].GetComponent<ConfigPanel>().___info_SHIP_HP.gameObject.AddComponent<Button>().onClick.AddListener(controlling.HintHP);
 
             // the queue of enemy ships a fight at sea spawns (NewControlling.Update2PerSec): as long as its ships and loots
             Events events = scene["Events"].GetComponent<Events>();

@@ -117,7 +117,7 @@ namespace Host
         }
 
         // The item list (UI_slot_predlog), the chosen item's details (UI_slot_details) with the slot and its perks, and
-        // the buttons under them (FF_PANEL) with the amount slider.
+        // the buttons under them (FF_PANEL) with the amount slider and its - and + (five with Left Shift held).
         static void TradeItemPanel(NEW_UI_aditional ui, ConfigPanel config)
         {
             ui.UI_slot_predlog.SetActive(false);
@@ -141,6 +141,7 @@ namespace Host
                 config.Tov_Count, config.MainSlotAll.transform, config.Close_In_describe.transform })
                 part.transform.SetParent(ui.UI_slot_details.transform, false);
             config.MainSlotAll.AddComponent<Button>().onClick.AddListener(config.ClickMainSlot);
+            MenuButton(ui.UI_slot_details, ui.UI_slot_Functions_FF_show_on_map, "Show on map", config.Button_GoTo);
             UnityAction[] perkClicks = { config.ClickPerkSlot_1, config.ClickPerkSlot_2, config.ClickPerkSlot_3 };
             for (int i = 0; i < config.PerkSlotsAllToHideOrShow.Length; i++)
             {
@@ -151,10 +152,12 @@ namespace Host
                 perk.AddComponent<Button>().onClick.AddListener(perkClicks[i]);
             }
 
-            // the buy button shows up to three component goods (icon, -, amount) before its price
+            // the buy button shows up to three component goods (icon, -, amount) before its price; a tap on one tells
+            // what goods the item needs and how many of each the hold has
             for (int i = 1; i <= 3; i++)
             {
                 Transform component = ui.FF_BuySimple.transform.GetChild(i);
+                component.gameObject.AddComponent<Button>().onClick.AddListener(config.ShowInfo);
                 Kid(component.gameObject, "Icon").AddComponent<Image>();
                 Kid(component.gameObject, "X");
                 Kid(component.gameObject, "Amount").AddComponent<Text>();
@@ -171,6 +174,8 @@ namespace Host
             ui.FF_ProgressbarText.transform.SetParent(ui.FF_Progressbar.transform, false);
             ui.FF_ProgressbarSlider.wholeNumbers = true;
             ui.FF_ProgressbarSlider.onValueChanged.AddListener(v => config.Counter_On_Change());
+            MenuButton(ui.FF_Progressbar, Kid(ui.FF_Progressbar, "Dec"), "-", config.Dec_valuer);
+            MenuButton(ui.FF_Progressbar, Kid(ui.FF_Progressbar, "Inc"), "+", config.Inc_valuer);
         }
 
         // The trade window (Trum_managment_new): the hold's, the storage's and the market's category icons, each showing

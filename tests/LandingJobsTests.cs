@@ -277,8 +277,13 @@ public class LandingJobsTests
                 foreach (Skeleton foe in Crew(false)) foe.DamageIt(500f, true, false, Explore.Singletone.Personague);
             }
         }
-        Assert.Equal(140, SavesManager.Profile.totemBuffs[Explore.Singletone.AwaitTotEnergy].Get());
-        Assert.True(ConfigPanel.Singleton.TotBufsBtns[0].gameObject.activeSelf);
+        int power = Explore.Singletone.AwaitTotEnergy;
+        Assert.Equal(140, SavesManager.Profile.totemBuffs[power].Get());
+        // its icon tells what the power does
+        Act("click ConfigPanel/TotBuf0");
+        Assert.StartsWith("Totem's blessing", H_Message.singletone.MessageText.text);
+        Assert.Equal(H_Localization.GetTextLang("Buf_" + power), H_Message.singletone.MessageText.text);
+        Act("click H_Message/windowBody/Btns0");
         // back at the boats, the totem's window tells of its power
         Vector3 boats = GameObject.Find("EscapeLand").transform.position;
         WalkTo(boats.x, boats.z);

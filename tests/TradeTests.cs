@@ -139,6 +139,23 @@ public class TradeTests
         Assert.StartsWith("Speed\nManoeuvrability\nSail setting\n", ConfigPanel.Singleton.DescribeParam_title.text);
     }
 
+    // In the trade window's market, the oak planking's buy button shows the timber it is made of: a tap on it tells the
+    // goods needed and how many of each the hold has
+    [Fact]
+    public void ACraftedGoodsComponentTellsTheGoodsNeededAndWhatTheHoldHas()
+    {
+        InTown();
+        const string Planking = "click NEW_UI_aditional/UI_slot_predlog/Viewport/ItemsPredlog_LIST/ItemPredlog(Clone)";
+        const string Component = "click NEW_UI_aditional/FF_PANEL/FF_BuySimple/FF_BuySimple1";
+        Act("click NEW_UI_aditional/UI_conf/Trade", "click NEW_UI_aditional/Trum_managment_new/Market/Market3", Planking, Component);
+        Assert.Equal("Goods needed:\n\nTimber ( you have 0 )", H_Message.singletone.MessageText.text);
+
+        Act("click " + MessageYes, "click NEW_UI_aditional/Trum_managment_new/Market/Market0", Planking + "#6",
+            "set NEW_UI_aditional/FF_PANEL/FF_Progressbar/FF_ProgressbarSlider 5", "click NEW_UI_aditional/FF_PANEL/FF_BuySimple");
+        Act("click NEW_UI_aditional/Trum_managment_new/Market/Market3", Planking, Component);
+        Assert.Equal("Goods needed:\n\nTimber ( you have 5 )", H_Message.singletone.MessageText.text);
+    }
+
     [Fact]
     public void HoldSellsInTownAndThrowsOverboardAtSea()
     {
@@ -180,6 +197,15 @@ public class TradeTests
         Act("click " + Hold + "SellWindow/SellTenPanel/SellTenBTN");
         Assert.Equal(1, Count(Item("Medicine")));
         Assert.Equal(9, Count(Item("Medicine"), Events.InTown_SAVEINDEX));
+
+        // the journal lists the goods left in the town's storage: a tap on them, then on "show on map", shows the town
+        Act("click " + Hold + "Close", "click ConfigPanel/BackBtn/BackBtn0", "click NEW_UI_aditional/UI_journBtn", "click Journal/UI_Journal/Goods_btn",
+            "click Journal/UI_Journal/Goods/Warehouses_btn");
+        Assert.Contains("Goods/Lines/Line(Clone)/Text: Mother's Cape: Medicine x9", Screen());
+        Act("click Journal/UI_Journal/Goods/Lines/Line(Clone)#2", "click NEW_UI_aditional/UI_slot_details/UI_slot_Functions_FF_show_on_map", "wait 30");
+        Assert.True(NewGlobalMap.MapShowed);
+        CMD town = Events.Town_Event.SCR[0];
+        Assert.Equal(new Vector2(town.param_flo[0], town.param_flo[1]), NewGlobalMap.PointToShow);
     }
 
     [Fact]
@@ -228,6 +254,9 @@ public class TradeTests
         Assert.Equal(575, Profile.piastresAmount.Get());
         Assert.Equal(450, T_Core.MyShip.case_HP.Get());
         Assert.Equal(330, T_Core.MyShip.parus_HP.Get());
+        // the ship's HP in its info panel tells of the hull, the sails and the crew
+        Act("click ConfigPanel/Info_ship/___info_SHIP_HP");
+        Assert.StartsWith("Hull, sails and crew of your ship.", H_Message.singletone.MessageText.text);
     }
 
     [Fact]

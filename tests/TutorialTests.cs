@@ -171,6 +171,12 @@ public class TutorialTests
         Take(3);
         Act("click NEW_UI_aditional/UI_conf/Trade", "wait 2", "click NEW_UI_aditional/Trum_managment_new/Market/Market7", "wait 2");
         ClickTheFirstItem("10");
+        // the counter's + and - move the amount and the price by one
+        Act("click NEW_UI_aditional/FF_PANEL/FF_Progressbar/Inc");
+        Assert.Equal("11", NEW_UI_aditional.singletne.FF_ProgressbarText.text);
+        Assert.EndsWith("x11=", NEW_UI_aditional.singletne.FF_BuySimple.transform.GetChild(4).GetChild(1).GetComponent<Text>().text);
+        Act("click NEW_UI_aditional/FF_PANEL/FF_Progressbar/Dec");
+        Assert.Equal("10", NEW_UI_aditional.singletne.FF_ProgressbarText.text);
         Act("click NEW_UI_aditional/FF_PANEL/FF_BuySimple", "wait 2");
         ClickAroundTheItemList();
         Assert.Contains("can wait in the town's", Screen());

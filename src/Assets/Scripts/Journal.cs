@@ -24,6 +24,10 @@ public class Journal : MonoBehaviour
 	// Goods tab: 0 - the hold, 1 - town warehouses
 	public int Goods_ShowType;
 
+	// Goods tab, town warehouses: a copy of this line (beside it) for each item stored; a tap shows the item, with the
+	// button that finds its town on the map
+	public Button Goods_Line;
+
 	// faction flags of the Status tab, tinted by reputation
 	public Image[] Status_Flags;
 
@@ -107,9 +111,23 @@ public class Journal : MonoBehaviour
 		return text.ToString();
 	}
 
+	// Goods tab: the hold (0) or the town warehouses (1)
+	public void Goods_Show(int type)
+	{
+		Goods_ShowType = type;
+		Goods_refresh();
+	}
+
 	public void Goods_refresh()
 	{
 		StringBuilder text = new StringBuilder();
+		foreach (Transform line in Goods_Line.transform.parent)
+		{
+			if (line != Goods_Line.transform)
+			{
+				Destroy(line.gameObject);
+			}
+		}
 		if (Goods_ShowType == 0)
 		{
 			text.Append(GoodsText(ItemWhere.Trum));
@@ -122,18 +140,15 @@ public class Journal : MonoBehaviour
 				if (town.SaveIndex > ItemWhere.Trum && !listed.Contains(town.SaveIndex))
 				{
 					listed.Add(town.SaveIndex);
-					string goods = GoodsText(town.SaveIndex);
-					if (goods.Length > 0)
-					{
-						text.Append(H_Localization.GetTextLang(town.NAME)).Append('\n').Append(goods).Append('\n');
-					}
+					GoodsText(town.SaveIndex, H_Localization.GetTextLang(town.NAME) + ": ");
 				}
 			}
 		}
 		SetTabText(Goods, text.ToString());
 	}
 
-	private static string GoodsText(int where)
+	// the hold's goods as text; a warehouse's as lines, each with its town
+	private string GoodsText(int where, string town = null)
 	{
 		SaveDataProfile profile = SavesManager.Profile;
 		StringBuilder goods = new StringBuilder();
@@ -142,10 +157,28 @@ public class Journal : MonoBehaviour
 			if (profile.itemProduct[i] >= 0 && profile.itemCount[i] >= 1 && profile.itemWhere[i] == where)
 			{
 				Tovar tovar = ConfigPanel.Singleton.TowarListLoad.Tovars[profile.itemProduct[i]];
-				goods.Append(H_Localization.GetTextLang(tovar._ID)).Append(" x").Append(profile.itemCount[i].Get()).Append('\n');
+				string item = H_Localization.GetTextLang(tovar._ID) + " x" + profile.itemCount[i].Get();
+				if (town == null)
+				{
+					goods.Append(item).Append('\n');
+					continue;
+				}
+				Button line = Instantiate(Goods_Line, Goods_Line.transform.parent);
+				line.gameObject.SetActive(true);
+				line.GetComponentInChildren<Text>(true).text = town + item;
+				int index = i;
+				line.onClick.AddListener(() => Goods_Select(index, tovar));
 			}
 		}
 		return goods.ToString();
+	}
+
+	// a warehouse's item: its details
+	private void Goods_Select(int index, Tovar tovar)
+	{
+		ConfigPanel.TowIndex = index;
+		ConfigPanel.Singleton.Show_Refresh_Equipment_Universal(-1, -1, -1, -1, -1, tovar, null, null, null, null, null, -1, -1, -1, -1, -1, -1,
+			false, false, false, false, false, true, false, false, false, true, false, false, tovar._Type, false, false, false, SavesManager.Profile.itemCount[index].Get());
 	}
 
 	// reputation with each faction on its flag, and the captain's fame
