@@ -139,6 +139,18 @@ public class LandingJobsTests
         Assert.Equal(0, enemy.team_HP.Get());
     }
 
+    // the decks' walls go round both decks, whichever reaches further to the left
+    [Fact]
+    public void TheJoinedDecksOutlineStartsFromTheDeckThatReachesFurthestLeft()
+    {
+        PolygonCollider deck = new GameObject("Deck").AddComponent<PolygonCollider>();
+        deck.SetPoints(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f), new Vector3(1f, 0f, 0f) });
+        Vector3[] other = { new Vector3(-0.5f, 0f, 0.25f), new Vector3(-0.5f, 0f, 0.75f), new Vector3(0.5f, 0f, 0.75f), new Vector3(0.5f, 0f, 0.25f) };
+        Vector3[] outline = deck.FindPolygonUnion(other).ToArray();
+        Assert.Equal(new[] { new Vector3(-0.5f, 0f, 0.75f), new Vector3(0f, 0f, 0.75f), new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 1f),
+            new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0.25f), new Vector3(-0.5f, 0f, 0.25f) }, outline);
+    }
+
     [Fact]
     public void TheGamePausesUntilTheCaptainAndAPistolAreChosen()
     {

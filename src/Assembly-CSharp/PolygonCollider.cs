@@ -136,7 +136,7 @@ public partial class PolygonCollider : MonoBehaviour
 
 		List<Vector3> unionPolygon = new List<Vector3>(points.Length);
 
-		Vector3[] currentObjectPoints = points;
+		Vector3[] currentObjectPoints = currentObjectID == 0 ? points : otherPoints;
 		Vector3[] otherObjectPoints = otherPoints;
 		Vector3 curPoint = startPoint;
 		Vector3 glStartPoint = curPoint;
