@@ -70,6 +70,7 @@ public class Drag : RectTransformMonoBehaviour, IPointerDownHandler, IDragHandle
 
 	public void OnPointerDown (PointerEventData eventData)
 	{
+		StopAllCoroutines ();
 		StartCoroutine (OnPointerDownCoroutine ());
 	}
 

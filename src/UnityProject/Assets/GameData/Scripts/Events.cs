@@ -1819,6 +1819,7 @@ public class Events : MonoBehaviour
 					{
 						newEvent3.EXE = newEvent3.SCR.Count - 1;
 						newEvent3.debug_EXE = newEvent3.SCR.Count - 1;
+						result = newEvent3 != eve;
 						break;
 					}
 				}
