@@ -13,6 +13,7 @@ public class FPSDisplay : MonoBehaviour
         var textObject = new GameObject("Text");
         textObject.transform.SetParent(transform, false);
         text = textObject.AddComponent<Text>();
+        text.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
     }
 
     private void Update()

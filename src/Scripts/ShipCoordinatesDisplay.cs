@@ -12,6 +12,7 @@ public class ShipCoordinatesDisplay : MonoBehaviour
         var textObject = new GameObject("Text");
         textObject.transform.SetParent(transform, false);
         text = textObject.AddComponent<Text>();
+        text.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
     }
 
     private void Update()

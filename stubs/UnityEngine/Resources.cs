@@ -89,6 +89,9 @@ namespace UnityEngine
             return null;
         }
 
+        // the engine's own assets (its fonts): blank placeholders
+        public static T GetBuiltinResource<T>(string path) where T : Object { return (T)Activator.CreateInstance(typeof(T), true); }
+
         public static ResourceRequest LoadAsync(string path)
         {
             ResourceRequest request = new ResourceRequest { asset = Load(path) };
