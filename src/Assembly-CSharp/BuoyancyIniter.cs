@@ -9,7 +9,7 @@ public class BuoyancyIniter : MonoBehaviour
 	{
 		if (simple)
 		{
-			Boyant b = gameObject.AddComponent<Boyant>();
+			gameObject.AddComponent<Boyant>();
 		}
 		else
 		{

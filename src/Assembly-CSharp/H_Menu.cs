@@ -122,8 +122,7 @@ public class H_Menu : MonoBehaviour
         else
         {
             H_Core.Pause = isPause;
-            Object[] array = FindObjectsOfType(typeof(Cloth));
-            foreach (Cloth cloth in array)
+            foreach (Cloth cloth in FindObjectsOfType(typeof(Cloth)))
             {
                 cloth.enabled = !isPause;
             }

@@ -344,8 +344,7 @@ public class H_Message : BaseWindow
 
     private void CheckBtnsInteractable()
     {
-        var array = Btns;
-        foreach (Button button in array)
+        foreach (Button button in Btns)
         {
             button.transform.GetChild(0).GetComponent<Text>().color = ((!button.interactable) ? btnColorTextDisabled : btnColorTextEnabled);
         }

@@ -869,8 +869,8 @@ public partial class Ship : MonoBehaviour
 
 		if (isCrit && dc > 0)
 		{
-			GameObject num = (GameObject)Instantiate(T_Core.MySelf.HPDamage, transform.position + Vector3.up * 0.5f, H_math.ZeroAngle);
-			num.GetComponent<TextMesh>().text = (-dc).ToString();
+			GameObject damageText = Instantiate(T_Core.MySelf.HPDamage, transform.position + Vector3.up * 0.5f, H_math.ZeroAngle);
+			damageText.GetComponent<TextMesh>().text = (-dc).ToString();
 
 			if (!IsTower && FracIndex < 500 && !NewGlobalMap.MapShowed && Random.Range(0, 100) < 25)
 			{

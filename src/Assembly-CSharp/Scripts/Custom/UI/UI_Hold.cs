@@ -464,7 +464,7 @@ public class UI_Hold : MonoBehaviour
                 clonedPrefab.transform.GetChild(1).GetComponent<Image>().sprite =
                     ContentList.transform.GetChild(i).GetChild(0).GetComponent<Image>().sprite;
 
-                clonedPrefab.GetComponent<Hold_Item>().itemAmountBG.SetActive(!(UI_Hold.WindowType == 1));
+                clonedPrefab.GetComponent<Hold_Item>().itemAmountBG.SetActive(UI_Hold.WindowType != 1);
                 clonedPrefab.GetComponent<Hold_Item>().itemAmount.text =
                     ContentList.transform.GetChild(i).GetChild(1).GetComponent<Text>().text;
                 if (clonedPrefab.GetComponent<Hold_Item>().itemAmount.text.Equals(" "))

@@ -910,8 +910,7 @@ public class Events : MonoBehaviour
 
 	private void mtsbClearField()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Ship");
-		foreach (GameObject shipObject in array)
+		foreach (GameObject shipObject in GameObject.FindGameObjectsWithTag("Ship"))
 		{
 			if (!shipObject.GetComponent<Ship>().is_Me)
 			{

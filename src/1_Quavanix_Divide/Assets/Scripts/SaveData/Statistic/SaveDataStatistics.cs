@@ -61,7 +61,7 @@ public class SaveDataStatistics : SaveDataBase
 
 	public int CalculateStatMiss()
 	{
-		return ((!(canonballsShoot == 0)) ? Mathf.RoundToInt(100f / (float)canonballsShoot * (float)canonballsMiss) : 0);
+		return canonballsShoot != 0 ? Mathf.RoundToInt(100f / canonballsShoot * canonballsMiss) : 0;
 	}
 
 	public int GetStatisticValue(StatisticParameters parameter)
