@@ -303,6 +303,23 @@ public class SeaJobsTests
     }
 
     [Fact]
+    public void ChasersSunkMidVolleyFireNoMoreOnceTheirTargetIsGone()
+    {
+        AtSea();
+        Ship me = T_Core.MyShip;
+        PirateAt(me.transform.position - me.transform.forward * 5f);
+        for (int i = 0; i < 300 && !Object.FindObjectsOfType<CanonBall>().Any(c => c.Owner == me); i++) Act("wait 1");
+        me.DamageShip(me.case_HP.Get() + 100, 0, 0, 0f, false, false);
+        Act("wait 400");
+        Assert.True(NewGlobalMap.MapShowed);
+        for (int i = 0; i < 50; i++)
+        {
+            Act("wait 1");
+            Assert.DoesNotContain(Object.FindObjectsOfType<CanonBall>(), c => c.Owner == me);
+        }
+    }
+
+    [Fact]
     public void WithAutoshootSetTheBroadsideFiresByItselfOnceTheAimIsFull()
     {
         AtSea();

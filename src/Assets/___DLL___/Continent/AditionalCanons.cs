@@ -106,7 +106,10 @@ public class AditionalCanons : MonoBehaviour
             return;
 
         if (TargetLinkSeconShoot == null)
-            Debug.LogError("TargetLinkSeconShoot is null");
+        {
+            shoots = 0;
+            return;
+        }
 
         SeconsShoot -= Time.deltaTime;
         if (SeconsShoot > 0)
