@@ -271,54 +271,54 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		{
 			UnityEngine.Object.Instantiate(trap, new Vector3(-0.289f, 0.076f, 1.608f), Quaternion.Euler(-90f, 0f, 43.01f), mainland.transform);
 		}
-		GameObject trap2 = additionalData.TrapCirc;
+		GameObject trapCirc = additionalData.TrapCirc;
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.279f, 0.127f, 2.151f), Quaternion.Euler(-90f, 0f, 137.15f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.279f, 0.127f, 2.151f), Quaternion.Euler(-90f, 0f, 137.15f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.044f, 0.127f, 2.178f), Quaternion.Euler(-90f, 0f, 48.72f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.044f, 0.127f, 2.178f), Quaternion.Euler(-90f, 0f, 48.72f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(0.834f, 0.127f, 2.76f), Quaternion.Euler(-90f, 0f, 3.754f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(0.834f, 0.127f, 2.76f), Quaternion.Euler(-90f, 0f, 3.754f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(0.625f, 0.127f, 2.699f), Quaternion.Euler(-90f, 0f, -172.64f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(0.625f, 0.127f, 2.699f), Quaternion.Euler(-90f, 0f, -172.64f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.334f, 0.127f, 2.864f), Quaternion.Euler(-90f, 0f, -89.1f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.334f, 0.127f, 2.864f), Quaternion.Euler(-90f, 0f, -89.1f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.143f, 0.127f, 2.72f), Quaternion.Euler(-90f, 0f, -269.03f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.143f, 0.127f, 2.72f), Quaternion.Euler(-90f, 0f, -269.03f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.073f, 0.127f, 2.873f), Quaternion.Euler(-90f, 0f, -91.359f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.073f, 0.127f, 2.873f), Quaternion.Euler(-90f, 0f, -91.359f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.521f, 0.127f, 2.123f), Quaternion.Euler(-90f, 0f, 0.897f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.521f, 0.127f, 2.123f), Quaternion.Euler(-90f, 0f, 0.897f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(0.284f, 0.127f, 2.14f), Quaternion.Euler(-90f, 0f, -180.23f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(0.284f, 0.127f, 2.14f), Quaternion.Euler(-90f, 0f, -180.23f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(0.705f, 0.127f, 2.158f), Quaternion.Euler(-90f, 0f, -180.23f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(0.705f, 0.127f, 2.158f), Quaternion.Euler(-90f, 0f, -180.23f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-1.13f, 0.127f, 2.697f), Quaternion.Euler(-90f, 0f, -270.23f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-1.13f, 0.127f, 2.697f), Quaternion.Euler(-90f, 0f, -270.23f), mainland.transform);
 		}
 		if (UnityEngine.Random.value < InitRandTraps)
 		{
-			UnityEngine.Object.Instantiate(trap2, new Vector3(-0.78f, 0.127f, 2.364f), Quaternion.Euler(-90f, 0f, 0.8f), mainland.transform);
+			UnityEngine.Object.Instantiate(trapCirc, new Vector3(-0.78f, 0.127f, 2.364f), Quaternion.Euler(-90f, 0f, 0.8f), mainland.transform);
 		}
 		trap = additionalData.TrapCircMud;
 		if (UnityEngine.Random.value < InitRandTraps)
@@ -608,8 +608,8 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		}
 		if (tot_spoun2 != null && tot_spoun2.gameObject.activeSelf)
 		{
-			float spounDist2 = (tot_spoun2.position - explore.Personague.position).sqrMagnitude;
-			if (spounDist2 < 0.0032f)
+			float spounDist = (tot_spoun2.position - explore.Personague.position).sqrMagnitude;
+			if (spounDist < 0.0032f)
 			{
 				additionalData.TotLinkR.ProcIT = true;
 				H_camera.ShakeRegular(3f);
@@ -909,13 +909,13 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		explore.CntBar.value = (float)Explore.LandFortHP / 100f;
 		if (Explore.LandFortHP <= 0 && !explore.Winner)
 		{
-			for (int num = 0; num < additionalData.FortDestr.Length; num++)
+			for (int i = 0; i < additionalData.FortDestr.Length; i++)
 			{
-				additionalData.FortDestr[num].SetActive(true);
+				additionalData.FortDestr[i].SetActive(true);
 			}
-			for (int num = 0; num < additionalData.FortUnDestr.Length; num++)
+			for (int i = 0; i < additionalData.FortUnDestr.Length; i++)
 			{
-				additionalData.FortUnDestr[num].SetActive(false);
+				additionalData.FortUnDestr[i].SetActive(false);
 			}
 			T_Core.MySelf.PutEpicBoom(additionalData.FortDestr[0].transform.position);
 			T_Core.MySelf.PutEpicBoom(additionalData.FortDestr[1].transform.position);
@@ -941,8 +941,8 @@ public class ExploreLandingTotems : AbstractExploreLogic
 					explore.trace.x += UnityEngine.Random.Range(-0.4f, 0.4f) * 0.238f;
 					explore.trace.z += UnityEngine.Random.Range(-0.4f, 0.4f) * 0.238f;
 					explore.trace.y = explore.SetZcoord(explore.trace) + 0.00119f;
-					GameObject gameObject = UnityEngine.Object.Instantiate(explore.HitFromShipTelegraph, explore.trace, H_math.ZeroAngle);
-					gameObject.GetComponent<LandShoot>().FromFort = true;
+					GameObject shot = UnityEngine.Object.Instantiate(explore.HitFromShipTelegraph, explore.trace, H_math.ZeroAngle);
+					shot.GetComponent<LandShoot>().FromFort = true;
 				}
 			}
 			fort_shoot_us_timer += Time.deltaTime;
@@ -957,8 +957,8 @@ public class ExploreLandingTotems : AbstractExploreLogic
 					explore.trace.y = explore.SetZcoord(explore.trace) + 0.00119f;
 					fort_shoot_us_sub_timer = UnityEngine.Random.Range(0.15f, 0.6f);
 					fort_shoot_us_count = UnityEngine.Random.Range(3, 5);
-					GameObject gameObject2 = UnityEngine.Object.Instantiate(explore.HitFromShipTelegraph, explore.trace, H_math.ZeroAngle);
-					gameObject2.GetComponent<LandShoot>().FromFort = true;
+					GameObject shot = UnityEngine.Object.Instantiate(explore.HitFromShipTelegraph, explore.trace, H_math.ZeroAngle);
+					shot.GetComponent<LandShoot>().FromFort = true;
 				}
 			}
 		}
@@ -1010,7 +1010,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 	{
 		float deckY = 0.537f;
 		float deckY2 = 0.321f;
-		int num = Explore.Level_Type;
+		int levelType = Explore.Level_Type;
 		float scaler = 0.238f;
 		GameObject[] leafs = explore.Fol_Low;
 		GameObject[] mid = explore.Fol_Mid;
@@ -1018,144 +1018,144 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		GameObject[] large = explore.Fol_Larg;
 		GameObject[] huge = explore.Fol_Huge;
 		GameObject barrel = explore.Barrel;
-		int num2 = UnityEngine.Random.Range(0, 2);
-		if (num == 1)
+		int count = UnityEngine.Random.Range(0, 2);
+		if (levelType == 1)
 		{
-			num2 = 1;
+			count = 1;
 		}
-		if (num == 8)
+		if (levelType == 8)
 		{
-			num2 = 1;
+			count = 1;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
 			int randAz = UnityEngine.Random.Range(0, 9);
-			float angle3 = (float)UnityEngine.Random.Range(0, 8) * 45f;
-			if (num == 1)
+			float angle = (float)UnityEngine.Random.Range(0, 8) * 45f;
+			if (levelType == 1)
 			{
 				randAz = UnityEngine.Random.Range(9, 11);
-				angle3 = UnityEngine.Random.Range(0, 360);
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			if (num == 8)
+			if (levelType == 8)
 			{
 				randAz = UnityEngine.Random.Range(9, 11);
-				angle3 = UnityEngine.Random.Range(0, 360);
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			new_azt[0] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz], new Vector3(UnityEngine.Random.Range(-1.481f, -0.456f), deckY2, UnityEngine.Random.Range(6.499f, 7.501f)) * scaler, Quaternion.Euler(0f, angle3, 0f));
+			new_azt[0] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz], new Vector3(UnityEngine.Random.Range(-1.481f, -0.456f), deckY2, UnityEngine.Random.Range(6.499f, 7.501f)) * scaler, Quaternion.Euler(0f, angle, 0f));
 			new_azt[0].transform.parent = mainland.transform;
 		}
-		num2 = 1;
-		for (int i = 0; i < num2; i++)
+		count = 1;
+		for (int i = 0; i < count; i++)
 		{
-			int randAz2 = UnityEngine.Random.Range(0, 9);
-			float angle2 = (float)UnityEngine.Random.Range(0, 8) * 45f;
-			if (num == 1 && UnityEngine.Random.value > 0.25f)
+			int randAz = UnityEngine.Random.Range(0, 9);
+			float angle = (float)UnityEngine.Random.Range(0, 8) * 45f;
+			if (levelType == 1 && UnityEngine.Random.value > 0.25f)
 			{
-				randAz2 = 9;
-				angle2 = UnityEngine.Random.Range(0, 360);
+				randAz = 9;
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			if (num == 8)
+			if (levelType == 8)
 			{
-				randAz2 = 9;
-				angle2 = UnityEngine.Random.Range(0, 360);
+				randAz = 9;
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			new_azt[1] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz2], new Vector3(UnityEngine.Random.Range(0.069f, 1.541f), deckY2, UnityEngine.Random.Range(7.077f, 7.52f)) * scaler, Quaternion.Euler(0f, angle2, 0f));
+			new_azt[1] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz], new Vector3(UnityEngine.Random.Range(0.069f, 1.541f), deckY2, UnityEngine.Random.Range(7.077f, 7.52f)) * scaler, Quaternion.Euler(0f, angle, 0f));
 			new_azt[1].transform.parent = mainland.transform;
 		}
-		num2 = UnityEngine.Random.Range(0, 2);
-		if (num == 1)
+		count = UnityEngine.Random.Range(0, 2);
+		if (levelType == 1)
 		{
-			num2 = 1;
+			count = 1;
 		}
-		if (num == 2)
+		if (levelType == 2)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 8)
+		if (levelType == 8)
 		{
-			num2 = 1;
+			count = 1;
 		}
-		if (num == 5)
+		if (levelType == 5)
 		{
-			num2 = 1;
+			count = 1;
 		}
-		if (num == 6)
+		if (levelType == 6)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 7)
+		if (levelType == 7)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
-			int randAz3 = UnityEngine.Random.Range(0, 9);
-			float angle5 = (float)UnityEngine.Random.Range(0, 8) * 45f;
-			if (num == 1 && UnityEngine.Random.value > 0.25f)
+			int randAz = UnityEngine.Random.Range(0, 9);
+			float angle = (float)UnityEngine.Random.Range(0, 8) * 45f;
+			if (levelType == 1 && UnityEngine.Random.value > 0.25f)
 			{
-				randAz3 = UnityEngine.Random.Range(9, 11);
-				angle5 = UnityEngine.Random.Range(0, 360);
+				randAz = UnityEngine.Random.Range(9, 11);
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			if (num == 8 && UnityEngine.Random.value > 0.5f)
+			if (levelType == 8 && UnityEngine.Random.value > 0.5f)
 			{
-				randAz3 = UnityEngine.Random.Range(9, 11);
-				angle5 = UnityEngine.Random.Range(0, 360);
+				randAz = UnityEngine.Random.Range(9, 11);
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			if (num == 5 && UnityEngine.Random.value > 0.5f)
+			if (levelType == 5 && UnityEngine.Random.value > 0.5f)
 			{
-				randAz3 = 11;
-				angle5 = UnityEngine.Random.Range(0, 360);
+				randAz = 11;
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			new_azt[2] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz3], new Vector3(UnityEngine.Random.Range(-0.854f, -0.246f), (deckY - 0.0015f) * scaler, 2.747f), Quaternion.Euler(0f, angle5, 0f));
+			new_azt[2] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz], new Vector3(UnityEngine.Random.Range(-0.854f, -0.246f), (deckY - 0.0015f) * scaler, 2.747f), Quaternion.Euler(0f, angle, 0f));
 			new_azt[2].transform.parent = mainland.transform;
 		}
-		num2 = 1;
-		if (num == 2)
+		count = 1;
+		if (levelType == 2)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 6)
+		if (levelType == 6)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 7)
+		if (levelType == 7)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
-			int randAz4 = UnityEngine.Random.Range(0, 9);
-			float angle4 = (float)UnityEngine.Random.Range(0, 8) * 45f;
-			if (num == 1)
+			int randAz = UnityEngine.Random.Range(0, 9);
+			float angle = (float)UnityEngine.Random.Range(0, 8) * 45f;
+			if (levelType == 1)
 			{
-				randAz4 = UnityEngine.Random.Range(9, 11);
-				angle4 = UnityEngine.Random.Range(0, 360);
+				randAz = UnityEngine.Random.Range(9, 11);
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			if (num == 5)
+			if (levelType == 5)
 			{
-				randAz4 = 11;
-				angle4 = UnityEngine.Random.Range(0, 360);
+				randAz = 11;
+				angle = UnityEngine.Random.Range(0, 360);
 			}
-			new_azt[3] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz4], new Vector3(UnityEngine.Random.Range(0.133f, 0.451f), (deckY - 0.0015f) * scaler, UnityEngine.Random.Range(2.35f, 2.684f)), Quaternion.Euler(0f, angle4, 0f));
+			new_azt[3] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[randAz], new Vector3(UnityEngine.Random.Range(0.133f, 0.451f), (deckY - 0.0015f) * scaler, UnityEngine.Random.Range(2.35f, 2.684f)), Quaternion.Euler(0f, angle, 0f));
 			new_azt[3].transform.parent = mainland.transform;
 		}
-		num2 = 1;
-		if (num == 2)
+		count = 1;
+		if (levelType == 2)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 6)
+		if (levelType == 6)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		if (num == 7)
+		if (levelType == 7)
 		{
-			num2 = 0;
+			count = 0;
 		}
 		int azt;
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
-			if (num == 5)
+			if (levelType == 5)
 			{
 				new_azt[5] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[11], new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.12f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f));
 			}
@@ -1165,50 +1165,50 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			}
 			new_azt[5].transform.parent = mainland.transform;
 		}
-		num2 = UnityEngine.Random.Range(1, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(1, 3);
+		for (int i = 0; i < count; i++)
 		{
 			if (i != 0)
 			{
 				continue;
 			}
 			azt = UnityEngine.Random.Range(0, 9);
-			if (num == 1)
+			if (levelType == 1)
 			{
 				azt = UnityEngine.Random.Range(9, 11);
 			}
-			if (num == 8)
+			if (levelType == 8)
 			{
 				azt = UnityEngine.Random.Range(9, 11);
 			}
-			if (num == 2)
+			if (levelType == 2)
 			{
 				azt = UnityEngine.Random.Range(0, 6);
 			}
 			new_azt[6] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[azt], new Vector3(4.507f, 1.12f, 15.668f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f));
 			new_azt[6].transform.parent = mainland.transform;
 		}
-		num2 = UnityEngine.Random.Range(0, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 3);
+		for (int i = 0; i < count; i++)
 		{
 			if (i != 0)
 			{
 				continue;
 			}
 			azt = UnityEngine.Random.Range(0, 9);
-			if (num == 8)
+			if (levelType == 8)
 			{
 				azt = UnityEngine.Random.Range(9, 11);
 			}
-			if (num == 2)
+			if (levelType == 2)
 			{
 				azt = UnityEngine.Random.Range(0, 6);
 			}
 			new_azt[7] = UnityEngine.Object.Instantiate(additionalData.Azt_complx[azt], new Vector3(-5.452f, 1.12f, 15.668f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f));
 			new_azt[7].transform.parent = mainland.transform;
 		}
-		num2 = UnityEngine.Random.Range(8, 17);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(8, 17);
+		for (int i = 0; i < count; i++)
 		{
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.195f, 1.418f), 0.103f, UnityEngine.Random.Range(3.7f, 5.28f)) * scaler;
 			if ((pos - fire_camp.position).magnitude > 0.0244f * scaler)
@@ -1216,339 +1216,339 @@ public class ExploreLandingTotems : AbstractExploreLogic
 				InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(6, 10);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(6, 10);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos2 = new Vector3(UnityEngine.Random.Range(-2.195f, 1.418f), 0.103f, UnityEngine.Random.Range(3.7f, 5.28f)) * scaler;
-			if ((pos2 - fire_camp.position).magnitude > 0.0244f * scaler)
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.195f, 1.418f), 0.103f, UnityEngine.Random.Range(3.7f, 5.28f)) * scaler;
+			if ((pos - fire_camp.position).magnitude > 0.0244f * scaler)
 			{
-				InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], pos2, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
+				InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(8, 14);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(8, 14);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(-2.316f, 1.288f), deckY2, UnityEngine.Random.Range(5.703f, 8.049f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(2, 6);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(2, 6);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(-2.316f, 1.288f), deckY2, UnityEngine.Random.Range(5.703f, 8.049f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(1, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(1, 3);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], new Vector3(UnityEngine.Random.Range(-2.316f, 1.288f), deckY2, UnityEngine.Random.Range(5.703f, 8.049f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
 		}
-		num2 = UnityEngine.Random.Range(3, 6);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(3, 6);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos3 = new Vector3(UnityEngine.Random.Range(-2.316f, 1.288f), deckY2, UnityEngine.Random.Range(5.703f, 8.049f)) * scaler;
-			if (CheckInAztec(pos3))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.316f, 1.288f), deckY2, UnityEngine.Random.Range(5.703f, 8.049f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos3, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.9f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.9f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(2, 5);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(2, 5);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(1.267f, 2.17f), deckY2, UnityEngine.Random.Range(6.703f, 8.049f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(0, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 3);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos4 = new Vector3(UnityEngine.Random.Range(1.267f, 2.17f), deckY2, UnityEngine.Random.Range(6.703f, 8.049f)) * scaler;
-			if (CheckInAztec(pos4))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(1.267f, 2.17f), deckY2, UnityEngine.Random.Range(6.703f, 8.049f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos4, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(30, 40);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(30, 40);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(20, 27);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(20, 27);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(4, 6);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(4, 6);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
 		}
-		num2 = UnityEngine.Random.Range(12, 18);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(12, 18);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos5 = new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler;
-			if (CheckInAztec(pos5))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos5, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(1, 4);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(1, 4);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos6 = new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler;
-			if (CheckInAztec(pos6))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-3.152f, 4.078f), deckY, UnityEngine.Random.Range(8.968f, 12.074f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(huge[UnityEngine.Random.Range(0, huge.Length)], pos6, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
+				InstantiateTree(huge[UnityEngine.Random.Range(0, huge.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(10, 15);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(10, 15);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(-5.09f, -3.514f), deckY, UnityEngine.Random.Range(9.941f, 12.074f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(4, 8);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(4, 8);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(-5.09f, -3.514f), deckY, UnityEngine.Random.Range(9.941f, 12.074f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(12, 20);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(12, 20);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(11, 15);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(11, 15);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(2, 5);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(2, 5);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos7 = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
-			if (CheckInAztec(pos7))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], pos7, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
+				InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(5, 7);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(5, 7);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos8 = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
-			if (CheckInAztec(pos8))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos8, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(0, 2);
-		if (num == 6)
+		count = UnityEngine.Random.Range(0, 2);
+		if (levelType == 6)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos9 = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
-			if (CheckInAztec(pos9))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-2.197f, 1.239f), 1.122f, UnityEngine.Random.Range(14.858f, 17.733f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(huge[UnityEngine.Random.Range(0, huge.Length)], pos9, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
+				InstantiateTree(huge[UnityEngine.Random.Range(0, huge.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(4, 8);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(4, 8);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(5, 8);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(5, 8);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(0, 2);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 2);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
 		}
-		num2 = UnityEngine.Random.Range(0, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 3);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos10 = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
-			if (CheckInAztec(pos10))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos10, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(4, 8);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(4, 8);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(leafs[UnityEngine.Random.Range(0, leafs.Length)], new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 		}
-		num2 = UnityEngine.Random.Range(5, 8);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(5, 8);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(mid[UnityEngine.Random.Range(0, mid.Length)], new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.8f);
 		}
-		num2 = UnityEngine.Random.Range(0, 2);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 2);
+		for (int i = 0; i < count; i++)
 		{
 			InstantiateTree(big[UnityEngine.Random.Range(0, big.Length)], new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.7f);
 		}
-		num2 = UnityEngine.Random.Range(0, 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(0, 3);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos11 = new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
-			if (CheckInAztec(pos11))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos11, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
+				InstantiateTree(large[UnityEngine.Random.Range(0, large.Length)], pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform, 0.85f);
 			}
 		}
-		num2 = UnityEngine.Random.Range(minBarel, MaxBarel);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(minBarel, MaxBarel);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos12 = new Vector3(UnityEngine.Random.Range(-1.481f, 1.541f), deckY2 + 0.0641f, UnityEngine.Random.Range(6.499f, 7.52f)) * scaler;
-			if (CheckInAztec(pos12))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.481f, 1.541f), deckY2 + 0.0641f, UnityEngine.Random.Range(6.499f, 7.52f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				UnityEngine.Object.Instantiate(barrel, pos12, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+				UnityEngine.Object.Instantiate(barrel, pos, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					UnityEngine.Object.Instantiate(barrel, pos12 + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					UnityEngine.Object.Instantiate(barrel, pos12 + new Vector3(0.102f, 0f, -0.026f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos + new Vector3(0.102f, 0f, -0.026f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				}
 			}
 		}
-		num2 = UnityEngine.Random.Range(minBarel, MaxBarel);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(minBarel, MaxBarel);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos13 = new Vector3(UnityEngine.Random.Range(-4.118f, 3.473f), 0.5961f, UnityEngine.Random.Range(10.454f, 11.64f)) * scaler;
-			if (CheckInAztec(pos13))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-4.118f, 3.473f), 0.5961f, UnityEngine.Random.Range(10.454f, 11.64f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				UnityEngine.Object.Instantiate(barrel, pos13, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+				UnityEngine.Object.Instantiate(barrel, pos, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					UnityEngine.Object.Instantiate(barrel, pos13 + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					UnityEngine.Object.Instantiate(barrel, pos13 + new Vector3(0.102f, 0f, -0.026f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos + new Vector3(0.102f, 0f, -0.026f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				}
 			}
 		}
-		num2 = 1;
-		if (num == 2)
+		count = 1;
+		if (levelType == 2)
 		{
-			num2 = 0;
+			count = 0;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos14 = new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.1841f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler;
-			if (CheckInAztec(pos14))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.1841f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				UnityEngine.Object.Instantiate(barrel, pos14, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+				UnityEngine.Object.Instantiate(barrel, pos, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					UnityEngine.Object.Instantiate(barrel, pos14 + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 8) * 45f, 0f), mainland.transform);
 				}
 			}
 		}
-		if (num == 2)
+		if (levelType == 2)
 		{
-			num2 = UnityEngine.Random.Range(minBarel, MaxBarel);
-			for (int i = 0; i < num2; i++)
+			count = UnityEngine.Random.Range(minBarel, MaxBarel);
+			for (int i = 0; i < count; i++)
 			{
-				Vector3 pos15 = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
-				if (CheckInAztec(pos15))
+				Vector3 pos = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
+				if (CheckInAztec(pos))
 				{
-					UnityEngine.Object.Instantiate(barrel, pos15, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform);
+					UnityEngine.Object.Instantiate(barrel, pos, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform);
 				}
 			}
-			num2 = UnityEngine.Random.Range(minBarel, MaxBarel);
-			for (int i = 0; i < num2; i++)
+			count = UnityEngine.Random.Range(minBarel, MaxBarel);
+			for (int i = 0; i < count; i++)
 			{
 				UnityEngine.Object.Instantiate(barrel, new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler, Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f), mainland.transform);
 			}
 		}
-		num2 = UnityEngine.Random.Range(mintrp, maxtrp);
-		GameObject Chestrap2 = additionalData.TrapMud;
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(mintrp, maxtrp);
+		GameObject trap = additionalData.TrapMud;
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos16 = new Vector3(UnityEngine.Random.Range(-1.481f, 1.541f), deckY2, UnityEngine.Random.Range(6.499f, 7.52f)) * scaler;
-			if (CheckInAztec(pos16))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.481f, 1.541f), deckY2, UnityEngine.Random.Range(6.499f, 7.52f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot = UnityEngine.Object.Instantiate(Chestrap2, pos16, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+				GameObject trap_tot = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 				trap_tot.transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot2 = UnityEngine.Object.Instantiate(Chestrap2, pos16 + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot2 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot2.transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot3 = UnityEngine.Object.Instantiate(Chestrap2, pos16 + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot3 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot3.transform.parent = mainland.transform;
 				}
 			}
 		}
-		num2 = UnityEngine.Random.Range(mintrp, maxtrp);
-		Chestrap2 = additionalData.Trap;
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(mintrp, maxtrp);
+		trap = additionalData.Trap;
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos17 = new Vector3(UnityEngine.Random.Range(-4.118f, 3.473f), 0.532f, UnityEngine.Random.Range(10.454f, 11.64f)) * scaler;
-			if (CheckInAztec(pos17))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-4.118f, 3.473f), 0.532f, UnityEngine.Random.Range(10.454f, 11.64f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot4 = UnityEngine.Object.Instantiate(Chestrap2, pos17, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+				GameObject trap_tot4 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 				trap_tot4.transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot5 = UnityEngine.Object.Instantiate(Chestrap2, pos17 + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot5 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot5.transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot6 = UnityEngine.Object.Instantiate(Chestrap2, pos17 + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot6 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot6.transform.parent = mainland.transform;
 				}
 			}
 		}
-		Chestrap2 = additionalData.TrapMud;
-		num2 = UnityEngine.Random.Range(mintrp, maxtrp / 2);
-		for (int i = 0; i < num2; i++)
+		trap = additionalData.TrapMud;
+		count = UnityEngine.Random.Range(mintrp, maxtrp / 2);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos18 = new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.122f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler;
-			if (CheckInAztec(pos18))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.122f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot7 = UnityEngine.Object.Instantiate(Chestrap2, pos18, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+				GameObject trap_tot7 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 				trap_tot7.transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot8 = UnityEngine.Object.Instantiate(Chestrap2, pos18 + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot8 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot8.transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot9 = UnityEngine.Object.Instantiate(Chestrap2, pos18 + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+					GameObject trap_tot9 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 					trap_tot9.transform.parent = mainland.transform;
 				}
 			}
 		}
-		num2 = UnityEngine.Random.Range(mintrp / 2, maxtrp / 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(mintrp / 2, maxtrp / 3);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos19 = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
-			if (CheckInAztec(pos19))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot10 = UnityEngine.Object.Instantiate(Chestrap2, pos19, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+				GameObject trap_tot10 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 				trap_tot10.transform.parent = mainland.transform;
 			}
 		}
-		num2 = UnityEngine.Random.Range(mintrp / 2, maxtrp / 3);
-		for (int i = 0; i < num2; i++)
+		count = UnityEngine.Random.Range(mintrp / 2, maxtrp / 3);
+		for (int i = 0; i < count; i++)
 		{
-			Vector3 pos20 = new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
-			if (CheckInAztec(pos20))
+			Vector3 pos = new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
+			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot11 = UnityEngine.Object.Instantiate(Chestrap2, pos20, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
+				GameObject trap_tot11 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
 				trap_tot11.transform.parent = mainland.transform;
 			}
 		}
 		Explore.AllChests = UnityEngine.Object.FindObjectsOfType(typeof(ChestOpening)) as ChestOpening[];
-		Foliage[] componentsInChildren = UnityEngine.Object.FindObjectsOfType(typeof(Foliage)) as Foliage[];
-		foreach (Foliage tree in componentsInChildren)
+		Foliage[] trees = UnityEngine.Object.FindObjectsOfType(typeof(Foliage)) as Foliage[];
+		foreach (Foliage tree in trees)
 		{
 			ChestOpening[] allChests = Explore.AllChests;
 			foreach (ChestOpening foliageCheck in allChests)
