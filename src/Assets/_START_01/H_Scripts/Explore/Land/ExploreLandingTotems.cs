@@ -703,7 +703,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			}
 		}
 		timer_check_win += Time.deltaTime;
-		if (!(timer_check_win > 0.5f) || !(mainland != null))
+		if (timer_check_win <= 0.5f || mainland == null)
 		{
 			return;
 		}
@@ -715,8 +715,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		if (Explore.Level_Type == 0)
 		{
 			int live = 0;
-			Skeleton[] array = Explore.AllEnemOrAllay;
-			foreach (Skeleton skeleton in array)
+			foreach (Skeleton skeleton in Explore.AllEnemOrAllay)
 			{
 				if (skeleton != null && !skeleton.Allay && skeleton.HP > 0f)
 				{
@@ -758,8 +757,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 				temp_array = UnityEngine.Object.FindObjectsOfType(typeof(FireTrail)) as FireTrail[];
 			}
 			int burned = 0;
-			FireTrail[] array2 = temp_array;
-			foreach (FireTrail trail in array2)
+			foreach (FireTrail trail in temp_array)
 			{
 				if (trail.Final && trail.Burned)
 				{
@@ -783,8 +781,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		if (Explore.Level_Type == 5)
 		{
 			float hp = 0f;
-			Skeleton[] array = Explore.AllEnemOrAllay;
-			foreach (Skeleton allie in array)
+			foreach (Skeleton allie in Explore.AllEnemOrAllay)
 			{
 				if (allie != null && !allie.Allay && allie.HP > 0f && allie.IsCrabe)
 				{
@@ -815,8 +812,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		{
 			int enemies = 0;
 			int allies = 0;
-			Skeleton[] array = Explore.AllEnemOrAllay;
-			foreach (Skeleton skel in array)
+			foreach (Skeleton skel in Explore.AllEnemOrAllay)
 			{
 				if (skel != null && skel.HP > 0f)
 				{
@@ -902,7 +898,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 				}
 			}
 		}
-		if (!(Explore.Level_Type == 8))
+		if (Explore.Level_Type != 8)
 		{
 			return;
 		}
@@ -962,7 +958,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 				}
 			}
 		}
-		if (!(DoorOpenAreaInited != null) || explore.PlayerDied)
+		if (DoorOpenAreaInited == null || explore.PlayerDied)
 		{
 			return;
 		}
@@ -988,7 +984,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 		}
 		for (int i = 0; i < new_azt.Length; i++)
 		{
-			if (!(new_azt[i] != null))
+			if (new_azt[i] == null)
 			{
 				continue;
 			}
@@ -1470,17 +1466,14 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.481f, 1.541f), deckY2, UnityEngine.Random.Range(6.499f, 7.52f)) * scaler;
 			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-				trap_tot.transform.parent = mainland.transform;
+				UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot2 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot2.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot3 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot3.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 			}
 		}
@@ -1491,17 +1484,14 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(-4.118f, 3.473f), 0.532f, UnityEngine.Random.Range(10.454f, 11.64f)) * scaler;
 			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot4 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-				trap_tot4.transform.parent = mainland.transform;
+				UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot5 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot5.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot6 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot6.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 			}
 		}
@@ -1512,17 +1502,14 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(-1.32f, 0.48f), 1.122f, UnityEngine.Random.Range(15.5f, 16.68f)) * scaler;
 			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot7 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-				trap_tot7.transform.parent = mainland.transform;
+				UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				if (UnityEngine.Random.Range(0, 100) > 60)
 				{
-					GameObject trap_tot8 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot8.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.07f, 0f, 0.0724f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 				if (UnityEngine.Random.Range(0, 100) > 80)
 				{
-					GameObject trap_tot9 = UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-					trap_tot9.transform.parent = mainland.transform;
+					UnityEngine.Object.Instantiate(trap, pos + new Vector3(0.102f, 0f, -0.026f) * scaler * 4f, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 				}
 			}
 		}
@@ -1532,8 +1519,7 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(3.74f, 5.314f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
 			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot10 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-				trap_tot10.transform.parent = mainland.transform;
+				UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 			}
 		}
 		count = UnityEngine.Random.Range(mintrp / 2, maxtrp / 3);
@@ -1542,16 +1528,14 @@ public class ExploreLandingTotems : AbstractExploreLogic
 			Vector3 pos = new Vector3(UnityEngine.Random.Range(-6.29f, -4.738f), 1.122f, UnityEngine.Random.Range(14.792f, 16.21f)) * scaler;
 			if (CheckInAztec(pos))
 			{
-				GameObject trap_tot11 = UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f));
-				trap_tot11.transform.parent = mainland.transform;
+				UnityEngine.Object.Instantiate(trap, pos, Quaternion.Euler(270f, UnityEngine.Random.Range(0f, 360f), 0f)).transform.parent = mainland.transform;
 			}
 		}
 		Explore.AllChests = UnityEngine.Object.FindObjectsOfType(typeof(ChestOpening)) as ChestOpening[];
 		Foliage[] trees = UnityEngine.Object.FindObjectsOfType(typeof(Foliage)) as Foliage[];
 		foreach (Foliage tree in trees)
 		{
-			ChestOpening[] allChests = Explore.AllChests;
-			foreach (ChestOpening foliageCheck in allChests)
+			foreach (ChestOpening foliageCheck in Explore.AllChests)
 			{
 				if ((tree.transform.position - foliageCheck.OpenArea.transform.position).sqrMagnitude < 0.002f)
 				{
