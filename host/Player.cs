@@ -65,7 +65,9 @@ namespace Host
         static int Number(ref string rest, int fallback)
         {
             string word = Next(ref rest);
-            return word != null ? int.Parse(word) : fallback;
+            if (word == null) return fallback;
+            if (!int.TryParse(word, out int n)) throw new ArgumentException("not a whole number: " + word);
+            return n;
         }
 
         static KeyCode Key(string name)

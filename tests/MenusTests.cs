@@ -29,6 +29,8 @@ public class MenusTests
         Act("click H_Menu/Menu/Resume_btn", "wait 2");
         Assert.False(H_Core.Pause);
         Assert.False(H_Menu.singletone.Menu.activeSelf);
+        // a number the start can't read is refused as any action it can't do, and the game goes on
+        Assert.Throws<ArgumentException>(() => Act("wait 1.5"));
         Act("click NEW_UI_aditional/PauseBt", "click H_Menu/Menu/exitButton");
         Assert.True(Engine.QuitRequested);
     }
