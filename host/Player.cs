@@ -167,7 +167,8 @@ namespace Host
                 return new Vector3((float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest));
             string word = Next(ref rest);
             if (word == null) throw new ArgumentException("too few arguments: a " + type.Name + " is missing");
-            return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+            try { return Convert.ChangeType(word, type, CultureInfo.InvariantCulture); }
+            catch (FormatException) { throw new ArgumentException("not a " + type.Name + ": " + word); }
         }
 
         void Screen()

@@ -126,6 +126,7 @@ public class ServicesTests
             WeatherController.RAIN = false;
             BobSends("Rain true");
             Assert.True(WeatherController.RAIN);
+            Assert.Throws<System.ArgumentException>(() => BobSends("Rain yes"));
 
             PhotonNetwork.SentRpcs.Clear();
             Act("wait 60");
