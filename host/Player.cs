@@ -65,7 +65,9 @@ namespace Host
         static int Number(ref string rest, int fallback)
         {
             string word = Next(ref rest);
-            return word != null ? int.Parse(word) : fallback;
+            if (word == null) return fallback;
+            if (!int.TryParse(word, out int n)) throw new ArgumentException("not a whole number: " + word);
+            return n;
         }
 
         static KeyCode Key(string name)
@@ -165,7 +167,8 @@ namespace Host
                 return new Vector3((float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest), (float)Argument(typeof(float), ref rest));
             string word = Next(ref rest);
             if (word == null) throw new ArgumentException("too few arguments: a " + type.Name + " is missing");
-            return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+            try { return Convert.ChangeType(word, type, CultureInfo.InvariantCulture); }
+            catch (FormatException) { throw new ArgumentException("not a " + type.Name + ": " + word); }
         }
 
         void Screen()
