@@ -219,9 +219,16 @@ public class SeaJobsTests
         int kills = SavesManager.Statictics.kills, balls = Count("AmmoB01"), hull = T_Core.MyShip.case_HP.Get();
         int pirates = SavesManager.Fractions.fractionToPlayer[0].Get();
         SavesManager.Profile.morale = 50f;
+        // a quest that counts kills after another condition, its first at the fight's step index, counts these too
+        NewEvent hunt = new NewEvent { ID = "Hunt", ENABLE = 1 };
+        hunt.SCR.Add(new CMD { type = AWE_global.CommandTypes.IfHasItem, IF = true });
+        hunt.SCR.Add(new CMD { type = AWE_global.CommandTypes.IfDoneEnemyDestructions, IF = true, param_int = { -1, 5 } });
+        Events.Singletone.NewEventsList.Add(hunt);
 
         EventShipSpawner.AutoFight(Fight, 0);
 
+        Events.Singletone.NewEventsList.Remove(hunt);
+        Assert.Equal(2, hunt.SCR[1].param_int_save.Get());
         Assert.Equal(kills + 2, (int)SavesManager.Statictics.kills);
         Assert.True(Count("AmmoB01") < balls);
         Assert.True(SavesManager.Profile.morale > 50f);

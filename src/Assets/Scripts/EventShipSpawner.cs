@@ -788,7 +788,7 @@ public class EventShipSpawner : MonoBehaviour
                                 int zindex = NE.EXE.Get();
                                 for (int a = zindex; a < NE.SCR.Count; a++)
                                 {
-                                    if (a == zindex && !NE.SCR[a].WAIT || localEx != zindex)
+                                    if (a == zindex && !NE.SCR[a].WAIT || a != zindex)
                                     {
                                         if (NE.SCR[a].DO || NE.SCR[a].WAIT)
                                         {
@@ -1185,7 +1185,7 @@ public class EventShipSpawner : MonoBehaviour
                                     int zindex = NE.EXE.Get();
                                     for (int a = zindex; a < NE.SCR.Count; a++)
                                     {
-                                        if (a == zindex && !NE.SCR[a].WAIT || localEx != zindex)
+                                        if (a == zindex && !NE.SCR[a].WAIT || a != zindex)
                                         {
 
                                             if (NE.SCR[a].DO || NE.SCR[a].WAIT)
@@ -1292,7 +1292,7 @@ public class EventShipSpawner : MonoBehaviour
                                         int zindex = NE.EXE.Get();
                                         for (int a = zindex; a < NE.SCR.Count; a++)
                                         {
-                                            if (a == zindex && !NE.SCR[a].WAIT || localEx != zindex)
+                                            if (a == zindex && !NE.SCR[a].WAIT || a != zindex)
                                             {
                                                 if (NE.SCR[a].DO || NE.SCR[a].WAIT)
                                                 {
