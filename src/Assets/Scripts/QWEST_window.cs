@@ -146,7 +146,6 @@ public class QWEST_window : MonoBehaviour
 		}
 		else if (func == 1)
 		{
-			int num3 = 0;
 			int towarCountUNIVERSAL = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, 0);
 			int towarCountUNIVERSAL2 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, 0);
 			int towarCountUNIVERSAL3 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A4._SysIndex, 0);
@@ -159,7 +158,7 @@ public class QWEST_window : MonoBehaviour
 			int towarCountUNIVERSAL10 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, 0);
 			int towarCountUNIVERSAL11 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P4._SysIndex, 0);
 			int towarCountUNIVERSAL12 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex, 0);
-			num3 = towarCountUNIVERSAL + towarCountUNIVERSAL2 + towarCountUNIVERSAL3 + towarCountUNIVERSAL4 + towarCountUNIVERSAL5 + towarCountUNIVERSAL6 + towarCountUNIVERSAL7 + towarCountUNIVERSAL8 + towarCountUNIVERSAL9 + towarCountUNIVERSAL10 + towarCountUNIVERSAL11 + towarCountUNIVERSAL12;
+			int num3 = towarCountUNIVERSAL + towarCountUNIVERSAL2 + towarCountUNIVERSAL3 + towarCountUNIVERSAL4 + towarCountUNIVERSAL5 + towarCountUNIVERSAL6 + towarCountUNIVERSAL7 + towarCountUNIVERSAL8 + towarCountUNIVERSAL9 + towarCountUNIVERSAL10 + towarCountUNIVERSAL11 + towarCountUNIVERSAL12;
 			if (num3 < 12)
 			{
 				H_Message.ShowMessage("no_xp_team", "ok");
@@ -521,19 +520,19 @@ public class QWEST_window : MonoBehaviour
 				{
 					num18 = 70f;
 				}
-				if ((double)ConfigPanel.Efective_Parus == (double)num18)
+				if (ConfigPanel.Efective_Parus == num18)
 				{
 					flag4 = true;
 					flag3 = false;
 					flag2 = false;
 				}
-				else if ((double)ConfigPanel.Efective_Case == (double)num18)
+				else if (ConfigPanel.Efective_Case == num18)
 				{
 					flag4 = false;
 					flag3 = true;
 					flag2 = false;
 				}
-				else if ((double)num18 == 70.0)
+				else if (num18 == 70f)
 				{
 					flag4 = false;
 					flag3 = false;
@@ -870,7 +869,6 @@ public class QWEST_window : MonoBehaviour
 	{
 		FRAC_reputation_FLAG.SetActive(false);
 		FRAC_reputation_Shadow.SetActive(false);
-		UnityEngine.Color col_ALAY = Journal.singletone.Col_ALAY;
 		Frac_describe.text = string.Empty;
 		if (isOurTown)
 		{
@@ -891,20 +889,17 @@ public class QWEST_window : MonoBehaviour
 		}
 		for (int j = 0; j < qwests_titles.Length; j++)
 		{
-			string LOCAL_KEY_ID_0;
 			string LOCAL_KEY_ID;
 			string LOCAL_KEY_ID_2 = null;
 			string text;
 			string text2 = (j + 1).ToString();
 			if (isOurTown)
 			{
-				LOCAL_KEY_ID_0 = "DLC_Town_Quest_" + text2;
 				LOCAL_KEY_ID = "DLC_Town_Quest_" + text2;
 				text = LOCAL_KEY_ID + "_cooldown";
 			}
 			else
 			{
-				LOCAL_KEY_ID_0 = "t_quest_" + text2;
 				LOCAL_KEY_ID = "t_quest_" + text2;
 				text = LOCAL_KEY_ID + "_cooldown";
 				if (j > 0)
@@ -912,7 +907,7 @@ public class QWEST_window : MonoBehaviour
 					LOCAL_KEY_ID_2 = "t_quest_" + j;
 				}
 			}
-			qwests_titles[j].text = H_Localization.GetTextLang(LOCAL_KEY_ID_0, string.Empty);
+			qwests_titles[j].text = H_Localization.GetTextLang(LOCAL_KEY_ID, string.Empty);
 			bool flag = true;
 			if (isOurTown)
 			{
