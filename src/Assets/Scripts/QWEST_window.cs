@@ -72,24 +72,24 @@ public class QWEST_window : MonoBehaviour
 
 	public void Run_QWEST(int Number)
 	{
-		string text = "Frac_" + fraction + "_" + (Number + 1);
+		string questID = "Frac_" + fraction + "_" + (Number + 1);
 		if (SavesManager.Profile.map.currentMapNumber == 3)
 		{
-			text = "DLC" + text;
+			questID = "DLC" + questID;
 		}
 		else if (OurTownScript.Singleton.InOurTown())
 		{
-			text = "DLC_Town_Quest_" + (Number + 1);
+			questID = "DLC_Town_Quest_" + (Number + 1);
 		}
 		else if (fraction == -2)
 		{
-			text = "t_quest_" + (Number + 1);
+			questID = "t_quest_" + (Number + 1);
 		}
-		bool flag = false;
-		Events singleton = Events.Singletone;
-		for (int i = 0; i < singleton.NewEventsList.Count; i++)
+		bool found = false;
+		Events events = Events.Singletone;
+		for (int i = 0; i < events.NewEventsList.Count; i++)
 		{
-			if (singleton.NewEventsList[i].ID == text)
+			if (events.NewEventsList[i].ID == questID)
 			{
 				MyWindow.SetActive(false);
 				if (PirateAnimation.singletone != null)
@@ -97,15 +97,15 @@ public class QWEST_window : MonoBehaviour
 					PirateAnimation.singletone.gameObject.SetActive(true);
 					H_camera.ChangeCamera("CameraNPC");
 				}
-				singleton.NewEventsList[i].ENABLE.Set(1);
-				singleton.NewEventsList[i].EXE.Set(0);
-				singleton.NewEventsList[i].debug_EXE = 0;
-				singleton.NEW_DisablingEnablingEventsPoint(singleton.NewEventsList[i], false, true, string.Empty, string.Empty);
-				flag = true;
+				events.NewEventsList[i].ENABLE.Set(1);
+				events.NewEventsList[i].EXE.Set(0);
+				events.NewEventsList[i].debug_EXE = 0;
+				events.NEW_DisablingEnablingEventsPoint(events.NewEventsList[i], false, true, string.Empty, string.Empty);
+				found = true;
 				break;
 			}
 		}
-		if (flag)
+		if (found)
 		{
 			qwests_buttons[Number].interactable = false;
 			qwests_available[Number].text = H_Localization.GetTextLang("Taken", string.Empty);
@@ -113,7 +113,7 @@ public class QWEST_window : MonoBehaviour
 		}
 		else
 		{
-			H_Message.ShowMessage("No such qwest in events list:\n" + text, "ok");
+			H_Message.ShowMessage("No such qwest in events list:\n" + questID, "ok");
 		}
 	}
 
@@ -134,196 +134,196 @@ public class QWEST_window : MonoBehaviour
 			SavesManager.Profile.shipSailsHP[T_Core.MyShip.CaseIndex - 1] = T_Core.MyShip.parus_HP;
 			ConfigPanel.CalculateShipParametrs(true, true);
 			Services_Repair.singletone.ProgerssbarChanging();
-			int num = SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, 0);
-			num += SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, Events.Town_Event.SaveIndex);
-			int num2 = 200 - num;
-			if (num2 != 0)
+			int ammo = SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, 0);
+			ammo += SavesManager.Profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, Events.Town_Event.SaveIndex);
+			int missing = 200 - ammo;
+			if (missing != 0)
 			{
-				H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_pirates), 5f, false, "+" + num2 + " ", false, false, true, -1, false);
-				SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, num2, 0, false, false);
+				H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_pirates), 5f, false, "+" + missing + " ", false, false, true, -1, false);
+				SavesManager.Profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_pirates._SysIndex, missing, 0, false, false);
 			}
 			InGameEventManager.SendEvent(InGameEvents.OnFracPiratePerkClicked);
 		}
 		else if (func == 1)
 		{
-			int towarCountUNIVERSAL = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, 0);
-			int towarCountUNIVERSAL2 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, 0);
-			int towarCountUNIVERSAL3 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A4._SysIndex, 0);
-			int towarCountUNIVERSAL4 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A5._SysIndex, 0);
-			int towarCountUNIVERSAL5 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, 0);
-			int towarCountUNIVERSAL6 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, 0);
-			int towarCountUNIVERSAL7 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C4._SysIndex, 0);
-			int towarCountUNIVERSAL8 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex, 0);
-			int towarCountUNIVERSAL9 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, 0);
-			int towarCountUNIVERSAL10 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, 0);
-			int towarCountUNIVERSAL11 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P4._SysIndex, 0);
-			int towarCountUNIVERSAL12 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex, 0);
-			int num3 = towarCountUNIVERSAL + towarCountUNIVERSAL2 + towarCountUNIVERSAL3 + towarCountUNIVERSAL4 + towarCountUNIVERSAL5 + towarCountUNIVERSAL6 + towarCountUNIVERSAL7 + towarCountUNIVERSAL8 + towarCountUNIVERSAL9 + towarCountUNIVERSAL10 + towarCountUNIVERSAL11 + towarCountUNIVERSAL12;
-			if (num3 < 12)
+			int rankA2 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, 0);
+			int rankA3 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, 0);
+			int rankA4 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A4._SysIndex, 0);
+			int rankA5 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A5._SysIndex, 0);
+			int rankC2 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, 0);
+			int rankC3 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, 0);
+			int rankC4 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C4._SysIndex, 0);
+			int rankC5 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex, 0);
+			int rankP2 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, 0);
+			int rankP3 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, 0);
+			int rankP4 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P4._SysIndex, 0);
+			int rankP5 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex, 0);
+			int experienced = rankA2 + rankA3 + rankA4 + rankA5 + rankC2 + rankC3 + rankC4 + rankC5 + rankP2 + rankP3 + rankP4 + rankP5;
+			if (experienced < 12)
 			{
 				H_Message.ShowMessage("no_xp_team", "ok");
 			}
 			else
 			{
-				int num4 = 0;
-				int num5 = 0;
-				int num6 = 0;
-				int num7 = 0;
-				int num8 = 9;
-				if (towarCountUNIVERSAL4 != 0 && num8 != 0)
+				int taken2 = 0;
+				int taken3 = 0;
+				int taken4 = 0;
+				int taken5 = 0;
+				int toTake = 9;
+				if (rankA5 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL4 > num8)
+					if (rankA5 > toTake)
 					{
-						towarCountUNIVERSAL4 = num8;
+						rankA5 = toTake;
 					}
-					num7 += towarCountUNIVERSAL4;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A5._SysIndex, towarCountUNIVERSAL4, 0);
-					num8 -= towarCountUNIVERSAL4;
+					taken5 += rankA5;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A5._SysIndex, rankA5, 0);
+					toTake -= rankA5;
 				}
-				if (towarCountUNIVERSAL8 != 0 && num8 != 0)
+				if (rankC5 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL8 > num8)
+					if (rankC5 > toTake)
 					{
-						towarCountUNIVERSAL8 = num8;
+						rankC5 = toTake;
 					}
-					num7 += towarCountUNIVERSAL8;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex, towarCountUNIVERSAL8, 0);
-					num8 -= towarCountUNIVERSAL8;
+					taken5 += rankC5;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C5._SysIndex, rankC5, 0);
+					toTake -= rankC5;
 				}
-				if (towarCountUNIVERSAL12 != 0 && num8 != 0)
+				if (rankP5 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL12 > num8)
+					if (rankP5 > toTake)
 					{
-						towarCountUNIVERSAL12 = num8;
+						rankP5 = toTake;
 					}
-					num7 += towarCountUNIVERSAL12;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex, towarCountUNIVERSAL12, 0);
-					num8 -= towarCountUNIVERSAL12;
+					taken5 += rankP5;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P5._SysIndex, rankP5, 0);
+					toTake -= rankP5;
 				}
-				if (towarCountUNIVERSAL3 != 0 && num8 != 0)
+				if (rankA4 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL3 > num8)
+					if (rankA4 > toTake)
 					{
-						towarCountUNIVERSAL3 = num8;
+						rankA4 = toTake;
 					}
-					num6 += towarCountUNIVERSAL3;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A4._SysIndex, towarCountUNIVERSAL3, 0);
-					num8 -= towarCountUNIVERSAL3;
+					taken4 += rankA4;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A4._SysIndex, rankA4, 0);
+					toTake -= rankA4;
 				}
-				if (towarCountUNIVERSAL7 != 0 && num8 != 0)
+				if (rankC4 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL7 > num8)
+					if (rankC4 > toTake)
 					{
-						towarCountUNIVERSAL7 = num8;
+						rankC4 = toTake;
 					}
-					num6 += towarCountUNIVERSAL7;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C4._SysIndex, towarCountUNIVERSAL7, 0);
-					num8 -= towarCountUNIVERSAL7;
+					taken4 += rankC4;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C4._SysIndex, rankC4, 0);
+					toTake -= rankC4;
 				}
-				if (towarCountUNIVERSAL11 != 0 && num8 != 0)
+				if (rankP4 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL11 > num8)
+					if (rankP4 > toTake)
 					{
-						towarCountUNIVERSAL11 = num8;
+						rankP4 = toTake;
 					}
-					num6 += towarCountUNIVERSAL11;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P4._SysIndex, towarCountUNIVERSAL11, 0);
-					num8 -= towarCountUNIVERSAL11;
+					taken4 += rankP4;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P4._SysIndex, rankP4, 0);
+					toTake -= rankP4;
 				}
-				if (towarCountUNIVERSAL2 != 0 && num8 != 0)
+				if (rankA3 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL2 > num8)
+					if (rankA3 > toTake)
 					{
-						towarCountUNIVERSAL2 = num8;
+						rankA3 = toTake;
 					}
-					num5 += towarCountUNIVERSAL2;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, towarCountUNIVERSAL2, 0);
-					num8 -= towarCountUNIVERSAL2;
+					taken3 += rankA3;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, rankA3, 0);
+					toTake -= rankA3;
 				}
-				if (towarCountUNIVERSAL6 != 0 && num8 != 0)
+				if (rankC3 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL6 > num8)
+					if (rankC3 > toTake)
 					{
-						towarCountUNIVERSAL6 = num8;
+						rankC3 = toTake;
 					}
-					num5 += towarCountUNIVERSAL6;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, towarCountUNIVERSAL6, 0);
-					num8 -= towarCountUNIVERSAL6;
+					taken3 += rankC3;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, rankC3, 0);
+					toTake -= rankC3;
 				}
-				if (towarCountUNIVERSAL10 != 0 && num8 != 0)
+				if (rankP3 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL10 > num8)
+					if (rankP3 > toTake)
 					{
-						towarCountUNIVERSAL10 = num8;
+						rankP3 = toTake;
 					}
-					num5 += towarCountUNIVERSAL10;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, towarCountUNIVERSAL10, 0);
-					num8 -= towarCountUNIVERSAL10;
+					taken3 += rankP3;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, rankP3, 0);
+					toTake -= rankP3;
 				}
-				if (towarCountUNIVERSAL != 0 && num8 != 0)
+				if (rankA2 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL > num8)
+					if (rankA2 > toTake)
 					{
-						towarCountUNIVERSAL = num8;
+						rankA2 = toTake;
 					}
-					num4 += towarCountUNIVERSAL;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, towarCountUNIVERSAL, 0);
-					num8 -= towarCountUNIVERSAL;
+					taken2 += rankA2;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, rankA2, 0);
+					toTake -= rankA2;
 				}
-				if (towarCountUNIVERSAL5 != 0 && num8 != 0)
+				if (rankC2 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL5 > num8)
+					if (rankC2 > toTake)
 					{
-						towarCountUNIVERSAL5 = num8;
+						rankC2 = toTake;
 					}
-					num4 += towarCountUNIVERSAL5;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, towarCountUNIVERSAL5, 0);
-					num8 -= towarCountUNIVERSAL5;
+					taken2 += rankC2;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, rankC2, 0);
+					toTake -= rankC2;
 				}
-				if (towarCountUNIVERSAL9 != 0 && num8 != 0)
+				if (rankP2 != 0 && toTake != 0)
 				{
-					if (towarCountUNIVERSAL9 > num8)
+					if (rankP2 > toTake)
 					{
-						towarCountUNIVERSAL9 = num8;
+						rankP2 = toTake;
 					}
-					num4 += towarCountUNIVERSAL9;
-					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, towarCountUNIVERSAL9, 0);
-					num8 -= towarCountUNIVERSAL9;
+					taken2 += rankP2;
+					profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, rankP2, 0);
+					toTake -= rankP2;
 				}
-				if (num4 > 0)
+				if (taken2 > 0)
 				{
-					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A2.spriteIcon, 3.7f, false, "-" + num4, false, true, false, -1, false);
+					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A2.spriteIcon, 3.7f, false, "-" + taken2, false, true, false, -1, false);
 				}
-				if (num5 > 0)
+				if (taken3 > 0)
 				{
-					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A3.spriteIcon, 3.7f, false, "-" + num5, false, true, false, -1, false);
+					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A3.spriteIcon, 3.7f, false, "-" + taken3, false, true, false, -1, false);
 				}
-				if (num6 > 0)
+				if (taken4 > 0)
 				{
-					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A4.spriteIcon, 3.7f, false, "-" + num6, false, true, false, -1, false);
+					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A4.spriteIcon, 3.7f, false, "-" + taken4, false, true, false, -1, false);
 				}
-				if (num7 > 0)
+				if (taken5 > 0)
 				{
-					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A5.spriteIcon, 3.7f, false, "-" + num7, false, true, false, -1, false);
+					H_Notify.AddNotify(TowarListLoad.TEAM_rank_A5.spriteIcon, 3.7f, false, "-" + taken5, false, true, false, -1, false);
 				}
 				if (UnityEngine.Random.Range(1, 100) <= 10)
 				{
 					H_Message.ShowMessage("found_something", "ok");
-					Tovar tovar = null;
+					Tovar artefact = null;
 					for (int tries = 0; tries < ConfigPanel.Singleton.TowarListLoad.Tovars.Count; tries++)
 					{
 						int index = UnityEngine.Random.Range(0, ConfigPanel.Singleton.TowarListLoad.Tovars.Count - 1);
-						Tovar tovar2 = ConfigPanel.Singleton.TowarListLoad.Tovars[index];
-						if (tovar2._Type == AWE_global.SlotType.Artefact)
+						Tovar candidate = ConfigPanel.Singleton.TowarListLoad.Tovars[index];
+						if (candidate._Type == AWE_global.SlotType.Artefact)
 						{
-							tovar = tovar2;
+							artefact = candidate;
 							break;
 						}
 					}
-					if (tovar != null)
+					if (artefact != null)
 					{
-						profile.AddTovarUNIVERSAL(tovar._SysIndex, 1, 0, false, false);
-						H_Notify.AddNotify(tovar.spriteIcon, 7f, false, "+1", false, false, true, -1, false);
+						profile.AddTovarUNIVERSAL(artefact._SysIndex, 1, 0, false, false);
+						H_Notify.AddNotify(artefact.spriteIcon, 7f, false, "+1", false, false, true, -1, false);
 					}
 				}
 				else
@@ -340,127 +340,127 @@ public class QWEST_window : MonoBehaviour
 		}
 		else if (func == 3)
 		{
-			int num9 = 0;
-			int towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A1._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			int promoted = 0;
+			int weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A1._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A1._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A1._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, weak, 0, false, true);
 			}
-			towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_A2._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_A3._SysIndex, weak, 0, false, true);
 			}
-			towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C1._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, weak, 0, false, true);
 			}
-			towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_C2._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_C3._SysIndex, weak, 0, false, true);
 			}
-			towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P1._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, weak, 0, false, true);
 			}
-			towarCountUNIVERSAL13 = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, 0);
-			if (towarCountUNIVERSAL13 > 0)
+			weak = profile.GetTowarCountUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, 0);
+			if (weak > 0)
 			{
-				num9 += towarCountUNIVERSAL13;
-				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, towarCountUNIVERSAL13, 0);
-				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, towarCountUNIVERSAL13, 0, false, true);
+				promoted += weak;
+				profile.DecTowarUNIVERSAL(TowarListLoad.TEAM_rank_P2._SysIndex, weak, 0);
+				profile.AddTovarUNIVERSAL(TowarListLoad.TEAM_rank_P3._SysIndex, weak, 0, false, true);
 			}
-			if (num9 == 0)
+			if (promoted == 0)
 			{
 				H_Message.ShowMessage("no_slabak", "ok");
 			}
 			else
 			{
-				H_Notify.AddNotify(Team_managment_new.singletone.team_case[2].sprite, 3f, false, "+" + num9, false, false, true, -1, false);
+				H_Notify.AddNotify(Team_managment_new.singletone.team_case[2].sprite, 3f, false, "+" + promoted, false, false, true, -1, false);
 				Team_managment_new.singletone.Refresh();
 			}
 		}
 		else if (func == 5)
 		{
-			int num10 = (int)SavesManager.Profile.piastresAmount;
-			if (num10 > 1000)
+			int amount = (int)SavesManager.Profile.piastresAmount;
+			if (amount > 1000)
 			{
-				num10 = 1000;
+				amount = 1000;
 			}
-			if ((int)(SavesManager.Profile.depositAmount + num10) > 15000)
+			if ((int)(SavesManager.Profile.depositAmount + amount) > 15000)
 			{
-				num10 = (int)((int_z)15000 - SavesManager.Profile.depositAmount);
+				amount = (int)((int_z)15000 - SavesManager.Profile.depositAmount);
 			}
-			if (num10 != 0)
+			if (amount != 0)
 			{
-				SavesManager.Profile.ChangePiastres(-num10, false, false);
-				SavesManager.Profile.depositAmount += num10;
+				SavesManager.Profile.ChangePiastres(-amount, false, false);
+				SavesManager.Profile.depositAmount += amount;
 				Bank_output.text = SavesManager.Profile.depositAmount.Get().ToString();
 			}
 		}
 		else if (func == 55)
 		{
-			int num11 = (int)SavesManager.Profile.depositAmount;
-			if (num11 > 1000)
+			int amount = (int)SavesManager.Profile.depositAmount;
+			if (amount > 1000)
 			{
-				num11 = 1000;
+				amount = 1000;
 			}
-			SavesManager.Profile.ChangePiastres(num11, false, false);
-			SavesManager.Profile.depositAmount -= num11;
+			SavesManager.Profile.ChangePiastres(amount, false, false);
+			SavesManager.Profile.depositAmount -= amount;
 			Bank_output.text = SavesManager.Profile.depositAmount.Get().ToString();
 		}
 		else if (func == 6)
 		{
-			int num12 = profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, 0);
-			num12 += profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, Events.Town_Event.SaveIndex);
-			int num13 = 30 - num12;
-			if (num13 > 0)
+			int ammo = profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, 0);
+			ammo += profile.GetTowarCountUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, Events.Town_Event.SaveIndex);
+			int missing = 30 - ammo;
+			if (missing > 0)
 			{
-				H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_dominion), 5f, false, "+" + num13 + " ", false, false, true, -1, false);
-				profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, num13, 0, false, false);
+				H_Notify.AddNotify(ConfigPanel.GetIconTovar(TowarListLoad.Free_ammo_dominion), 5f, false, "+" + missing + " ", false, false, true, -1, false);
+				profile.AddTovarUNIVERSAL(TowarListLoad.Free_ammo_dominion._SysIndex, missing, 0, false, false);
 			}
 		}
 		else if (func == 7)
 		{
-			int num14 = -1;
+			int otherFraction = -1;
 			while (true)
 			{
-				num14 = UnityEngine.Random.Range(0, SavesManager.Fractions.count);
-				if (num14 != 1 && num14 != 7 && num14 != 9 && SavesManager.Fractions.fractionToPlayer[num14].Get() < 950)
+				otherFraction = UnityEngine.Random.Range(0, SavesManager.Fractions.count);
+				if (otherFraction != 1 && otherFraction != 7 && otherFraction != 9 && SavesManager.Fractions.fractionToPlayer[otherFraction].Get() < 950)
 				{
 					break;
 				}
-				bool flag = true;
+				bool noneLeft = true;
 				for (int i = 0; i < SavesManager.Fractions.count; i++)
 				{
 					if (i != 1 && i != 7 && i != 9 && SavesManager.Fractions.fractionToPlayer[i].Get() < 950)
 					{
-						flag = false;
+						noneLeft = false;
 						break;
 					}
 				}
-				if (flag)
+				if (noneLeft)
 				{
-					num14 = -1;
+					otherFraction = -1;
 					break;
 				}
 			}
-			if (num14 != -1 && profile.IsEnoughPiastres(500, true))
+			if (otherFraction != -1 && profile.IsEnoughPiastres(500, true))
 			{
-				profile.fractions.ChangeFrac2Player(num14, UnityEngine.Random.Range(15, 75));
+				profile.fractions.ChangeFrac2Player(otherFraction, UnityEngine.Random.Range(15, 75));
 				profile.fractions.ChangeFrac2Player(7, -5);
 				profile.ChangePiastres(-500, true, false);
 			}
@@ -472,147 +472,147 @@ public class QWEST_window : MonoBehaviour
 				return;
 			}
 			int count = 0;
-			for (int num15 = 1; num15 <= 5; num15++)
+			for (int rank = 1; rank <= 5; rank++)
 			{
-				int num16 = 0;
-				int num17 = -1;
-				switch (num15)
+				int wounded = 0;
+				int woundedIndex = -1;
+				switch (rank)
 				{
 				case 1:
-					num17 = TowarListLoad.TEAM_rank_Wund1._SysIndex;
+					woundedIndex = TowarListLoad.TEAM_rank_Wund1._SysIndex;
 					break;
 				case 2:
-					num17 = TowarListLoad.TEAM_rank_Wund2._SysIndex;
+					woundedIndex = TowarListLoad.TEAM_rank_Wund2._SysIndex;
 					break;
 				case 3:
-					num17 = TowarListLoad.TEAM_rank_Wund3._SysIndex;
+					woundedIndex = TowarListLoad.TEAM_rank_Wund3._SysIndex;
 					break;
 				case 4:
-					num17 = TowarListLoad.TEAM_rank_Wund4._SysIndex;
+					woundedIndex = TowarListLoad.TEAM_rank_Wund4._SysIndex;
 					break;
 				case 5:
-					num17 = TowarListLoad.TEAM_rank_Wund5._SysIndex;
+					woundedIndex = TowarListLoad.TEAM_rank_Wund5._SysIndex;
 					break;
 				}
-				if (num17 != -1)
+				if (woundedIndex != -1)
 				{
-					num16 = profile.GetTowarCountUNIVERSAL(num17, 0);
+					wounded = profile.GetTowarCountUNIVERSAL(woundedIndex, 0);
 				}
-				if (num16 == 0)
+				if (wounded == 0)
 				{
 					continue;
 				}
-				Tovar tovar3 = null;
-				bool flag2 = false;
-				bool flag3 = true;
-				bool flag4 = false;
-				float num18 = 1000f;
-				int towarCountTypeUNIVERSAL = profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.Team_Abordage, 0);
-				if (ConfigPanel.Efective_Parus < num18 && ConfigPanel.Efective_Parus >= 0.01f)
+				Tovar healed = null;
+				bool toBoarding = false;
+				bool toHull = true;
+				bool toSails = false;
+				float weakest = 1000f;
+				int boarders = profile.GetTowarCountTypeUNIVERSAL(AWE_global.SlotType.Team_Abordage, 0);
+				if (ConfigPanel.Efective_Parus < weakest && ConfigPanel.Efective_Parus >= 0.01f)
 				{
-					num18 = ConfigPanel.Efective_Parus;
+					weakest = ConfigPanel.Efective_Parus;
 				}
-				if (ConfigPanel.Efective_Case < num18 && ConfigPanel.Efective_Case >= 0.01f)
+				if (ConfigPanel.Efective_Case < weakest && ConfigPanel.Efective_Case >= 0.01f)
 				{
-					num18 = ConfigPanel.Efective_Case;
+					weakest = ConfigPanel.Efective_Case;
 				}
-				if (towarCountTypeUNIVERSAL < 5 && towarCountTypeUNIVERSAL >= 1)
+				if (boarders < 5 && boarders >= 1)
 				{
-					num18 = 70f;
+					weakest = 70f;
 				}
-				if (ConfigPanel.Efective_Parus == num18)
+				if (ConfigPanel.Efective_Parus == weakest)
 				{
-					flag4 = true;
-					flag3 = false;
-					flag2 = false;
+					toSails = true;
+					toHull = false;
+					toBoarding = false;
 				}
-				else if (ConfigPanel.Efective_Case == num18)
+				else if (ConfigPanel.Efective_Case == weakest)
 				{
-					flag4 = false;
-					flag3 = true;
-					flag2 = false;
+					toSails = false;
+					toHull = true;
+					toBoarding = false;
 				}
-				else if (num18 == 70f)
+				else if (weakest == 70f)
 				{
-					flag4 = false;
-					flag3 = false;
-					flag2 = true;
+					toSails = false;
+					toHull = false;
+					toBoarding = true;
 				}
-				if (flag2)
+				if (toBoarding)
 				{
-					if (num15 == 1)
+					if (rank == 1)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_A1;
+						healed = TowarListLoad.TEAM_rank_A1;
 					}
-					if (num15 == 2)
+					if (rank == 2)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_A2;
+						healed = TowarListLoad.TEAM_rank_A2;
 					}
-					if (num15 == 3)
+					if (rank == 3)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_A3;
+						healed = TowarListLoad.TEAM_rank_A3;
 					}
-					if (num15 == 4)
+					if (rank == 4)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_A4;
+						healed = TowarListLoad.TEAM_rank_A4;
 					}
-					if (num15 == 5)
+					if (rank == 5)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_A5;
-					}
-				}
-				else if (flag4)
-				{
-					if (num15 == 1)
-					{
-						tovar3 = TowarListLoad.TEAM_rank_P1;
-					}
-					if (num15 == 2)
-					{
-						tovar3 = TowarListLoad.TEAM_rank_P2;
-					}
-					if (num15 == 3)
-					{
-						tovar3 = TowarListLoad.TEAM_rank_P3;
-					}
-					if (num15 == 4)
-					{
-						tovar3 = TowarListLoad.TEAM_rank_P4;
-					}
-					if (num15 == 5)
-					{
-						tovar3 = TowarListLoad.TEAM_rank_P5;
+						healed = TowarListLoad.TEAM_rank_A5;
 					}
 				}
-				else if (flag3)
+				else if (toSails)
 				{
-					if (num15 == 1)
+					if (rank == 1)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_C1;
+						healed = TowarListLoad.TEAM_rank_P1;
 					}
-					if (num15 == 2)
+					if (rank == 2)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_C2;
+						healed = TowarListLoad.TEAM_rank_P2;
 					}
-					if (num15 == 3)
+					if (rank == 3)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_C3;
+						healed = TowarListLoad.TEAM_rank_P3;
 					}
-					if (num15 == 4)
+					if (rank == 4)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_C4;
+						healed = TowarListLoad.TEAM_rank_P4;
 					}
-					if (num15 == 5)
+					if (rank == 5)
 					{
-						tovar3 = TowarListLoad.TEAM_rank_C5;
+						healed = TowarListLoad.TEAM_rank_P5;
 					}
 				}
-				if (tovar3 != null)
+				else if (toHull)
+				{
+					if (rank == 1)
+					{
+						healed = TowarListLoad.TEAM_rank_C1;
+					}
+					if (rank == 2)
+					{
+						healed = TowarListLoad.TEAM_rank_C2;
+					}
+					if (rank == 3)
+					{
+						healed = TowarListLoad.TEAM_rank_C3;
+					}
+					if (rank == 4)
+					{
+						healed = TowarListLoad.TEAM_rank_C4;
+					}
+					if (rank == 5)
+					{
+						healed = TowarListLoad.TEAM_rank_C5;
+					}
+				}
+				if (healed != null)
 				{
 					count++;
-					profile.AddTovarUNIVERSAL(tovar3._SysIndex, num16, 0, false, false);
-					profile.DecTowarUNIVERSAL(num17, num16, 0);
-					H_Notify.AddNotify(tovar3.spriteIcon, 3.7f, false, "+" + num16, false, false, true, -1, false);
+					profile.AddTovarUNIVERSAL(healed._SysIndex, wounded, 0, false, false);
+					profile.DecTowarUNIVERSAL(woundedIndex, wounded, 0);
+					H_Notify.AddNotify(healed.spriteIcon, 3.7f, false, "+" + wounded, false, false, true, -1, false);
 				}
 			}
 			if (count != 0)
@@ -628,9 +628,9 @@ public class QWEST_window : MonoBehaviour
 
 	public void CallWindow()
 	{
-		ConfigPanel singleton = ConfigPanel.Singleton;
+		ConfigPanel config = ConfigPanel.Singleton;
 		SaveDataProfile profile = SavesManager.Profile;
-		Journal singletone = Journal.singletone;
+		Journal journal = Journal.singletone;
 		if (H_Network.TournamentMode)
 		{
 			H_Message.ShowMessage("Exit_tournament_to_qwest", "ok");
@@ -639,9 +639,9 @@ public class QWEST_window : MonoBehaviour
 		{
 			if (!MyWindow.activeSelf)
 			{
-				singleton.EnterSubWindow();
-				singleton.SelectorCONFIG.SetActive(true);
-				singleton.SelectorCONFIG.transform.position = singleton.buttonsCONFIG[2].transform.position;
+				config.EnterSubWindow();
+				config.SelectorCONFIG.SetActive(true);
+				config.SelectorCONFIG.transform.position = config.buttonsCONFIG[2].transform.position;
 				Artef_energy.value = (float)profile.currentArtefactPower / (float)ConfigPanel.__ArtefMagicMax;
 				Bank_output.text = profile.depositAmount.Get().ToString();
 				fraction = Events.InTownFortFraction;
@@ -653,7 +653,7 @@ public class QWEST_window : MonoBehaviour
 					}
 				}
 				OrdenDLC.SetActive(SavesManager.Profile.map.currentMapNumber == 3);
-				singletone.Status_Refresh();
+				journal.Status_Refresh();
 				fracSpecializationPos = Frac_specialization.gameObject.GetComponent<RectTransform>().position;
 				if (H_Core.DLC_TOWN && OurTownScript.Singleton.InOurTown())
 				{
@@ -667,31 +667,31 @@ public class QWEST_window : MonoBehaviour
 				{
 					FRAC_reputation_FLAG.SetActive(true);
 					FRAC_reputation_Shadow.SetActive(true);
-					UnityEngine.Color col_ALAY = UnityEngine.Color.white;
+					UnityEngine.Color reputationColor = UnityEngine.Color.white;
 					if (fraction < 0 || fraction >= SavesManager.Fractions.fractionToPlayer.Length)
 					{
 						throw new Exception("Faction is out of range: fraction=" + fraction + ", array.length=" + SavesManager.Fractions.fractionToPlayer.Length);
 					}
-					int num = SavesManager.Fractions.fractionToPlayer[fraction].Get();
-					if (num < -750)
+					int reputation = SavesManager.Fractions.fractionToPlayer[fraction].Get();
+					if (reputation < -750)
 					{
-						col_ALAY = singletone.Col_WARS;
+						reputationColor = journal.Col_WARS;
 					}
-					else if (num < -250)
+					else if (reputation < -250)
 					{
-						col_ALAY = singletone.Col_ENEM;
+						reputationColor = journal.Col_ENEM;
 					}
-					else if (num < 0)
+					else if (reputation < 0)
 					{
-						col_ALAY = singletone.Col_NEUT;
+						reputationColor = journal.Col_NEUT;
 					}
-					else if (num < 500)
+					else if (reputation < 500)
 					{
-						col_ALAY = singletone.Col_FRND;
+						reputationColor = journal.Col_FRND;
 					}
 					else
 					{
-						col_ALAY = singletone.Col_ALAY;
+						reputationColor = journal.Col_ALAY;
 					}
 					if (SavesManager.Profile.map.currentMapNumber == 3)
 					{
@@ -703,32 +703,32 @@ public class QWEST_window : MonoBehaviour
 						Frac_describe.text = H_Localization.GetTextLang("frac_desc" + fraction, string.Empty);
 						Frac_specialization.text = H_Localization.GetTextLang("frac_spec" + fraction, string.Empty);
 					}
-					FlagOnTop.sprite = singletone.Status_Flags[fraction].sprite;
-					if (num < -750)
+					FlagOnTop.sprite = journal.Status_Flags[fraction].sprite;
+					if (reputation < -750)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate1", string.Empty);
 					}
-					else if (num < -500)
+					else if (reputation < -500)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate2", string.Empty);
 					}
-					else if (num < -250)
+					else if (reputation < -250)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate3", string.Empty);
 					}
-					else if (num < 0)
+					else if (reputation < 0)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate4", string.Empty);
 					}
-					else if (num < 250)
+					else if (reputation < 250)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate5", string.Empty);
 					}
-					else if (num < 500)
+					else if (reputation < 500)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate6", string.Empty);
 					}
-					else if (num < 750)
+					else if (reputation < 750)
 					{
 						ReputatoionText.text = H_Localization.GetTextLang("frac_rate7", string.Empty);
 					}
@@ -740,16 +740,16 @@ public class QWEST_window : MonoBehaviour
 					{
 						qwests_buttons[j].gameObject.SetActive(fraction != 1);
 					}
-					if (num > 0)
+					if (reputation > 0)
 					{
-						ReputatoionPoints.text = "+" + num;
+						ReputatoionPoints.text = "+" + reputation;
 					}
 					else
 					{
-						ReputatoionPoints.text = num.ToString();
+						ReputatoionPoints.text = reputation.ToString();
 					}
-					ReputatoionBar.value = num;
-					ReputatoionBar.transform.GetChild(3).GetChild(0).GetComponent<Image>().color = col_ALAY;
+					ReputatoionBar.value = reputation;
+					ReputatoionBar.transform.GetChild(3).GetChild(0).GetComponent<Image>().color = reputationColor;
 					for (int k = 0; k < qwests_titles.Length; k++)
 					{
 						if (SavesManager.Profile.map.currentMapNumber == 3)
@@ -781,49 +781,49 @@ public class QWEST_window : MonoBehaviour
 						{
 							interactable = SavesManager.Fractions.fractionToPlayer[fraction].Get() >= 750;
 						}
-						bool flag = false;
-						string text = "Frac_" + fraction + "_" + (k + 1);
+						bool taken = false;
+						string questID = "Frac_" + fraction + "_" + (k + 1);
 						if (SavesManager.Profile.map.currentMapNumber == 3)
 						{
-							text = "DLC" + text;
+							questID = "DLC" + questID;
 						}
 						else if (OurTownScript.Singleton.InOurTown())
 						{
-							text = "DLC_Town_Quest_" + (k + 1);
+							questID = "DLC_Town_Quest_" + (k + 1);
 						}
-						string text2 = text + "_culldown";
+						string cooldownID = questID + "_culldown";
 						if (SavesManager.Profile.map.currentMapNumber == 3)
 						{
-							text2 = "Drac_" + fraction + "_" + (k + 1) + "_culldown";
+							cooldownID = "Drac_" + fraction + "_" + (k + 1) + "_culldown";
 						}
-						int num2 = -1;
-						foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+						int daysLeft = -1;
+						foreach (NewEvent quest in Events.Singletone.NewEventsList)
 						{
-							if (newEvents.ID == text && newEvents.ENABLE.Get() == 1)
+							if (quest.ID == questID && quest.ENABLE.Get() == 1)
 							{
-								flag = true;
+								taken = true;
 								break;
 							}
 						}
-						foreach (NewEvent newEvents2 in Events.Singletone.NewEventsList)
+						foreach (NewEvent cooldown in Events.Singletone.NewEventsList)
 						{
-							if (newEvents2.ID == text2 && newEvents2.ENABLE.Get() == 1)
+							if (cooldown.ID == cooldownID && cooldown.ENABLE.Get() == 1)
 							{
-								flag = true;
-								num2 = newEvents2.DaysTo_Block.Get();
+								taken = true;
+								daysLeft = cooldown.DaysTo_Block.Get();
 								break;
 							}
 						}
-						if (flag)
+						if (taken)
 						{
 							qwests_buttons[k].interactable = false;
 							qwests_available[k].text = H_Localization.GetTextLang("Taken", string.Empty);
-							if (num2 >= 1)
+							if (daysLeft >= 1)
 							{
-								string text3 = H_Localization.GetTextLang("BecomeIn", string.Empty);
-								text3 = text3.Replace("#", "\n");
-								text3 = text3.Replace("7", num2.ToString());
-								qwests_available[k].text = text3;
+								string becomeIn = H_Localization.GetTextLang("BecomeIn", string.Empty);
+								becomeIn = becomeIn.Replace("#", "\n");
+								becomeIn = becomeIn.Replace("7", daysLeft.ToString());
+								qwests_available[k].text = becomeIn;
 							}
 						}
 						else
@@ -856,7 +856,7 @@ public class QWEST_window : MonoBehaviour
 			}
 			else
 			{
-				singleton.Call_BACK();
+				config.Call_BACK();
 			}
 		}
 		else
@@ -889,101 +889,101 @@ public class QWEST_window : MonoBehaviour
 		}
 		for (int j = 0; j < qwests_titles.Length; j++)
 		{
-			string LOCAL_KEY_ID;
-			string LOCAL_KEY_ID_2 = null;
-			string text;
-			string text2 = (j + 1).ToString();
+			string questID;
+			string previousID = null;
+			string cooldownID;
+			string number = (j + 1).ToString();
 			if (isOurTown)
 			{
-				LOCAL_KEY_ID = "DLC_Town_Quest_" + text2;
-				text = LOCAL_KEY_ID + "_cooldown";
+				questID = "DLC_Town_Quest_" + number;
+				cooldownID = questID + "_cooldown";
 			}
 			else
 			{
-				LOCAL_KEY_ID = "t_quest_" + text2;
-				text = LOCAL_KEY_ID + "_cooldown";
+				questID = "t_quest_" + number;
+				cooldownID = questID + "_cooldown";
 				if (j > 0)
 				{
-					LOCAL_KEY_ID_2 = "t_quest_" + j;
+					previousID = "t_quest_" + j;
 				}
 			}
-			qwests_titles[j].text = H_Localization.GetTextLang(LOCAL_KEY_ID, string.Empty);
-			bool flag = true;
+			qwests_titles[j].text = H_Localization.GetTextLang(questID, string.Empty);
+			bool unlocked = true;
 			if (isOurTown)
 			{
 				if (j <= 2)
 				{
-					flag = true;
+					unlocked = true;
 				}
 				else if (j <= 5)
 				{
-					flag = SavesManager.Profile.town.TownLevel > 0;
+					unlocked = SavesManager.Profile.town.TownLevel > 0;
 				}
 				else if (j <= 7)
 				{
-					flag = SavesManager.Profile.town.TownLevel > 1;
+					unlocked = SavesManager.Profile.town.TownLevel > 1;
 				}
 				else if (j <= 9)
 				{
-					flag = SavesManager.Profile.town.TownLevel > 2;
+					unlocked = SavesManager.Profile.town.TownLevel > 2;
 				}
 			}
 			else
 			{
-				flag = true;
+				unlocked = true;
 			}
-			bool flag2 = false;
-			bool flag3 = false;
-			int num = -1;
-			foreach (NewEvent newEvents in Events.Singletone.NewEventsList)
+			bool needsPrevious = false;
+			bool taken = false;
+			int daysLeft = -1;
+			foreach (NewEvent quest in Events.Singletone.NewEventsList)
 			{
-				if (newEvents.ID == LOCAL_KEY_ID && newEvents.ENABLE.Get() == 1)
+				if (quest.ID == questID && quest.ENABLE.Get() == 1)
 				{
-					flag3 = true;
+					taken = true;
 					break;
 				}
 			}
-			foreach (NewEvent newEvents2 in Events.Singletone.NewEventsList)
+			foreach (NewEvent cooldown in Events.Singletone.NewEventsList)
 			{
-				if (newEvents2.ID == text && newEvents2.ENABLE.Get() == 1)
+				if (cooldown.ID == cooldownID && cooldown.ENABLE.Get() == 1)
 				{
-					flag3 = true;
-					num = newEvents2.DaysTo_Block.Get();
+					taken = true;
+					daysLeft = cooldown.DaysTo_Block.Get();
 					break;
 				}
 			}
-			if (!cheatUnlockAcademyQuests && !isOurTown && j > 0 && !flag3)
+			if (!cheatUnlockAcademyQuests && !isOurTown && j > 0 && !taken)
 			{
-				foreach (NewEvent newEvents3 in Events.Singletone.NewEventsList)
+				foreach (NewEvent previous in Events.Singletone.NewEventsList)
 				{
-					if (newEvents3.ID == LOCAL_KEY_ID_2 && !IsTutorialQuestIsAvailable(newEvents3))
+					if (previous.ID == previousID && !IsTutorialQuestIsAvailable(previous))
 					{
-						flag3 = true;
-						flag2 = true;
+						taken = true;
+						needsPrevious = true;
 						break;
 					}
 				}
 			}
-			if (flag3)
+			if (taken)
 			{
 				qwests_buttons[j].interactable = false;
 				qwests_available[j].text = H_Localization.GetTextLang("Taken", string.Empty);
-				if (num >= 1)
+				if (daysLeft >= 1)
 				{
-					string text3 = H_Localization.GetTextLang("BecomeIn", string.Empty);
-					text3 = text3.Replace("#", "\n");
-					text3 = text3.Replace("7", num.ToString());
-					qwests_available[j].text = text3;
+					string becomeIn = H_Localization.GetTextLang("BecomeIn", string.Empty);
+					becomeIn = becomeIn.Replace("#", "\n");
+					becomeIn = becomeIn.Replace("7", daysLeft.ToString());
+					qwests_available[j].text = becomeIn;
 				}
-				else if (flag2)
+				else if (needsPrevious)
 				{
 					qwests_available[j].text = H_Localization.GetTextLang("t_required_prev_quest", string.Empty);
 				}
 			}
 			else
 			{
-				qwests_buttons[j].interactable = flag;
-				if (flag)
+				qwests_buttons[j].interactable = unlocked;
+				if (unlocked)
 				{
 					qwests_available[j].text = H_Localization.GetTextLang("Available", string.Empty);
 				}
@@ -1050,32 +1050,32 @@ public class QWEST_window : MonoBehaviour
 		}
 		if (fraction != -1 && fraction != -2)
 		{
-			int num = SavesManager.Fractions.fractionToPlayer[fraction].Get();
-			if (num < -750)
+			int reputation = SavesManager.Fractions.fractionToPlayer[fraction].Get();
+			if (reputation < -750)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate1", string.Empty);
 			}
-			else if (num < -500)
+			else if (reputation < -500)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate2", string.Empty);
 			}
-			else if (num < -250)
+			else if (reputation < -250)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate3", string.Empty);
 			}
-			else if (num < 0)
+			else if (reputation < 0)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate4", string.Empty);
 			}
-			else if (num < 250)
+			else if (reputation < 250)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate5", string.Empty);
 			}
-			else if (num < 500)
+			else if (reputation < 500)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate6", string.Empty);
 			}
-			else if (num < 750)
+			else if (reputation < 750)
 			{
 				ReputatoionText.text = H_Localization.GetTextLang("frac_rate7", string.Empty);
 			}
@@ -1115,53 +1115,53 @@ public class QWEST_window : MonoBehaviour
 			{
 				interactable = SavesManager.Fractions.fractionToPlayer[fraction].Get() >= 750;
 			}
-			string text = "Frac_" + fraction + "_" + (i + 1);
+			string questID = "Frac_" + fraction + "_" + (i + 1);
 			if (SavesManager.Profile.map.currentMapNumber == 3)
 			{
-				text = "DLC" + text;
+				questID = "DLC" + questID;
 			}
 			if (OurTownScript.Singleton.InOurTown())
 			{
-				text = "DLC_Town_Quest_" + (i + 1);
+				questID = "DLC_Town_Quest_" + (i + 1);
 			}
-			string text2 = text + "_culldown";
+			string cooldownID = questID + "_culldown";
 			if (SavesManager.Profile.map.currentMapNumber == 3)
 			{
-				text2 = "Drac_" + fraction + "_" + (i + 1) + "_culldown";
+				cooldownID = "Drac_" + fraction + "_" + (i + 1) + "_culldown";
 			}
 			if (OurTownScript.Singleton.InOurTown())
 			{
-				text2 = text + "_cooldown";
+				cooldownID = questID + "_cooldown";
 			}
-			bool flag = false;
-			int num2 = -1;
+			bool taken = false;
+			int daysLeft = -1;
 			for (int j = 0; j < Events.Singletone.NewEventsList.Count; j++)
 			{
-				if (Events.Singletone.NewEventsList[j].ID == text && Events.Singletone.NewEventsList[j].ENABLE.Get() == 1)
+				if (Events.Singletone.NewEventsList[j].ID == questID && Events.Singletone.NewEventsList[j].ENABLE.Get() == 1)
 				{
-					flag = true;
+					taken = true;
 					break;
 				}
 			}
 			for (int k = 0; k < Events.Singletone.NewEventsList.Count; k++)
 			{
-				if (Events.Singletone.NewEventsList[k].ID == text2 && Events.Singletone.NewEventsList[k].ENABLE.Get() == 1)
+				if (Events.Singletone.NewEventsList[k].ID == cooldownID && Events.Singletone.NewEventsList[k].ENABLE.Get() == 1)
 				{
-					flag = true;
-					num2 = Events.Singletone.NewEventsList[k].DaysTo_Block.Get();
+					taken = true;
+					daysLeft = Events.Singletone.NewEventsList[k].DaysTo_Block.Get();
 					break;
 				}
 			}
-			if (flag)
+			if (taken)
 			{
 				qwests_buttons[i].interactable = false;
 				qwests_available[i].text = H_Localization.GetTextLang("Taken", string.Empty);
-				if (num2 >= 1)
+				if (daysLeft >= 1)
 				{
-					string text3 = H_Localization.GetTextLang("BecomeIn", string.Empty);
-					text3 = text3.Replace("#", "\n");
-					text3 = text3.Replace("7", num2.ToString());
-					qwests_available[i].text = text3;
+					string becomeIn = H_Localization.GetTextLang("BecomeIn", string.Empty);
+					becomeIn = becomeIn.Replace("#", "\n");
+					becomeIn = becomeIn.Replace("7", daysLeft.ToString());
+					qwests_available[i].text = becomeIn;
 				}
 			}
 			else
@@ -1206,10 +1206,10 @@ public class QWEST_window : MonoBehaviour
 
 	private bool IsTutorialQuestIsAvailable(NewEvent event_prev)
 	{
-		CMD gUIDCMD = GetQuestCMD(event_prev);
-		if (gUIDCMD != null)
+		CMD questCMD = GetQuestCMD(event_prev);
+		if (questCMD != null)
 		{
-			return gUIDCMD.param_int_save.Get() > -1;
+			return questCMD.param_int_save.Get() > -1;
 		}
 		return false;
 	}
