@@ -39,4 +39,25 @@ public class SaveDataTests
         Assert.Equal((int)fresh.piastresAmount, (int)SavesManager.Profile.piastresAmount);
         Assert.Equal(0, SavesManager.Skills.GetSkillLevel(SkillTypes.Gunner));
     }
+
+    // more than an hour after the last backup folder, the settings window's close saves the settings and the events
+    // alone, in a new folder: the next start still finds the profile
+    [Fact]
+    public void ASaveInANewBackupFolderKeepsTheProfile()
+    {
+        string folder = StartIn(Directory.CreateTempSubdirectory().FullName);
+        SavesManager.Profile.playerName = "Jack";
+        SavesManager.Profile.ChangePiastres(1234);
+        int piastres = SavesManager.Profile.piastresAmount;
+        SavesManager.Instance.SaveProfile();
+        string saved = Directory.GetFiles(SaveLoadUtils.GetPersistentFilePath(""), "profile.tsf", SearchOption.AllDirectories).Single();
+        Directory.Move(Path.GetDirectoryName(saved), SaveLoadUtils.GetPersistentFilePath(System.DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd-HH-mm-ss")));
+
+        StartIn(folder);
+        Player player = new Player(TextWriter.Null);
+        player.Act("click H_Menu/Menu/Settings_btn");
+        player.Act("click H_Settings/SettingsWindow/Close_btn");
+        StartIn(folder);
+        Assert.Equal(piastres, (int)SavesManager.Profile.piastresAmount);
+    }
 }

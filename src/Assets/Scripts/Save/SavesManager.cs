@@ -399,13 +399,18 @@ public class SavesManager : SingletonMonoBehaviour<SavesManager>
 				existingFolders.RemoveAt (i);
 			}
 		}
+		string folder = DateTime.Now.ToString (FOLDER_FORMAT);
 		if (existingFolders.Count > 0) {
 			TimeSpan diff = DateTime.Now - existingFolders [0];
 			if (diff < TimeSpan.FromHours (1)) {
 				return existingFolders [0].ToString (FOLDER_FORMAT);
 			}
+			// a new folder starts as a copy of the last: a save of the profile alone or of the events alone keeps the other
+			foreach (string file in Directory.GetFiles (SaveLoadUtils.GetPersistentFilePath (existingFolders [0].ToString (FOLDER_FORMAT)))) {
+				File.Copy (file, SaveLoadUtils.GetPersistentFilePath (Path.GetFileName (file), folder), true);
+			}
 		}
-		return DateTime.Now.ToString (FOLDER_FORMAT);
+		return folder;
 	}
 	
 	public static void Subscribe(Action<object> onProfileLoaded)
