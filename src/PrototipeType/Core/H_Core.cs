@@ -306,14 +306,11 @@ public class H_Core : MonoBehaviour
             for (int i = 0; i < ConfigPanel.Singleton.AllSlots_New.Length; i++)
             {
                 ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = true;
-                for (int ii = 0; ii < 64; ii++)
+                if (ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber)
                 {
-                    if (ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_1 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber || ConfigPanel.Singleton.AllSlots_New[i].MyPerkLink_2 == ConfigPanel.Singleton.AllSlots_New[i].Auto_InedxNumber)
+                    if (ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Parus)
                     {
-                        if (ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Abordage && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Canon && ConfigPanel.Singleton.AllSlots_New[i].EquipType != SlotType.Officer_Parus)
-                        {
-                            ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = false;
-                        }
+                        ConfigPanel.Singleton.AllSlots_New[i].BuyedPerkSlot = false;
                     }
                 }
             }
