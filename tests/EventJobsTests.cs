@@ -12,7 +12,7 @@ public class EventJobsTests
 {
     readonly string data = Directory.CreateTempSubdirectory().FullName;
 
-    static NewEvent Event(string id)
+    internal static NewEvent Event(string id)
     {
         return Events.Singletone.NewEventsList.Single(e => e.ID == id);
     }

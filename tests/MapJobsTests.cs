@@ -4,17 +4,12 @@ using SimpleFogOfWar;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static EventJobsTests;
 using static SeaJobsTests;
 
 // The world map, time, weather and towns (issue 11), as the player runs them from the start.
 public class MapJobsTests
 {
-    // A tap on the map where a point (map units) shows under the map camera.
-    static NewEvent Event(string id)
-    {
-        return Events.Singletone.NewEventsList.Single(e => e.ID == id);
-    }
-
     [Fact]
     public void TheMapOpensWithItsDateAndMusicAndClosingItBuildsTheSeaAroundTheShip()
     {
