@@ -360,7 +360,6 @@ public class TutorialTests
         Assert.Equal(artefacts + 1, Count(35));
     }
 
-    // The ship sails the map into that town (the captain clicks it again while the map still moves).
     // In the item list, the n-th entry: the lesson's goods.
     void ClickTheLessonsGoods(int n)
     {
