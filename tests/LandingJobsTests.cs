@@ -17,7 +17,7 @@ public class LandingJobsTests
         mouseX = 0f;
     }
 
-    // an enemy sloop comes close alongside with her sails down: the boarding timer fills, the grapples hold, the crews
+    // an enemy brigantine comes close alongside with her sails down: the boarding timer fills, the grapples hold, the crews
     // meet on the decks (a captain and a pistol in the hold first, if asked)
     static Ship Board(bool pistol = false)
     {
